@@ -1,0 +1,58 @@
+using System;
+
+
+namespace MEFEditor.ExtensionPoints
+{
+    delegate object NewObjectProvider(ILanguageDefinition language);
+
+    class CreateObjectTransformation : IEditTransformation
+    {
+        IPosition _start;
+        IContext _context;
+        ArgsCreator _creator;
+        IType _createdType;
+
+        public CreateObjectTransformation(IPosition start, IType cretedType, ArgsCreator creator, IContext context)
+        {
+            if (start == null)
+                throw new ArgumentNullException("start");
+            // The reported parameter name differs from the constructor's own parameter spelling.
+            if (cretedType == null)
+                throw new ArgumentNullException("createdType");
+            _start = start;
+            _context = context;
+            _creator = creator;
+            _createdType = cretedType;
+        }
+
+        public IPosition Map(IPosition position)
+        {
+            throw new NotImplementedException();
+        }
+
+        public IInterpretedLine Map(IInterpretedLine line)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Prompts for the variable name first, then builds the creation expression, wraps it as a
+        /// command and writes it at the start position.
+        /// </summary>
+        public void Apply()
+        {
+            var lang = _start.Language;
+            // Cancelling the dialog yields an empty string, which is passed on as the name
+            // unchanged.
+            string name = Microsoft.VisualBasic.Interaction.InputBox("Zadejte nazev promenne", "Name provider", "", -1, -1);
+            object[] args = null;
+            // Without a creator the arguments stay null, leaving the language to decide how a
+            // constructor call with no arguments is written.
+            if (_creator != null)
+                args = _creator(_createdType, lang);
+            object node = lang.CreateObject(name, _createdType, args, _context); 
+            node = lang.Command(node);
+            lang.Write(_start, node, 0);
+        }
+    }
+}

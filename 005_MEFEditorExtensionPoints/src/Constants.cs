@@ -1,0 +1,27 @@
+using System;
+
+namespace MEFEditor.ExtensionPoints
+{
+    public static class Constants
+    {
+        public const string DataField_Value = ".mefeditor.value-dataField",
+                            DataField_WrappedValue = ".mefeditor.wrappedValue-dataField",
+                            DataField_ProxyProtocol = ".mefeditor.proxyProtocol-dataField",
+
+                            Language_MSIL = "MSIL",
+
+                            Type_Void = "System.Void",
+                            Type_Null = "System.Null",
+                            Type_Enum = "System.Enum";
+
+        /// <summary>
+        /// Per-user folder under My Documents where user extensions are looked up.
+        /// </summary>
+        public static readonly string Folder_UserExtensions = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Visual Studio 2010\MEF Component Architecture Editor\";
+
+        /// <summary>
+        /// Caps on the number of calls and instances.
+        /// </summary>
+        public const int Limit_Calls = 500, Limit_Instances = 500;
+    }
+}

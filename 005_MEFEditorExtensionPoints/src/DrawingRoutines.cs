@@ -1,0 +1,75 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+using System.Drawing;
+using System.Windows.Interop;
+
+namespace MEFEditor.ExtensionPoints
+{
+  public static class DrawingRoutines {
+    public static TextBlock GetText(string formatedText, params object[] formatArgs) {
+      return GetText(string.Format(formatedText, formatArgs));
+    }
+
+    public static TextBlock GetText(string text) {
+      return new TextBlock(){
+        Text = text,
+      };
+    }
+
+    /// <summary>
+    /// Bold heading stacked above plain text.
+    /// </summary>
+    public static StackPanel GetHeadingText(string heading, string text) {
+      TextBlock headingCtrl=GetText(heading);
+      headingCtrl.FontWeight=FontWeights.Bold;
+
+      TextBlock textCtrl=GetText(text);
+
+      return new StackPanel {
+        Children =
+          {
+            headingCtrl,
+            textCtrl,
+          }
+      };
+    }
+
+    /// <summary>
+    /// Delay in milliseconds, passed to SetInitialShowDelay.
+    /// </summary>
+    public const int ToolTip_Quick=25;
+
+    public static void SetToolTip(FrameworkElement content, int delay, FrameworkElement parent) {
+      ToolTip tooltip=new ToolTip();
+      tooltip.Content=content;
+
+      parent.ToolTip=tooltip;
+      ToolTipService.SetInitialShowDelay(parent, delay);
+    }
+
+    /// <summary>
+    /// The HBITMAP made by GetHbitmap is never released here.
+    /// </summary>
+    public static BitmapSource Convert(System.Drawing.Bitmap source) {
+      BitmapSource bitmap=
+    System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+            source.GetHbitmap(),
+            IntPtr.Zero,
+            System.Windows.Int32Rect.Empty,
+            System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+      return bitmap;
+    }
+
+    public static TextBox GetTextBox(string text) {
+      return new TextBox(){
+        Text = text,
+        BorderThickness = new Thickness(0),
+        IsReadOnly=true,
+      };
+    }
+  }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace EnvDTE
+{
+	/// <summary>
+	/// Embedded COM type for a position in text.
+	/// </summary>
+	[TypeIdentifier]
+	[Guid("7F59E94E-4939-40D2-9F7F-B7651C25905D")]
+	[ComImport]
+	public interface TextPoint
+	{
+		[DispId(34)]
+		[return: MarshalAs(UnmanagedType.Interface)]
+		EditPoint CreateEditPoint();
+	}
+}

@@ -1,0 +1,14 @@
+namespace MEFEditor.ExtensionPoints
+{
+	/// <summary>
+	/// Field or property of a type definition.
+	/// </summary>
+	public interface IMemberDefinition
+	{
+		bool IsShared { get; }
+
+		string Name { get; }
+
+		string Type { get; }
+	}
+}

@@ -1,0 +1,12 @@
+namespace MEFEditor.ExtensionPoints
+{
+	/// <summary>
+	/// Ordered parameters of a method.
+	/// </summary>
+	public interface IParametersInfo
+	{
+		IParameter[] Parameters {
+			get;
+		}
+	}
+}

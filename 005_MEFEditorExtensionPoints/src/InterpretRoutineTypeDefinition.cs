@@ -1,0 +1,4 @@
+using MEFEditor.ExtensionPoints;
+
+namespace MEFEditor.ExtensionPoints {
+}

@@ -1,0 +1,95 @@
+using MEFEditor.ExtensionPoints;
+
+namespace MEFEditor.Parsing.CodeInstructions
+{
+    /// <summary>
+    /// Method call built only through GetCall, which returns null when it cannot resolve the call.
+    /// </summary>
+    internal class CodeCall : ICodeCall
+    {
+        public CodeCall(){}
+
+        public ICodeValueProvider CalledObject { get; private set; }
+
+        public ICodeValueProvider[] Arguments { get; private set; }
+
+        public IMethodInfo MethodInfo { get; private set; }
+
+        public IType ReturnedType { get; private set; }
+
+        internal static CodeCall GetCall(ICodeValueProvider obj, IMethodInfo methodInfo, IContext _context, INodeAST node, ICodeValueProvider[] arguments = null)
+        {
+            // Null means the call could not be resolved; callers must check for it.
+            if (methodInfo == null) return null;
+
+            // Returns null when the return type is not found in the context rather than building a
+            // call with no type.
+            var retType = _context.FindType(methodInfo.ReturnType);
+            if (retType == null) return null;
+
+            var res = new CodeCall();
+
+            res.Arguments = arguments == null ? new ICodeValueProvider[0] : arguments;
+
+            // With no arguments the insert point is the token after the node's first token;
+            // otherwise it follows the last argument.
+            if (res.Arguments.Length == 0) res.NextArgument = node.StartingToken.Next.Position;
+            else  res.NextArgument = arguments[arguments.Length-1].End;
+
+            res.CalledObject = obj;
+            res.MethodInfo = methodInfo;
+            // IsType and the span are copied from the called object, not taken from the call node.
+            res.IsType = obj.IsType;
+            res.ReturnedType = retType;
+            res.End = obj.End;
+            res.Start = obj.Start;
+            res.RemoveProvider = node.RemoveProvider;
+            return res;
+        }
+
+        #region ICodeValueProvider Members
+
+        public bool IsType
+        {
+            get; private set;
+        }
+
+        #endregion
+        #region ICodeNode Members
+
+        public NodeKind Kind
+        {
+            get { return NodeKind.Call; }
+        }
+
+        public IPosition End
+        {
+            get;
+            private set;
+        }
+
+        public IPosition Start
+        {
+            get;
+            private set;
+        }
+        #endregion
+        #region ICodeStatement Members
+
+
+        public IRemoveProvider RemoveProvider
+        {
+            get;
+            private set;
+        }
+
+      
+
+        #endregion
+        #region ICodeArgumented Members
+
+        public IPosition NextArgument { get; private set; }
+
+        #endregion
+    }
+}

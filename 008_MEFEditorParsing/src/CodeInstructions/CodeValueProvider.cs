@@ -1,0 +1,60 @@
+using System;
+using MEFEditor.ExtensionPoints;
+
+namespace MEFEditor.Parsing.CodeInstructions
+{
+    /// <summary>
+    /// Value that names a type, so IsType is always true; the class node is accepted but not
+    /// stored.
+    /// </summary>
+    internal class CodeValueProvider : ICodeValueProvider
+    {
+        public CodeValueProvider(IType type, INodeAST classNode)
+        {
+            // A null type is rejected because ReturnedType must always be available.
+            if (type == null) throw new ArgumentNullException("type");
+
+            ReturnedType = type;
+            IsType = true;
+        }
+
+        #region ICodeValueProvider Members
+        public bool IsType
+        {
+            get; private set;
+        }
+
+        #endregion
+        #region ICodeNode Members
+
+        public IType ReturnedType { get; private set; }
+
+        public NodeKind Kind
+        {
+            get { return NodeKind.Value; }
+        }
+
+        /// <summary>
+        /// Start, End and RemoveProvider are never set here and stay null.
+        /// </summary>
+        public IPosition End
+        {
+            get; private set;
+        }
+
+        public IPosition Start
+        {
+            get; private set;
+        }
+        #endregion
+        #region ICodeStatement Members
+
+
+        public IRemoveProvider RemoveProvider
+        {
+            get; private set;
+        }
+
+        #endregion
+    }
+}

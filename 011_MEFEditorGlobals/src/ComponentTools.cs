@@ -1,0 +1,143 @@
+using MEFEditor.ExtensionPoints;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using EnvDTE80;
+using Mono.Cecil;
+using Mono.Collections.Generic;
+using MEFEditor.Globals.ObjectModel.Generation;
+using EnvDTE;
+
+namespace MEFEditor.Globals
+{
+	/// <summary>
+	/// Detects MEF attributes on code model classes and members and builds import/export
+	/// definitions from them.
+	/// </summary>
+	public static class ComponentTools
+	{
+		#region vars
+		/// <summary>
+		/// Attribute full names used for matching, compared as plain strings against the reported
+		/// full names.
+		/// </summary>
+		public static readonly HashSet<string> ImportAttributes = new HashSet<string>() { typeof(ImportAttribute).FullName, typeof(ImportManyAttribute).FullName };
+		public static readonly HashSet<string> ExportAttributes = new HashSet<string>() { typeof(ExportAttribute).FullName };
+		public static readonly HashSet<string> ComponentAttributes;
+		#endregion //vars
+		static ComponentTools()
+		{
+			// Built in the static constructor because the field initializers above must run first.
+			ComponentAttributes = new HashSet<string>();
+			ComponentAttributes.UnionWith(ImportAttributes);
+			ComponentAttributes.UnionWith(ExportAttributes);
+		}
+
+		/// <summary>
+		/// Says if given class has any MEF attribute
+		/// </summary>
+		/// <param name="cls"></param>
+		/// <returns></returns>
+		internal static bool IsComponent(CodeClass2 cls)
+		{
+			// A class counts as a component if the class itself or any field carries an import or
+			// export attribute.
+			foreach (CodeAttribute2 attribute in cls.Attributes)
+				if (ComponentAttributes.Contains(attribute.FullName))
+					return true;
+
+			foreach (var member in cls.Members)
+			{
+				if (member is CodeVariable2)
+					if (checkVariable(member as CodeVariable2))
+						return true;
+
+				if (member is CodeFunction2)
+					if (checkFunction(member as CodeFunction2))
+						return true;
+			}
+
+			return false;
+		}
+		private static bool checkFunction(CodeFunction2 function)
+		{
+			return false;
+		}
+		private static bool checkVariable(CodeVariable2 variable)
+		{
+			foreach (CodeAttribute2 attribtue in variable.Attributes)
+			{
+				var name = attribtue.FullName;
+				if (ComponentAttributes.Contains(name))
+					return true;
+			}
+			return false;
+		}
+		internal static void GetImportsExports(CodeVariable2 variable, out IExpDefinition[] exps, out IImpDefinition[] imps)
+		{
+			List<IExpDefinition> exports = new List<IExpDefinition>();
+			List<IImpDefinition> imports = new List<IImpDefinition>();
+			foreach (CodeAttribute2 attribtue in variable.Attributes)
+			{
+				var name = attribtue.FullName;
+				if (ExportAttributes.Contains(name))
+					exports.Add(new ExpDefinition(attribtue,variable));
+				else if (ImportAttributes.Contains(name))
+					imports.Add(new ImpDefinition(attribtue, variable));
+			}
+			exps = exports.ToArray();
+			imps = imports.ToArray();
+		}
+		/// <summary>
+		/// Unlike the code model overload, only ImportAttribute counts as an import here;
+		/// ImportManyAttribute is ignored.
+		/// </summary>
+		internal static void GetImportsExports(FieldDefinition field, out IExpDefinition[] exps, out IImpDefinition[] imps)
+		{
+			List<IExpDefinition> exports = new List<IExpDefinition>();
+			List<IImpDefinition> imports = new List<IImpDefinition>();
+			foreach (CustomAttribute attribtue in field.CustomAttributes)
+			{
+				var name = attribtue.AttributeType.FullName;
+				if (ExportAttributes.Contains(name))
+					exports.Add(new ExpDefinition(attribtue, field.FieldType.Resolve()));
+				else if (name == typeof(ImportAttribute).FullName)
+					imports.Add(new ImpDefinition(attribtue, field.FieldType.Resolve()));
+			}
+			exps = exports.ToArray();
+			imps = imports.ToArray();
+		}
+		/// <summary>
+		/// Only a parameterless constructor yields an empty argument list; anything else gives
+		/// null.
+		/// </summary>
+		internal static IArgumentInfo[] GetCompositionPointArgs(CodeFunction2 function)
+		{
+			if (function.FunctionKind == EnvDTE.vsCMFunction.vsCMFunctionConstructor && function.Parameters.Count == 0)
+			{
+				return new IArgumentInfo[0];
+			}
+			else
+				return null;
+		}
+
+		/// <summary>
+		/// Gets self exports.
+		/// </summary>
+		/// <param name="cls"></param>
+		/// <returns></returns>
+		internal static IExpDefinition[] GeSelfExports(CodeClass2 cls)
+		{
+			var catalog = new List<IExpDefinition>();
+			foreach (CodeAttribute2 attribtue in cls.Attributes)
+			{
+				// Import attributes on the class also pass this check and become export
+				// definitions.
+				if (ComponentAttributes.Contains(attribtue.FullName))
+					catalog.Add(new ExpDefinition(attribtue, cls));
+			}
+			return catalog.ToArray();
+		}
+	}
+}

@@ -1,0 +1,89 @@
+using MEFEditor.ExtensionPoints;
+using MEFEditor.Globals.DependencyHandling;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace MEFEditor.Globals.ObjectModel.Executing
+{
+	internal class ExecutionData : IExecutionData
+	{
+		#region vars
+
+		IInstance[] _exploredInstances = null;
+
+		private Dictionary<IInstance, HashSet<IInstance>> _ancestors = new Dictionary<IInstance, HashSet<IInstance>>();
+		private HashSet<IInstance> _explored = new HashSet<IInstance>();
+		#endregion //vars
+
+		/// <summary>
+		/// Each instance may be explored only once; a repeat throws.
+		/// </summary>
+		internal void ExploreInstance(IInstance instance)
+		{
+			if (_explored.Contains(instance))
+				throw new NotSupportedException("instance shouldnt be explored more times");
+
+			_explored.Add(instance);
+		}
+		internal void AddChild(IInstance parent, IInstance child)
+		{
+			if (!_ancestors.ContainsKey(child))
+				_ancestors[child] = new HashSet<IInstance>();
+
+			_ancestors[child].Add(parent);
+		}
+		internal void RemoveChild(IInstance parent, IInstance child)
+		{
+			if(!_ancestors.ContainsKey(child))
+				return;
+			_ancestors[child].Remove(parent);
+		}
+
+		/// <summary>
+		/// Returns explored instances with no recorded parent, i.e. the roots. The first call
+		/// caches the result and drops the working sets, so later explore or child calls will fail.
+		/// </summary>
+		public IInstance[] ExploredInstances
+		{
+			get
+			{
+				if (_exploredInstances == null)
+				{
+					List<IInstance> toReturn = new List<IInstance>();
+					foreach (var expl in _explored)
+					{
+						if (_ancestors.ContainsKey(expl) && _ancestors[expl].Count > 0)
+						{
+						}
+						else
+							toReturn.Add(expl);
+					}
+					_ancestors = null;
+					_explored = null;
+					_exploredInstances = toReturn.ToArray();
+				}
+				return _exploredInstances;
+			}
+		}
+
+		public IInterpretedMethod EntryMethod { get; internal set; }
+		internal void AddDependency(IDependency dep)
+		{
+			DependencyManager.Add(this, dependencyHandler, dep);
+		}
+		/// <summary>
+		/// Fires invalidation at most once; later notifications are ignored.
+		/// </summary>
+		private void dependencyHandler()
+		{
+			if(Invalidated)
+				return;
+			Invalidated = true;
+			OnInvalidate?.Invoke();
+		}
+
+		public event Action OnInvalidate;
+		public bool Invalidated { get; internal set; }
+	}
+}
