@@ -51,8 +51,8 @@ namespace MEFEditor.ExtensionPoints
             if (_creator != null)
                 args = _creator(_createdType, lang);
             object node = lang.CreateObject(name, _createdType, args, _context); 
-            node = lang.Command(node);
-            lang.Write(_start, node, 0);
+            node = lang.Line(node);
+            lang.Write(node, _start, 0);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace MEFEditor.ExtensionPoints
             if(element is CodeFunction2)
                 temp = getBody(element as CodeFunction2);
             if(element is CodeVariable)
-                temp = (element as CodeVariable).InitExpression;
+                temp = (element as CodeVariable).InitExpression as string;
             if (element is CodeAttributeArgument)
                 temp = (element as CodeAttributeArgument).Value;
 

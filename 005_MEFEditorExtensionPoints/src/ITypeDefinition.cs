@@ -25,6 +25,10 @@ namespace MEFEditor.ExtensionPoints
 
 		string[] BaseTypes { get; }
 
+		bool IsStatic { get; }
+
+		IExpDefinition[] SelfExports { get; }
+
 		/// <summary>
 		/// Loads directly from data; check CanLoadFrom first.
 		/// </summary>

@@ -114,6 +114,14 @@ namespace MEFEditor.ExtensionPoints
         IType AcceptedType { get; }
     }
 
+    public interface ICodeStatement : ICodeNode
+    {
+    }
+
+    public interface ICodeThis : ICodeValueProvider, ICodeNode
+    {
+    }
+
     public interface ICodeReturn : ICodeStatement, ICodeNode
     {
         ICodeValueProvider ReturnValue { get; }

@@ -121,5 +121,11 @@ namespace MEFEditor.ExtensionPoints {
         return null;
       }
     }
+
+    public IExpDefinition[] SelfExports {
+      get {
+        return null;
+      }
+    }
   }
 }

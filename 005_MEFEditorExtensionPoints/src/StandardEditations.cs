@@ -351,7 +351,7 @@ namespace MEFEditor.ExtensionPoints {
       if(!methodTypes.Contains(method))
         return null;
 
-      var scopesEnumerable=method.GetScopes(scopeInstance);
+      IEnumerable<IInstanceScope> scopesEnumerable=method.GetScopes(scopeInstance);
       // Scopes are reversed so the last declared, innermost scope is tried first.
       scopesEnumerable=scopesEnumerable.Reverse();
       foreach(var scope in scopesEnumerable) {

@@ -133,7 +133,7 @@ namespace MEFEditor.ExtensionPoints {
       _origTransf.Apply();
       foreach(var value in _data) {
         _lang.Write(value, _pos, 0);
-        _pos.Shift(_lang.Length(value));
+        _pos = _pos.Shift(_lang.Length(value));
       }
     }
   }
