@@ -10,6 +10,8 @@ namespace MEFEditor.ExtensionPoints
         public bool IsShared { get; private set; }
         public string Name { get; private set; }
         public string Type { get; private set; }
+        public IExpDefinition[] Exports { get { return null; } }
+        public IImpDefinition[] Imports { get { return null; } }
 
         public DefaultMemberDefinition(string name, string type, bool isShared)
         {

@@ -11,5 +11,24 @@ namespace MEFEditor.ExtensionPoints
 		change,
 
 		remove,
+
+		// Kinds used by the Globals type system and code model tracking.
+		BodyDependency,
+
+		ChangeDependency,
+
+		RemoveDependency,
+
+		ElementDependency,
+
+		ElementBody,
+
+		ElementChange,
+
+		ElementHierarchy,
+
+		Life,
+
+		Local,
 	}
 }

@@ -10,6 +10,6 @@ namespace MEFEditor.ExtensionPoints
 
 		IMethodInfo EntryMethod { get; }
 
-		IInstance[] Arguments { get; }
+		IArgumentInfo[] Arguments { get; }
 	}
 }

@@ -10,5 +10,9 @@ namespace MEFEditor.ExtensionPoints
 		string Name { get; }
 
 		string Type { get; }
+
+		IExpDefinition[] Exports { get; }
+
+		IImpDefinition[] Imports { get; }
 	}
 }

@@ -13,5 +13,7 @@ namespace MEFEditor.ExtensionPoints
 		IMethodInfo MethodInfo { get; }
 
 		IInvokeInfo InvokeInfo { get; }
+
+		string[] AvailableNamespaces { get; }
 	}
 }

@@ -25,5 +25,12 @@ namespace MEFEditor.ExtensionPoints
 		/// Instructions interpreted when the method is called.
 		/// </summary>
 		IInvokeInfo InvokeInfo { get; }
+
+		/// <summary>
+		/// Arguments when the method is a composition point, otherwise null.
+		/// </summary>
+		IArgumentInfo[] CompositionPointArguments { get; }
+
+		string[] AvailableNamespaces { get; }
 	}
 }

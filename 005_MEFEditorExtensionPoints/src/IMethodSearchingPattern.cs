@@ -15,5 +15,7 @@ namespace MEFEditor.ExtensionPoints
 		IType[] ArgumentTypes { get; }
 
 		string ReturnType { get; }
+
+		bool Match(IMethodInfo info);
 	}
 }

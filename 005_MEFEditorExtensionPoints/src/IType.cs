@@ -18,6 +18,11 @@ namespace MEFEditor.ExtensionPoints
 
 		IComponentInfo ComponentInfo { get; }
 
+		/// <summary>
+		/// Null for System.Object.
+		/// </summary>
+		IType BaseType { get; }
+
 		IMethod GetMethod(IMethodInfo methodInfo);
 
 		IMethodInfo[] Constructors { get; }
