@@ -26,9 +26,19 @@ namespace MEFEditor.ExtensionPoints
 		IType ContextType { get; }
 
 		/// <summary>
+		/// Same as ContextType.
+		/// </summary>
+		IType CurrentType { get; }
+
+		/// <summary>
 		/// Resolves a method on a type by signature, argument types and return type.
 		/// </summary>
 		IMethodInfo GetMethod(IType type, IMethodSearchingPattern pattern);
+
+		/// <summary>
+		/// Whether a value of the type can be used where the target type is expected.
+		/// </summary>
+		bool ImplicitConversion(IType type, string targetType);
 
 	}
 }

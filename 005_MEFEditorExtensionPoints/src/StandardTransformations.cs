@@ -16,6 +16,10 @@ namespace MEFEditor.ExtensionPoints {
       return new WriteTransformation(position, origTransformation, data);
     }
 
+    public static IEditTransformation AddObject(IPosition start, IType createdType, ArgsCreator creator, IContext context) {
+      return new CreateObjectTransformation(start, createdType, creator, context);
+    }
+
     /// <summary>
     /// Tries the two lines first, then widens the first line through its outer blocks, then the
     /// second, until a shift is found. Returns null when none is found.
