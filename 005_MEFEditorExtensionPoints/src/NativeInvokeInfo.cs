@@ -12,7 +12,7 @@ namespace MEFEditor.ExtensionPoints
         public string ReturnType { get; private set; }
         public string Language { get { return "native_method"; } }
         public object Instructions { get; private set; }
-        public bool IsOverride { get; private set; }
+        public bool IsOverride { get; set; }
         public bool IsStatic { get; set; }
         public bool IsConstructor { get; set; }
         public IDependency[] Dependencies { get { return null; } }

@@ -92,7 +92,7 @@ namespace MEFEditor.Interpreting.ObjectModel
             // Data that is not a sequence of instances is reported through the interpreter's
             // exception.
             if (instaces == null)
-                info.ThrowException("Cant direct load from: " + data.GetType().FullName);
+                throw new InterpretingException("Cant direct load from: " + data.GetType().FullName);
 
             enumerableLoad(info, instaces);
         }

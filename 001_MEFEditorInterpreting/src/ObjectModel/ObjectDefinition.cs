@@ -31,8 +31,8 @@ namespace MEFEditor.Interpreting.ObjectModel
             {
                 new NativeMethodDefinition("Object", ctor),
                 new NativeMethodDefinition("Equals", eq),
-                new NativeMethodDefinition("ToString", toString),
-                new NativeMethodDefinition("HashCode", hash, false),
+                new NativeMethodDefinition("ToString", toString, true),
+                new NativeMethodDefinition("GetHashCode", hash, false),
                 new NativeMethodDefinition("GetType", type, false)
             };
         }
