@@ -52,5 +52,10 @@ namespace MEFEditor.ExtensionPoints
 		object Declaration(string variableName, IType variableType, IContext context);
 
 		object StringLiteral(string stringValue);
+
+		/// <summary>
+		/// Creates the instance of a literal written as text; false when text is no literal.
+		/// </summary>
+		bool GetValue(string text, IParsingServices services, out IInstance instance);
 	}
 }

@@ -33,7 +33,14 @@ namespace MEFEditor.ExtensionPoints
         binaryOperator = 5,
         prefixOperator = 6,
         postOperator = 7,
-        
+
+        Name = hierarchy,
+        Call = call,
+        Access = indexer,
+        Declaration = declaration,
+        Sequence = block,
+        Operator = binaryOperator,
+        PrefixOperator = prefixOperator,
     }
 
     public interface ISeqAST

@@ -1,19 +1,18 @@
-using MEFEditor.Globals;
-using EnvDTE;
+using MEFEditor.ExtensionPoints;
 
 namespace MEFEditor.Parsing
 {
     public static partial class Parser
     {
-        private static Scanner _scanner;
+        private static IScanner _scanner;
         private static object _scannerLock = new object();
 
-        static public INodeAST Parse(CodeElement element) {
+        static public INodeAST Parse(IScanner scanner) {
             // The lock serializes parses so getTree never sees another caller's scanner replace
             // its own.
             lock (_scannerLock) {
                 // getTree reads this shared field, so it must be set first.
-                _scanner = new Scanner(element);
+                _scanner = scanner;
                 return getTree();
             }
         }

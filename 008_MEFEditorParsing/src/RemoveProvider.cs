@@ -23,9 +23,17 @@ namespace MEFEditor.Parsing
         {
             get { return _remEnd; }
         }
+        public IPosition ReadStart
+        {
+            get { return _readStart; }
+        }
+        public IPosition ReadEnd
+        {
+            get { return _readEnd; }
+        }
 
 
-        public AfterRemove Action { get; internal set; }
+        public AfterRemove AfterRemove { get; internal set; }
 
         private List<IRemoveProvider> _children = new List<IRemoveProvider>();
 
@@ -38,7 +46,7 @@ namespace MEFEditor.Parsing
 
         public bool IsOptional { get; set; }
 
-        public bool HasSideEffect { get; internal set; }
+        public bool HasSideEffect { get; set; }
 
         public IRemoveProvider Parent { get; set;}
 
@@ -58,7 +66,7 @@ namespace MEFEditor.Parsing
 
             // Registering with the parent makes this provider part of the parent's cascade on
             // removal.
-            if (parent != null) parent.AddChild(this);
+            if (parent != null) ((RemoveProvider)parent).AddChild(this);
         }
 
 
@@ -126,7 +134,7 @@ namespace MEFEditor.Parsing
             {
                 return RealRemove(transformation, forceRemove);
             }
-            else return Parent.SoftRemove(transformation, forceRemove);
+            else return ((RemoveProvider)Parent).SoftRemove(transformation, forceRemove);
         }
 
         /// <summary>
@@ -174,7 +182,7 @@ namespace MEFEditor.Parsing
             var languageService = beforeLine.Language;
             for (int i = 0; i < readLater.Count; i++)
             {
-                readLater[i] = languageService.Command(readLater[i]);
+                readLater[i] = languageService.Line(readLater[i]);
             }
 
             // Nothing is written when no side effect survived.
@@ -199,7 +207,7 @@ namespace MEFEditor.Parsing
 
 
 
-        public void AddChild(IRemoveProvider children)
+        public void AddChild(RemoveProvider children)
         {
             _children.Add(children);
             children.Parent = this;

@@ -24,9 +24,19 @@ namespace MEFEditor.Parsing
             }
         }
 
-
-      
-
+        /// <summary>
+        /// Scans the element's text as CodeWriter sees it, so token offsets match its buffer. The
+        /// current token starts as an empty sentinel, so the first real token has a Previous.
+        /// </summary>
+        public Scanner(CodeElement element, Regex tokenizer, ILanguageDefinition language)
+        {
+            _element = element;
+            _tokenizer = tokenizer;
+            _language = language;
+            _match = _tokenizer.Match(CodeWriter.GetTextFromElement(element) ?? "");
+            _current = Token.ZeroToken(element, "", language);
+            End = !_match.Success;
+        }
 
         /// <summary>
         /// Returns the token that was current before the call and advances one match. Once End is
@@ -54,6 +64,7 @@ namespace MEFEditor.Parsing
         {
             Message = message;
             Trace.WriteLine("ScannerException: " + message);
+            MEFEditor.Globals.Log.Error("{0}", message);
         }
 
 

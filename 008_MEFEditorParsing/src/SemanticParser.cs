@@ -7,7 +7,6 @@ using System.Text;
 using EnvDTE80;
 
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Globals;
 using MEFEditor.Parsing.CodeInstructions;
 using MEFEditor.Parsing.MethodSearching;
 
@@ -26,9 +25,9 @@ namespace MEFEditor.Parsing
 
         private bool _isStaticMethod = false;
         private IContext _context;
-        private IExecInfo _execInfo;
+        private IParsingServices _execInfo;
 
-        public IInvokeInfo ParseMethod(IExecInfo execInfo, IInvokeInfo invokeInfo)
+        public IInvokeInfo ParseMethod(IParsingServices execInfo, IInvokeInfo invokeInfo)
         {
             // Reset here so that IsException reports only errors from this parse.
             IsException = false;
@@ -76,7 +75,7 @@ namespace MEFEditor.Parsing
             // The instructions are chained through Next, so the method keeps only the head. A body
             // with no lines gives a null head.
             ICodeInstruction firstInstruction = instructions.Count > 0 ? instructions[0] : null;
-            IMethodDefinition method = new CodeMethod(_arguments.Values, _variables.Values, firstInstruction);
+            ICodeMethod method = new CodeMethod(_arguments.Values, _variables.Values, firstInstruction);
             return new SemanticInvokeInfo(method);
         }
 
@@ -99,7 +98,7 @@ namespace MEFEditor.Parsing
             switch (node.NodeType)
             {
                 case NodeTypes.Call:
-                    return getCall(new CodeThis(_context.CurrentType, _isStaticMethod, node), node);
+                    return getCall(new CodeThis(_context.ContextType, _isStaticMethod, node), node);
                 case NodeTypes.Name:
                     INodeAST lastNode;
                     ICodeValueProvider provider = traverseHierarchy(node, out lastNode);
@@ -276,7 +275,7 @@ namespace MEFEditor.Parsing
                 throwException("type mismatch", node);
                 return null;
             }
-            return CodeCall.GetCall(obj, setter, _context, node, argument);
+            return CodeCall.GetCall(obj, setter, _context, node, new ICodeValueProvider[] { argument });
         }
 
         private ICodeValueProvider getGetterCall(ICodeValueProvider obj, INodeAST node)
@@ -320,7 +319,7 @@ namespace MEFEditor.Parsing
             if (node.Operands.Length == 0)
             {
                 lastNode = node;
-                return new CodeThis(_context.CurrentType, _isStaticMethod, node);
+                return new CodeThis(_context.ContextType, _isStaticMethod, node);
             }
 
             INodeAST callableNode;
@@ -426,7 +425,7 @@ namespace MEFEditor.Parsing
                 if (localValue != null)
                     return localValue;
 
-                return new CodeThis(_context.CurrentType, _isStaticMethod, node);
+                return new CodeThis(_context.ContextType, _isStaticMethod, node);
             }
 
 
@@ -434,7 +433,7 @@ namespace MEFEditor.Parsing
             nextNode.RemoveProvider = RemoveProvider.GetRemove(node.RemoveProvider, nextNode, false);
 
             if (node.Value == "this")
-                return new CodeThis(_context.CurrentType, _isStaticMethod, node);
+                return new CodeThis(_context.ContextType, _isStaticMethod, node);
             if (node.Value == "base")
                 throw new NotImplementedException("should return base type");
 
@@ -443,9 +442,9 @@ namespace MEFEditor.Parsing
             if (localVal != null)
                 return localVal;
 
-            IMethodInfo getter = getGetter(_context.CurrentType, node, _isStaticMethod, true);
+            IMethodInfo getter = getGetter(_context.ContextType, node, _isStaticMethod, true);
             if (getter != null)
-                return CodeCall.GetCall(new CodeThis(_context.CurrentType, _isStaticMethod, node), getter, _context, node, null);
+                return CodeCall.GetCall(new CodeThis(_context.ContextType, _isStaticMethod, node), getter, _context, node, null);
 
             IType type = getType(node, out nextNode);
             if (type == null)
@@ -528,7 +527,7 @@ namespace MEFEditor.Parsing
                     // this as receiver.
                     if (node.Value == "typeof")
                         return resolveTypeOf(node);
-                    CodeThis codeThis = new CodeThis(_context.CurrentType, _isStaticMethod, node);
+                    CodeThis codeThis = new CodeThis(_context.ContextType, _isStaticMethod, node);
                     return getCall(codeThis, node);
                 default:
                     throw new NotImplementedException();
@@ -673,7 +672,7 @@ namespace MEFEditor.Parsing
         {
             // "this" is checked before variables.
             if (node.Value == "this")
-                return new CodeThis(_context.CurrentType, _isStaticMethod, node);
+                return new CodeThis(_context.ContextType, _isStaticMethod, node);
 
             ICodeVariable variable = getLocalVariable(node);
             return variable;
@@ -732,13 +731,13 @@ namespace MEFEditor.Parsing
         private void throwException(string message, params string[] args)
         {
 
-            Log.Error(message, args);
+            MEFEditor.Globals.Log.Error(message, args);
             IsException = true;
         }
 
         private void throwException(string message, INodeAST node)
         {
-            throwException(message + ", near " + node.Value);
+            throwException(message + ", near '{0}' at offset {1}", node.Value, node.StartingToken.Position.Offset.ToString());
         }
 
         private bool _isException;
@@ -748,7 +747,7 @@ namespace MEFEditor.Parsing
             get { return this._isException; }
             private set { this._isException = value; }
         }
-        public IInvokeInfo ParseInline(IExecInfo execInfo, IInvokeInfo invokeInfo)
+        public IInvokeInfo ParseInline(IParsingServices execInfo, IInvokeInfo invokeInfo)
         {
             throw new NotImplementedException();
         }

@@ -10,9 +10,13 @@ namespace MEFEditor.Parsing
     {
         public static void Start()
         {
-            // Both instances are exported globally, so Start should be called only once.
+            // The instances are exported globally, so Start should be called only once.
             var parsingConnector = new ParsingConnetor();
             MEFEditor.Globals.Services.Export(parsingConnector);
+
+            var language = new CSharpLanguage(parsingConnector);
+            MEFEditor.Globals.Services.Export(language);
+            MEFEditor.Globals.Services.Export(new CSharpParser(language));
 
             var semanticParser = new SemanticParser();
             MEFEditor.Globals.Services.Export(semanticParser);

@@ -33,7 +33,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.Argument; }
+            get { return NodeKind.argument; }
         }
 
         /// <summary>

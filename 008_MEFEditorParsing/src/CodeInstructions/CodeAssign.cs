@@ -42,7 +42,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.AssignNode; }
+            get { return NodeKind.assign; }
         }
 
         public IPosition End { get; private set; }

@@ -31,9 +31,9 @@ namespace MEFEditor.Parsing.CodeInstructions
 
             res.Arguments = arguments == null ? new ICodeValueProvider[0] : arguments;
 
-            // With no arguments the insert point is the token after the node's first token;
+            // With no arguments the insert point is just after the opening parenthesis;
             // otherwise it follows the last argument.
-            if (res.Arguments.Length == 0) res.NextArgument = node.StartingToken.Next.Position;
+            if (res.Arguments.Length == 0) res.NextArgument = node.StartingToken.Next.Position.Shift(1);
             else  res.NextArgument = arguments[arguments.Length-1].End;
 
             res.CalledObject = obj;
@@ -59,7 +59,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.Call; }
+            get { return NodeKind.fCall; }
         }
 
         public IPosition End

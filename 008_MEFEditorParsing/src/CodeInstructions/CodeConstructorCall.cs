@@ -55,7 +55,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.ConstructorCall; }
+            get { return NodeKind.cCall; }
         }
 
         public IPosition End

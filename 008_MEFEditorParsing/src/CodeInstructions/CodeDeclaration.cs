@@ -26,11 +26,11 @@ namespace MEFEditor.Parsing.CodeInstructions
 
             // Gives the variable node its own remove provider, derived from the declaration's
             // provider.
-            varNode.RemoveProvider = (IRemoveProvider)MEFEditor.Parsing.RemoveProvider.GetRemove(declNode.RemoveProvider, declNode, false);
+            varNode.RemoveProvider = (IRemoveProvider)MEFEditor.Parsing.RemoveProvider.GetRemove(declNode.RemoveProvider, varNode, false);
             
             InternalVariableInfo = new VariableInfo(type, isConstant, varNode);
             
-            (declNode.RemoveProvider as RemoveProvider).Action = (tr,rem) => renewDeclaration(tr,rem,context);
+            (declNode.RemoveProvider as RemoveProvider).AfterRemove = (tr,rem) => renewDeclaration(tr,rem,context);
               
             // Must come after InternalVariableInfo is set, because the CodeVariable constructor
             // registers itself with it.
@@ -54,7 +54,7 @@ namespace MEFEditor.Parsing.CodeInstructions
                     var pos = variable.RemoveProvider.BeforeLinePosition(origTransf);
                     var lang = pos.Language;
                     var declaration = lang.Declaration(VariableInfo.Name, VariableInfo.VariableType, context);
-                    declaration = lang.Command(declaration);
+                    declaration = lang.Line(declaration);
                     // Returns after the first surviving variable, so only one new declaration is
                     // written.
                     return StandardTransformations.Write(pos, origTransf, declaration);
@@ -97,7 +97,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.Declaration; }
+            get { return NodeKind.declaration; }
         }
 
         public IPosition End { get; private set; }

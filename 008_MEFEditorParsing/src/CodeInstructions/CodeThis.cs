@@ -22,7 +22,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.This; }
+            get { return NodeKind.thisObj; }
         }
 
         public IPosition End { get; private set; }

@@ -32,7 +32,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.Literal; }
+            get { return NodeKind.value; }
         }
 
         public IPosition End { get; private set; }

@@ -31,7 +31,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.Value; }
+            get { return NodeKind.staticClass; }
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public NodeKind Kind
         {
-            get { return NodeKind.Variable; }
+            get { return NodeKind.variable; }
         }
 
         public IPosition End { get; private set; }

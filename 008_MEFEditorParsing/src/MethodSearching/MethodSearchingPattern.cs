@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Globals;
 
 namespace MEFEditor.Parsing.MethodSearching
 {
@@ -88,6 +87,24 @@ namespace MEFEditor.Parsing.MethodSearching
         {
             get { return this._isStatic; }
             set { this._isStatic = value; }
+        }
+
+        public string Signature
+        {
+            get { return _methodName; }
+        }
+
+        public IType[] ArgumentTypes
+        {
+            get { return _types.ToArray(); }
+        }
+
+        /// <summary>
+        /// Any return type matches.
+        /// </summary>
+        public string ReturnType
+        {
+            get { return null; }
         }
     }
 }

@@ -1,5 +1,4 @@
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Globals;
 
 namespace MEFEditor.Parsing.MethodSearching
 {
@@ -44,6 +43,34 @@ namespace MEFEditor.Parsing.MethodSearching
             if (signature == _name || signature == _prefixed)
                 return true;
             return false;
+        }
+
+        public string Signature
+        {
+            get { return _prefixed; }
+        }
+
+        public bool IsConstructor
+        {
+            get { return false; }
+        }
+
+        public bool IsStatic
+        {
+            get { return _isStatic; }
+        }
+
+        /// <summary>
+        /// Argument and return types are not matched.
+        /// </summary>
+        public IType[] ArgumentTypes
+        {
+            get { return null; }
+        }
+
+        public string ReturnType
+        {
+            get { return null; }
         }
     }
 }

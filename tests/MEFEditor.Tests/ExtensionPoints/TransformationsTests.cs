@@ -63,6 +63,7 @@ namespace MEFEditor.Tests.ExtensionPoints
             public object CreateObject(string varName, IType type, object[] arguments, IContext context) { throw new NotImplementedException(); }
             public object Declaration(string variableName, IType variableType, IContext context) { throw new NotImplementedException(); }
             public object StringLiteral(string stringValue) { throw new NotImplementedException(); }
+            public bool GetValue(string text, IParsingServices services, out IInstance instance) { throw new NotImplementedException(); }
         }
 
         class TextPosition : IPosition
