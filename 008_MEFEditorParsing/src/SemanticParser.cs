@@ -463,7 +463,9 @@ namespace MEFEditor.Parsing
         {
             // Builds every dotted prefix of the chain. Example: a.b.c pushes "a", "a.b", "a.b.c".
             // Popping tries the longest name first, so the most specific type wins.
+            // Each prefix is stacked with the node that follows it, which is returned in nextNode.
             Stack<string> nameCache = new Stack<string>();
+            Stack<INodeAST> followers = new Stack<INodeAST>();
             nextNode = node;
             while (node != null && node.NodeType == NodeTypes.Name)
             {
@@ -473,23 +475,19 @@ namespace MEFEditor.Parsing
                     nameCache.Push(nameCache.Peek() + '.' + node.Value);
 
                 if (node.Operands.Length == 1)
+                {
+                    INodeAST preNode = node;
                     node = node.Operands[0];
+                    node.RemoveProvider = RemoveProvider.GetRemove(preNode.RemoveProvider, node, false);
+                }
                 else
                     node = null;
+                followers.Push(node);
             }
-
-            INodeAST preNode = nextNode;
 
             while (nameCache.Count > 0)
             {
-                if (nextNode.Operands.Length == 1)
-                {
-                    nextNode = nextNode.Operands[0];
-                    nextNode.RemoveProvider = RemoveProvider.GetRemove(preNode.RemoveProvider, nextNode, false);
-                    preNode = nextNode;
-                }
-                else nextNode = null;
-
+                nextNode = followers.Pop();
                 IType type = _context.FindType(nameCache.Pop());
                 if (type != null)
                     return type;
