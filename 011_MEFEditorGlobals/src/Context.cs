@@ -21,6 +21,7 @@ namespace MEFEditor.Globals
 		CrossCallData _ccData;
 
 		SortedSet<string> _namespaces = new SortedSet<string>();
+		List<string> _declaredVariables = new List<string>();
 
 		#region constructors
 		public Context(IMethod method, CrossCallData ccData)
@@ -28,6 +29,8 @@ namespace MEFEditor.Globals
 			Language = ObjectModelManager.GetLanguageDefinition(method.InvokeInfo.Language);
 			_ccData = ccData;
 			_currentType = method.ContainingType as InternalType;
+			CalledMethodImplementation = method;
+			InterpretedInstructions = method.InvokeInfo;
 
 			addDependency(_currentType.FullName);
 			string currType = _currentType.FullName;
@@ -121,6 +124,38 @@ namespace MEFEditor.Globals
 			get { return (IType)_currentType; }
 		}
 
+		public IType ContextType
+		{
+			get { return CurrentType; }
+		}
+
+		public IMethod CalledMethodImplementation { get; private set; }
+
+		public IMethodInfo CalledMethodDeclaration
+		{
+			get { return CalledMethodImplementation.MethodInfo; }
+		}
+
+		/// <summary>
+		/// Instructions the interpreter runs: the method's invoke info after parsing.
+		/// </summary>
+		public IInvokeInfo InterpretedInstructions { get; internal set; }
+
+		public string[] DeclaredVariables
+		{
+			get { return _declaredVariables.ToArray(); }
+		}
+
+		internal void AddDeclaredVariable(string variable)
+		{
+			_declaredVariables.Add(variable);
+		}
+
+		public bool ImplicitConversion(IType type, string targetType)
+		{
+			return type.Is(targetType);
+		}
+
 		public string LastError { get; private set; }
 		#endregion //methods
 
@@ -132,6 +167,11 @@ namespace MEFEditor.Globals
 		{
 			_namespaces.Add(fullName);
 			addDependency(namespaceDependency);
+		}
+
+		public IType FindType(string typeName)
+		{
+			return FindType(new string[] { typeName });
 		}
 
 		public IType FindType(params string[] typeName)
@@ -159,7 +199,7 @@ namespace MEFEditor.Globals
 			return null;
 		}
 
-		public string GetFriendlyName(IType type)
+		public string GetFriendlyTypeName(IType type)
 		{
 			if (type.Alias != null)
 				return type.Alias;

@@ -53,7 +53,7 @@ namespace MEFEditor.Globals.ComponentModel
             IMethod entryM = type.GetMethod(_point.EntryMethod);
             if (entryM == null)
                 throw new NullReferenceException("Component.Type returned null on compositionPoint.MethodInfo");
-            var args = new CallInfo(_point.Arguments);
+            var args = new CallInfo(_point.Arguments, null, null);
             CrossCallData ccData = new CrossCallData();
 
             // The instance comes from ccData's creator, so it shares that call context with the

@@ -72,7 +72,7 @@ namespace MEFEditor.Globals.Editations
 
 
         /// <summary>
-        /// Collects the non-null Action of each provider the protocol reports as removed, which may
+        /// Collects the non-null AfterRemove of each provider the protocol reports as removed, which may
         /// include more than the one requested.
         /// </summary>
         private IEnumerable<AfterRemove> getAfterRemove(IRemovingProtocol protocol)
@@ -80,10 +80,10 @@ namespace MEFEditor.Globals.Editations
             List<AfterRemove> rem = new List<AfterRemove>();
             foreach (var i in protocol.RemovedProviders)
             {
-                if (i.Action == null)
+                if (i.AfterRemove == null)
                     continue;
 
-                rem.Add(i.Action);
+                rem.Add(i.AfterRemove);
             }
             return rem;
         }

@@ -48,6 +48,27 @@ namespace MEFEditor.Globals.Interpreting
 
 
         HashSet<IInstance> _affected = new HashSet<IInstance>();
+        List<object> _borders = new List<object>();
+
+        /// <summary>
+        /// Index of the last line created; lines are numbered in the order they are interpreted.
+        /// </summary>
+        internal static int LastIndex { get; private set; }
+
+        /// <summary>
+        /// Running number of the line in the whole interpretation
+        /// </summary>
+        public int Index { get; private set; }
+
+        /// <summary>
+        /// Block line that encloses this line, null outside blocks
+        /// </summary>
+        public IInterpretedLine OuterBlock { get; internal set; }
+
+        public object[] Borders
+        {
+            get { return _borders.ToArray(); }
+        }
 
         /// <summary>
         /// Links into a doubly linked chain: the previous line's Next is overwritten to point to
@@ -63,6 +84,7 @@ namespace MEFEditor.Globals.Interpreting
             LineStart = lineStart;
             ContainingMethod = containingMethod;
             Previous = previous;
+            Index = ++LastIndex;
             if (previous != null)
                 previous.Next = this;
         }
@@ -70,6 +92,11 @@ namespace MEFEditor.Globals.Interpreting
         internal void AddAffected(IInstance instance)
         {
             _affected.Add(instance);
+        }
+
+        internal void AddBorder(object border)
+        {
+            _borders.Add(border);
         }
         /// <summary>
         /// zasazene instance

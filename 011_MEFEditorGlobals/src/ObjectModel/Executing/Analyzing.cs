@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MEFEditor.ExtensionPoints;
 using MEFEditor.Globals;
 using MEFEditor.Globals.Interpreting;
@@ -17,6 +18,8 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		private InterpretingInfo _info;
 		private InterpretedLine _currLine;
 		private ExecInfo _execInfo;
+		private bool _jumped = false;
+		private Stack<InterpretedLine> _blocks = new Stack<InterpretedLine>();
 
 		public Analyzing(IMethod method, ExecInfo execInfo, InterpretingInfo interpretingInfo)
 		{
@@ -51,7 +54,10 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		{
 			// Each new line links back to the previous one, so lines form a chain from the first
 			// executed line.
-			_currLine = new InterpretedLine(_intMethod, start, end, _currLine);
+			// After a jump the new line does not follow the current one in the source.
+			_currLine = new InterpretedLine(_intMethod, start, end, _jumped ? null : _currLine);
+			_currLine.OuterBlock = outerBlock();
+			_jumped = false;
 			// Parameter and "this" scopes open on the first SetLine, because BeginScope needs a
 			// current line to start from.
 			if (!_methodOpened)
@@ -69,9 +75,45 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			_intMethod.EndScope(variableName, _currLine);
 		}
 
-		public void AffectedInstance(IInstance instance)
+		public void SetJump()
+		{
+			_jumped = true;
+		}
+
+		/// <summary>
+		/// The block is kept as a line of its own, which becomes OuterBlock of the lines set until
+		/// the matching PopBlock.
+		/// </summary>
+		public void PushBlock(IPosition start, IPosition end)
+		{
+			var block = new InterpretedLine(_intMethod, start, end, null);
+			block.OuterBlock = outerBlock();
+			_blocks.Push(block);
+		}
+
+		public void PopBlock()
+		{
+			_blocks.Pop();
+		}
+
+		public void AddBorder(object border)
+		{
+			_currLine.AddBorder(border);
+		}
+
+		/// <summary>
+		/// The remove provider, if any, is offered to the instance's remove editation on the current line.
+		/// </summary>
+		public void AffectedInstance(IInstance instance, IRemoveProvider removeProvider)
 		{
 			_currLine.AddAffected(instance);
+			if (removeProvider != null)
+				instance.Editations.AddRemoveProvider(removeProvider, _currLine);
+		}
+
+		InterpretedLine outerBlock()
+		{
+			return _blocks.Count == 0 ? null : _blocks.Peek();
 		}
 
 		internal void SetCurrLine(InterpretedLine currLine)

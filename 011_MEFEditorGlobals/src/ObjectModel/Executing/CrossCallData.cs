@@ -38,8 +38,8 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			InterpretingInfo = new InterpretingInfo();
 			EnvironmentInfo = new EnvironmentInfo();
 			ExecutionData = new ExecutionData();
-			// The instance creator gets a limit of 100 and a back reference to this object.
-			InstanceCreator = new InstanceCreator(100, this);
+			// The instance creator gets the instance limit and a back reference to this object.
+			InstanceCreator = new InstanceCreator(MEFEditor.ExtensionPoints.Constants.Limit_Instances, this);
 			IsRunning = true;
 		}
 		#endregion //constructors
@@ -88,6 +88,7 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 				throw new NullReferenceException("execInfo.Context has to be setted");
 
 			var analyzing = new Analyzing(method, execInfo, InterpretingInfo);
+			((InterpretedMethod)analyzing.InterpretedMethod).StackDepth = _callStack.Count;
 			if (!Empty)
 			{
 				var caller = _callStack.Peek();

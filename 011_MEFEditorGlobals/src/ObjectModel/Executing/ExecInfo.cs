@@ -110,5 +110,21 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		{
 			return DependencyManager.CreateDependency("execinfo.GetDependency()", type, dependencyObject);
 		}
+
+		public void AddDeclaredVariable(string variable)
+		{
+			((Globals.Context)Context).AddDeclaredVariable(variable);
+		}
+
+		public void AddDependencies(params IDependency[] deps)
+		{
+			foreach (var dep in deps)
+				_ccData.AddDependency(dep);
+		}
+
+		public void SetFolderDependency(string folderPath)
+		{
+			_ccData.AddDependency(ChangesHandling.FileSystemChanges.GetFileDependency(folderPath));
+		}
 	}
 }

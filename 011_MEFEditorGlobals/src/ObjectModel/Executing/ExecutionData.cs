@@ -40,11 +40,16 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			_ancestors[child].Remove(parent);
 		}
 
+		public IInstance[] ExploredInstances
+		{
+			get { return _explored.ToArray(); }
+		}
+
 		/// <summary>
 		/// Returns explored instances with no recorded parent, i.e. the roots. The first call
-		/// caches the result and drops the working sets, so later explore or child calls will fail.
+		/// caches the result and drops the parent relations, so later child calls will fail.
 		/// </summary>
-		public IInstance[] ExploredInstances
+		public IInstance[] WithoutParentInstances
 		{
 			get
 			{
@@ -60,7 +65,6 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 							toReturn.Add(expl);
 					}
 					_ancestors = null;
-					_explored = null;
 					_exploredInstances = toReturn.ToArray();
 				}
 				return _exploredInstances;
@@ -85,5 +89,11 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 
 		public event Action OnInvalidate;
 		public bool Invalidated { get; internal set; }
+
+		public ILogEntry Error { get; internal set; }
+
+		public int CallCount { get; internal set; }
+
+		public int InstanceCount { get; internal set; }
 	}
 }

@@ -16,6 +16,8 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		protected ExecutionData _executionData;
 		private CrossCallData _ccData;
 		protected int _instances = 0;
+		private int _instanceLimit;
+		private IInstance _null, _void;
 		private Dictionary<IType, Instance> _sharedInstances = new Dictionary<IType, Instance>();
 
 		public int InstanceCount
@@ -29,6 +31,7 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		public InstanceCreator(int instanceLimit, CrossCallData ccData)
 		{
 			_ccData = ccData;
+			_instanceLimit = instanceLimit;
 			_executionData = _ccData.ExecutionData;
 			// Fails at construction rather than on the first registered instance.
 			if (_executionData == null)
@@ -37,10 +40,9 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 
 		protected Instance createInstance(InternalType type)
 		{
-			// ReachedMemoryLimit is never set in this class, so this check depends on it being set
-			// elsewhere.
+			// ReachedMemoryLimit is set once the instance limit is reached.
 			if (ReachedMemoryLimit)
-				throw new NotSupportedException("Cannot create instance, because memory limit was reached");
+				throw new InstanceLimitReachedException();
 			var instance = new Instance(type, _ccData, false);
 			registerInstance(instance);
 			return instance;
@@ -57,7 +59,8 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 				if (DrawingDefinitionsProvider.GetNoObjectDefinition(instance.Type) != null)
 					_executionData.ExploreInstance(instance);
 			}
-			_instances++;
+			_executionData.InstanceCount = ++_instances;
+			ReachedMemoryLimit = _instances >= _instanceLimit;
 		}
 
 		public IInstance GetSharedInstance(IType type)
@@ -78,6 +81,16 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		}
 
 		public bool ReachedMemoryLimit { get; private set; }
+
+		public IInstance Null
+		{
+			get { return _null ?? (_null = CreateInstance(Constants.Type_Null)); }
+		}
+
+		public IInstance Void
+		{
+			get { return _void ?? (_void = CreateInstance(Constants.Type_Void)); }
+		}
 
 		public IInstance CreateInstance(IType type)
 		{
