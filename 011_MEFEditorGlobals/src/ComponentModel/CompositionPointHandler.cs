@@ -53,8 +53,8 @@ namespace MEFEditor.Globals.ComponentModel
             IMethod entryM = type.GetMethod(_point.EntryMethod);
             if (entryM == null)
                 throw new NullReferenceException("Component.Type returned null on compositionPoint.MethodInfo");
-            var args = new CallInfo(_point.Arguments, null, null);
             CrossCallData ccData = new CrossCallData();
+            var args = new CallInfo(createArguments(ccData));
 
             // The instance comes from ccData's creator, so it shares that call context with the
             // execution that follows.
@@ -67,6 +67,21 @@ namespace MEFEditor.Globals.ComponentModel
             // Only the latest result is kept, and invalidate marks whichever result was returned
             // last.
             return _execData = ccData.ExecutionData;
+        }
+
+        /// <summary>
+        /// Arguments of a composition point are literals: each becomes an instance of the runtime
+        /// type of its value.
+        /// </summary>
+        private IInstance[] createArguments(CrossCallData ccData)
+        {
+            var args = new IInstance[_point.Arguments.Length];
+            for (int i = 0; i < args.Length; i++)
+            {
+                var value = ((CompositionPointArgument)_point.Arguments[i]).Value;
+                args[i] = value == null ? ccData.InstanceCreator.Null : ccData.InstanceCreator.CreateInstance(value.GetType().FullName, value);
+            }
+            return args;
         }
 
         /// <summary>

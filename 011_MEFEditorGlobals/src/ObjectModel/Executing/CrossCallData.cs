@@ -53,8 +53,8 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 
 		public IContext Context
 		{
-			// Throws when the call stack is empty.
-			get { return _callStack.Peek().Context; }
+			// Null before the first call, e.g. while the entry call's arguments are created.
+			get { return Empty ? null : _callStack.Peek().Context; }
 		}
 		internal IDependency[] Dependencies
 		{
@@ -116,8 +116,13 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			_dependencies.Add(dep);
 		}
 
+		/// <summary>
+		/// Before the first call, only the runtime's types are found.
+		/// </summary>
 		internal InternalType FindType(string typeName)
 		{
+			if (Empty)
+				return Services.Runtime.FindTypeInternal(typeName);
 			return Context.FindType(typeName) as InternalType;
 		}
 		#endregion //methods
