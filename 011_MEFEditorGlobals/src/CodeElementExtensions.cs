@@ -25,7 +25,7 @@ namespace MEFEditor.Globals
         value = getBody(element as EnvDTE80.CodeFunction2);
 
       if (element is EnvDTE.CodeVariable)
-        value = (element as CodeVariable).InitExpression;
+        value = (element as CodeVariable).InitExpression as string;
 
       if (element is EnvDTE80.CodeAttributeArgument)
         value = (element as CodeAttributeArgument).Value;

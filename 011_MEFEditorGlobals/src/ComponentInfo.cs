@@ -21,19 +21,20 @@ namespace MEFEditor.Globals
         }
 
         public ComponentInfo(string fullName, IEnumerable<ICompositionPoint> compositionPoints, IEnumerable<IExpDefinition> exports,
-            IEnumerable<IImpDefinition> imports, IEnumerable<IExpDefinition> selfExports)
+            IEnumerable<IImpDefinition> imports, IEnumerable<IExpDefinition> selfExports, IMethodInfo importingConstructor)
         {
             FullName = fullName;
+            ImportingConstructor = importingConstructor;
             // exports and imports must not be null, because ToArray throws on null. The arrays are
             // copies taken here, so later changes to the passed sequences are not seen.
-            Exports = exports.ToArray();
-            Imports = imports.ToArray();
+            Exports = exports.Cast<IExport>().ToArray();
+            Imports = imports.Cast<IImport>().ToArray();
             // A null selfExports or compositionPoints becomes an empty array, so those properties
             // are never null.
             if (selfExports == null)
-                SelfExports = new IExpDefinition[] { };
+                SelfExports = new IExport[] { };
             else
-                SelfExports = selfExports.ToArray();
+                SelfExports = selfExports.Cast<IExport>().ToArray();
             if (compositionPoints == null)
                 this.CompositionPoints = new ICompositionPoint[] { };
             else
@@ -43,22 +44,22 @@ namespace MEFEditor.Globals
 
 
         #region IComponentInfo
-        private IExpDefinition[] _selfExports;
-        public IExpDefinition[] SelfExports
+        private IExport[] _selfExports;
+        public IExport[] SelfExports
         {
             get { return _selfExports; }
             private set { _selfExports = value; }
         }
 
-        private IImpDefinition[] _imports;
-        public IImpDefinition[] Imports
+        private IImport[] _imports;
+        public IImport[] Imports
         {
             get { return _imports; }
             private set { _imports = value; }
         }
 
-        private IExpDefinition[] _exports;
-        public IExpDefinition[] Exports
+        private IExport[] _exports;
+        public IExport[] Exports
         {
             get { return _exports; }
             private set { _exports = value; }
@@ -70,6 +71,8 @@ namespace MEFEditor.Globals
             get { return _compositionPoints; }
             private set { _compositionPoints = value; }
         }
+
+        public IMethodInfo ImportingConstructor { get; private set; }
         #endregion //IComponentInfo
     }
 }

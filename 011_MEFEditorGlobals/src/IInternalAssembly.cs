@@ -1,4 +1,6 @@
 using MEFEditor.ExtensionPoints;
+using MEFEditor.Globals.TypeSystem;
+using MEFEditor.Globals.TypeSystem.Internals;
 
 namespace MEFEditor.Globals
 {
@@ -7,7 +9,7 @@ namespace MEFEditor.Globals
     /// </summary>
     internal interface IInternalAssembly : IAssembly
     {
-        TypeSystemManager TypeSystemManager { get; }
+        TypesManager TypesManager { get; }
 
         /// <summary>
         /// Returns null when the type is not found. InternalType relies on this and throws for a

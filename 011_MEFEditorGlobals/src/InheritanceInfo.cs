@@ -7,7 +7,7 @@ namespace MEFEditor.Globals
     {
         public InheritanceInfo(string errorMessage)
         {
-            throw new NotImplementedException();
+            Error = errorMessage;
         }
         /// <summary>
         /// The array is kept as passed, and Error stays null.

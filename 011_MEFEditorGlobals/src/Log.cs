@@ -2,6 +2,11 @@ using MEFEditor.ExtensionPoints;
 namespace MEFEditor.Globals
 {
 	/// <summary>
+	/// Handler of OnLog.
+	/// </summary>
+	public delegate void LogEntry(string message, LogLevels level);
+
+	/// <summary>
 	/// Global logger; entries below the chosen level are dropped before reaching OnLog subscribers.
 	/// </summary>
 	public static class Log

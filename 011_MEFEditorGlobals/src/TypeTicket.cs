@@ -4,6 +4,11 @@ using MEFEditor.ExtensionPoints;
 namespace MEFEditor.Globals
 {
     /// <summary>
+    /// Builds the definition a ticket stands for.
+    /// </summary>
+    internal delegate ITypeDefinition TypeLoader();
+
+    /// <summary>
     /// One-shot handle to a deferred type load. The loader runs at most once between refreshes.
     /// </summary>
     internal class TypeTicket

@@ -1,7 +1,6 @@
 using System;
 using MEFEditor.ExtensionPoints;
 using EnvDTE;
-using MEFEditor.Globals.ExtensionPoints;
 using MEFEditor.Globals.DependencyHandling;
 
 namespace MEFEditor.Globals

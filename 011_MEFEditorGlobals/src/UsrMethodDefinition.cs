@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Globals.TypeSystem.UserSpecified;
 using MEFEditor.Globals.TypeSystem.Internals;
-using MEFEditor.Globals.TypeSystem.Internals.Extensions;
 using EnvDTE80;
 using EnvDTE;
-using MEFEditor.Globals.Logger;
 
 namespace MEFEditor.Globals
 {
@@ -26,6 +23,11 @@ namespace MEFEditor.Globals
         /// </summary>
         internal readonly IDependency InvokeDependency;
 
+        /// <summary>
+        /// True for a constructor marked with ImportingConstructorAttribute
+        /// </summary>
+        internal readonly bool IsImportingConstructor;
+
         public UsrMethodDefinition(CodeFunction2 function, bool componentCheck)
         {            
             // Keeps the text after the last dot, or the whole name when there is none:
@@ -34,6 +36,12 @@ namespace MEFEditor.Globals
             IsStatic = function.IsShared;
             IsVirtual = function.CanOverride;
             IsConstructor = function.FunctionKind == vsCMFunction.vsCMFunctionConstructor;
+            if (function.Access == vsCMAccess.vsCMAccessPublic)
+                Access = Access.Public;
+            else if ((function.Access & (vsCMAccess.vsCMAccessProject | vsCMAccess.vsCMAccessAssemblyOrFamily)) != 0)
+                Access = Access.Internal;
+            else
+                Access = Access.Private;
 
             // Generic functions throw here, so callers must expect an exception for them.
             if (function.IsGeneric)
@@ -61,6 +69,7 @@ namespace MEFEditor.Globals
                 IsParamLessCtor = false;
             // Without a component check, the composition arguments stay null.
             if(componentCheck) CompositionPointArguments = ComponentTools.GetCompositionPointArgs(function);
+            if(componentCheck) IsImportingConstructor = IsConstructor && ComponentTools.IsImportingConstructor(function);
 
 
             // This requires the function's project item to have a file code model.
@@ -91,6 +100,8 @@ namespace MEFEditor.Globals
         }
 
         #region IMethodDefinition
+
+        public Access Access { get; private set; }
 
         public bool IsStatic { get; private set; }
 

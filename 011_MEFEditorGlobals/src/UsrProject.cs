@@ -24,7 +24,7 @@ namespace MEFEditor.Globals {
                 DependencyManager.CreateDependency("Project invalidator", DependencyType.Local, project)
             };
             // Starts empty rather than null until the first component is noticed.
-            Components = new IComponent[0];
+            Components = new Component[0];
 
             // The project is registered before its code elements are passed to CodeModelManager.
             CodeModelManager.OnAdd(project, this);
@@ -49,7 +49,7 @@ namespace MEFEditor.Globals {
         }
 
         private void loadReferences(Project project) {
-            VSProject vsProject = project.Object;
+            VSProject vsProject = project.Object as VSProject;
             if(vsProject == null) {
                 Log.Warning("Cannot load references in {0} because of missing VSProject info", this.Name);
                 return;
@@ -149,7 +149,19 @@ namespace MEFEditor.Globals {
 
         public event Action ComponentsChange;
         
-        public IComponent[] Components { get; private set; }
+        public Component[] Components { get; private set; }
+
+        IType[] IAssembly.Components {
+            get { return Components.Select(c => (IType)c.Type).ToArray(); }
+        }
+
+        public IType NonRecursiveFindType(string fullname) {
+            return TypesManager.FindType(fullname);
+        }
+
+        public string NonRecursiveGetRawname(string signature) {
+            return TypesManager.GetRawname(signature);
+        }
         public IDependency[] Dependencies { get; private set; }
 
         public string GetRawname(string signature) {

@@ -1,4 +1,5 @@
 using MEFEditor.ExtensionPoints;
+using MEFEditor.Globals.TypeSystem.Internals;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,6 +70,13 @@ namespace MEFEditor.Globals.ComponentModel
             // Registering the same type twice leaves one entry, because the set ignores
             // duplicates.
             _types.Add(type);
+
+            refreshComponents();
+        }
+
+        internal static void UnregisterComponent(InternalType type)
+        {
+            _types.Remove(type);
 
             refreshComponents();
         }

@@ -88,8 +88,11 @@ namespace MEFEditor.Globals.DependencyHandling
 				{
 					case DependencyType.BodyDependency:
 					case DependencyType.ChangeDependency:
-						// Body and change dependencies on code elements ask the event manager to
-						// watch that element.
+					case DependencyType.ElementBody:
+					case DependencyType.ElementChange:
+					case DependencyType.ElementHierarchy:
+					case DependencyType.Life:
+						// Dependencies on code elements ask the event manager to watch that element.
 						if(dependencyTarget is EnvDTE.CodeElement)
 							ElementEventManager.WatchChanges(dependencyTarget as EnvDTE.CodeElement);
 						break;
@@ -142,20 +145,26 @@ namespace MEFEditor.Globals.DependencyHandling
 		static Dictionary<object, List<Dependency>> _registredDependencies = new Dictionary<object, List<Dependency>>();
 
 		/// <summary>
-		/// Element dependencies share the structure catalog.
+		/// Element and hierarchy dependencies share the structure catalog; life and local ones end
+		/// on removal.
 		/// </summary>
 		private static DependencyCatalog getCatalog(DependencyType type)
 		{
 			switch (type)
 			{
 				case DependencyType.RemoveDependency:
+				case DependencyType.Life:
+				case DependencyType.Local:
 					return _removeDeps;
 				case DependencyType.ChangeDependency:
+				case DependencyType.ElementChange:
 					return _changeDeps;
 				case DependencyType.BodyDependency:
+				case DependencyType.ElementBody:
 					return _bodyChangeDeps;
 
 				case DependencyType.ElementDependency:
+				case DependencyType.ElementHierarchy:
 					return _structureDeps;
 				default:
 					throw new NotSupportedException("given dependency type is not supported");

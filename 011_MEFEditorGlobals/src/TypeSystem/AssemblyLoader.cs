@@ -1,9 +1,9 @@
+using System;
 using EnvDTE;
 using EnvDTE80;
 using MEFEditor.Globals.TypeSystem.MSIL;
 using MEFEditor.Globals.TypeSystem.Internals;
 using VSLangProj;
-using MEFEditor.Data;
 using MEFEditor.Globals.CacheSystem;
 
 namespace MEFEditor.Globals.TypeSystem
@@ -42,7 +42,8 @@ namespace MEFEditor.Globals.TypeSystem
 
         /// <summary>
         /// A reference to a project in the solution loads from the live code model. Any other
-        /// reference loads from its file path with componentTest false and dirty true.
+        /// reference loads from its file path with componentTest and dirty true; a file that cannot
+        /// be read gives null.
         /// </summary>
         internal static IInternalAssembly LoadAssembly(Reference reference)
         {
@@ -50,7 +51,8 @@ namespace MEFEditor.Globals.TypeSystem
             if (reference.SourceProject != null)
                 res = LoadAssembly(reference.SourceProject);
             else
-                res = LoadAssembly(reference.Path, false, true);
+                try { res = LoadAssembly(reference.Path, true, true); }
+                catch (Exception) { }
             return res;
         }
         static IInternalAssembly getCachedAssembly(object assemblyID)

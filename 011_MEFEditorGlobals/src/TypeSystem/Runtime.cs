@@ -72,9 +72,19 @@ namespace MEFEditor.Globals.TypeSystem
             return FindTypeInternal(fullName);
         }
 
-        public IComponent[] Components
+        public IType[] Components
         {
-            get { return new IComponent[0]; }
+            get { return new IType[0]; }
+        }
+
+        public IType NonRecursiveFindType(string fullname)
+        {
+            return FindTypeInternal(fullname);
+        }
+
+        public string NonRecursiveGetRawname(string signature)
+        {
+            return GetRawname(signature);
         }
 
         public IDependency[] Dependencies

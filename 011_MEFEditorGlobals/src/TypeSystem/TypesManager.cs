@@ -5,6 +5,11 @@ using MEFEditor.Globals.Tools;
 using MEFEditor.Globals.TypeSystem.Internals;
 
 namespace MEFEditor.Globals.TypeSystem {
+    /// <summary>
+    /// Reports that the type with the given full name was dropped from the cache.
+    /// </summary>
+    internal delegate void TypeInvalidate(string fullname);
+
     internal class TypesManager {
         public TypesManager(IInternalAssembly parentAssembly, bool supportTickets) {
             _assembly = parentAssembly;
@@ -59,6 +64,9 @@ namespace MEFEditor.Globals.TypeSystem {
             var typeDef = _defMan.GetDefinition(signature);
             if(null == typeDef) // neither cached and parsed type nor cached definition is available
                 return null;
+            // An alias is built and cached under the definition's raw name.
+            if(typeDef.Alias == fullname && typeDef.RawName != fullname)
+                return FindType(typeDef.RawName);
 
             var genericInfo = Primitives.TypeSystemInfo.Create(_assembly, fullname);
             if(null == genericInfo) {

@@ -33,6 +33,20 @@ namespace MEFEditor.Globals.TypeSystem
             Exports = exports;
             Imports = imports;
         }
+
+        /// <summary>
+        /// A property is stored like a field: its value is kept under its name.
+        /// </summary>
+        public UsrMemberDefinition(CodeProperty2 property)
+        {
+            Name = property.Name;
+            IsShared = property.IsShared;
+            Type = property.Type.AsFullName;
+
+            ComponentTools.GetImportsExports(property, out IExpDefinition[] exports, out IImpDefinition[] imports);
+            Exports = exports;
+            Imports = imports;
+        }
         /// <summary>
         /// Ruft die Exporte die dieses <see cref="IComponentDefinition"/> anbietet ab.
         /// </summary>

@@ -51,7 +51,10 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             IsVirtual = definition.IsVirtual;
             IsConstructor = definition.IsConstructor;
             IsStatic = definition.IsStatic;
+            Access = definition.Access;
         }
+
+        public Access Access { get; private set; }
 
         bool _IsConstructor;
         public bool IsConstructor

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MEFEditor.ExtensionPoints;
 using MEFEditor.Globals.TypeSystem.Primitives;
+using MEFEditor.Globals.ObjectModel.Generation;
 
 namespace MEFEditor.Globals.TypeSystem.Internals
 {
@@ -62,6 +63,18 @@ namespace MEFEditor.Globals.TypeSystem.Internals
         /// Get all methods who are already implemented
         /// </summary>
         public IMethodInfo[] Methods { get; private set; }
+        /// <summary>
+        /// Implemented constructors of this type
+        /// </summary>
+        public IMethodInfo[] Constructors { get; private set; }
+        /// <summary>
+        /// Types are not access-checked, so every type is public
+        /// </summary>
+        public Access Access { get { return Access.Public; } }
+        /// <summary>
+        /// Edits registered by the definition while loading, by menu entry
+        /// </summary>
+        internal readonly List<KeyValuePair<string, ArgsCreator>> StaticEditations = new List<KeyValuePair<string, ArgsCreator>>();
         #endregion
 
         #region Data
@@ -97,6 +110,14 @@ namespace MEFEditor.Globals.TypeSystem.Internals
         /// Main type info
         /// </summary>
         private TypeSystemInfo _info;
+        /// <summary>
+        /// All direct base types, in definition order
+        /// </summary>
+        private List<InternalType> _baseTypes = new List<InternalType>();
+        /// <summary>
+        /// Constructor marked as importing constructor, if any
+        /// </summary>
+        private IMethodInfo _importingConstructor;
         #endregion
 
         /// <summary>
@@ -224,6 +245,7 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             methods = inheritance.NotAssignedMethods;
             // With several base types, BaseType ends up as the last one listed.
             BaseType = baseType;
+            _baseTypes.Add(baseType);
 
             return methods;
         }
@@ -251,11 +273,18 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             {
                 // ComponentInfo stays null unless there is at least one export, import, self
                 // export or composition point.
+                // Exports and imports find their getters, setters and types through this type.
+                var selfExports = _definition.SelfExports ?? new IExpDefinition[0];
+                foreach (var exp in exps.Concat(selfExports).OfType<ExpDefinition>())
+                    exp.Bind(this);
+                foreach (var imp in imps.OfType<ImpDefinition>())
+                    imp.Bind(this);
                 ComponentInfo = new ComponentInfo(FullName,
                     _compositionPoints, 
                     exps, 
                     imps, 
-                    _definition.SelfExports);
+                    _definition.SelfExports,
+                    _importingConstructor);
             }
         }
 
@@ -274,6 +303,7 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             foreach (var method in _implementMethods)
                 methodInfos.Add(method.MethodInfo);
             Methods = methodInfos.ToArray();
+            Constructors = methodInfos.Where(m => m.IsConstructor).ToArray();
         }
 
         /// <summary>
@@ -407,6 +437,9 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             // A definition without invoke info has no body. It is recorded as a prototype and
             // makes the type abstract.
             var info = new InternalMethodInfo(methodDefinition, _info);
+            var usrDefinition = methodDefinition as UsrMethodDefinition;
+            if (usrDefinition != null && usrDefinition.IsImportingConstructor)
+                _importingConstructor = info;
             // It has no invoke info?
             if (methodDefinition.InvokeInfo == null)
             {
@@ -571,6 +604,62 @@ namespace MEFEditor.Globals.TypeSystem.Internals
         }
 
         /// <summary>
+        /// Implemented methods and must-implement prototypes with the given signature
+        /// </summary>
+        public IMethodInfo[] GetOverloads(string signature)
+        {
+            var result = new List<IMethodInfo>();
+            foreach (var method in _implementMethods)
+                if (method.MethodInfo.Signature == signature)
+                    result.Add(method.MethodInfo);
+            result.AddRange(_mustImplementMethods.Where(m => m.Signature == signature));
+            return result.ToArray();
+        }
+
+        /// <summary>
+        /// Inheritance distance to the given type: 0 for this type, 1 for a direct base type, and
+        /// Int32.MaxValue when the type is not among its bases
+        /// </summary>
+        public int Metric(string parentType)
+        {
+            if (FullName == parentType || Alias == parentType)
+                return 0;
+            int best = Int32.MaxValue;
+            foreach (var baseType in _baseTypes)
+            {
+                var metric = baseType.Metric(parentType);
+                if (metric < best - 1)
+                    best = metric + 1;
+            }
+            return best;
+        }
+
+        /// <summary>
+        /// Visits the full names of all base types, nearest first along each base
+        /// </summary>
+        public bool ForEachBaseType(Predicate<string> visitor)
+        {
+            foreach (var baseType in _baseTypes)
+                if (!visitor(baseType.FullName) || !baseType.ForEachBaseType(visitor))
+                    return false;
+            return true;
+        }
+
+        public string Generic(int position)
+        {
+            return _info.Arguments[position];
+        }
+
+        /// <summary>
+        /// Argument bound to the named generic parameter, null for an unknown name
+        /// </summary>
+        public string Generic(string name)
+        {
+            var argument = _info.TranslateTypeName(name);
+            return argument == name ? null : argument;
+        }
+
+        /// <summary>
         /// ToString override
         /// </summary>
         /// <returns></returns>
@@ -586,16 +675,9 @@ namespace MEFEditor.Globals.TypeSystem.Internals
         /// <returns></returns>
         public bool Is(string fullname)
         {
-            // Walks the base chain and compares each type's full name and alias. A type derived
+            // Walks all base types and compares each type's full name and alias. A type derived
             // from a primitive is thereby also its alias, e.g. "string".
-            IType type = this;
-            while (type != null)
-            {
-                if (type.FullName == fullname || type.Alias == fullname)
-                    return true;
-                type = type.BaseType;
-            }
-            return false;
+            return Metric(fullname) != Int32.MaxValue;
         }
     }
 }

@@ -4,8 +4,6 @@ using MEFEditor.ExtensionPoints;
 using MEFEditor.Globals.TypeSystem.Internals;
 using Mono.Cecil;
 using MEFEditor.Globals.ComponentModel;
-using MEFEditor.Globals.TypeSystem.UserSpecified;
-using MEFEditor.Globals.TypeSystem.Loader;
 
 namespace MEFEditor.Globals.TypeSystem.MSIL
 {
@@ -59,7 +57,22 @@ namespace MEFEditor.Globals.TypeSystem.MSIL
         /// <summary>
         /// Komponenty vyskytujici se v assembly
         /// </summary>
-        public IComponent[] Components { get; private set; }
+        public Component[] Components { get; private set; }
+
+        IType[] IAssembly.Components
+        {
+            get { return Components.Select(c => (IType)c.Type).ToArray(); }
+        }
+
+        public IType NonRecursiveFindType(string fullname)
+        {
+            return TypesManager.FindType(fullname);
+        }
+
+        public string NonRecursiveGetRawname(string signature)
+        {
+            return TypesManager.GetRawname(signature);
+        }
 
         /// <summary>
         /// Manazer typu
@@ -117,7 +130,7 @@ namespace MEFEditor.Globals.TypeSystem.MSIL
 
             // Components are built only after every definition is registered, taking each type
             // from the manager by raw name.
-            var comps = new List<IComponent>();
+            var comps = new List<Component>();
             foreach(var def in components)
             {
                 var type = TypesManager.FindType(def.RawName);

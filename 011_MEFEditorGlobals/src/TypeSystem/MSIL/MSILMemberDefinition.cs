@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Mono.Cecil;
 using MEFEditor.ExtensionPoints;
+using IMemberDefinition = MEFEditor.ExtensionPoints.IMemberDefinition;
 
 namespace MEFEditor.Globals.TypeSystem.MSIL
 {
@@ -54,6 +55,7 @@ namespace MEFEditor.Globals.TypeSystem.MSIL
                 Exports = exports.ToArray();
                 Imports = imports.ToArray();
             }
+            Name = field.Name;
             // Initially we would need a type
             Type = field.FieldType.FullName;
             // Static fields are shared rather than held per instance.

@@ -20,6 +20,7 @@ namespace MEFEditor.Globals.TypeSystem.MSIL
             IsStatic = methodDef.IsStatic;
             IsVirtual = methodDef.IsVirtual;
             IsConstructor = methodDef.IsConstructor;
+            Access = methodDef.IsPublic ? Access.Public : methodDef.IsAssembly || methodDef.IsFamilyOrAssembly ? Access.Internal : Access.Private;
 
             // Dirty loading builds the invoke info without the method definition.
             if(dirty)
@@ -35,6 +36,8 @@ namespace MEFEditor.Globals.TypeSystem.MSIL
             Parameters = parameters.ToArray();
         }
         #region IMethodDefinition
+
+        public Access Access { get; private set; }
 
         public string RawName { get; private set; }
 

@@ -50,6 +50,7 @@ namespace MEFEditor.Globals.TypeSystem.Primitives
         {
             FullName = fullName;
             Signature = genericArgs.Signature;
+            Arguments = genericArgs.Arguments;
 
             var args = genericArgs.Arguments;
             var generics = genericParams.Arguments;
@@ -59,6 +60,11 @@ namespace MEFEditor.Globals.TypeSystem.Primitives
             for (int i = 0; i < args.Length; i++)
                 _generics.Add(generics[i], args[i]);
         }
+        /// <summary>
+        /// Generic arguments in order
+        /// </summary>
+        public string[] Arguments { get; private set; }
+
         internal string TranslateTypeName(string typeName)
         {
             string arg;

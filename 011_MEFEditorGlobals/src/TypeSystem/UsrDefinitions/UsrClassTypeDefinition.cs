@@ -4,7 +4,6 @@ using System.Linq;
 using EnvDTE;
 using EnvDTE80;
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Data;
 using MEFEditor.Globals.DependencyHandling;
 using MEFEditor.Globals.CacheSystem;
 
@@ -44,6 +43,8 @@ namespace MEFEditor.Globals.TypeSystem.UsrDefinitions
                     addMethod(componentCheck, code);
                 if (code is CodeVariable2)
                     _members.Add(new UsrMemberDefinition(code as CodeVariable2));
+                if (code is CodeProperty2)
+                    _members.Add(new UsrMemberDefinition(code as CodeProperty2));
 
             }
             List<string> bases = new List<string>();
@@ -64,7 +65,15 @@ namespace MEFEditor.Globals.TypeSystem.UsrDefinitions
                 }
             }
             BaseTypes = bases.ToArray();
-            MethodDefinitions = _methods.ToArray();
+            var methods = new List<IMethodDefinition>(_methods);
+            // As in C#, a class without constructors gets a parameterless one.
+            if (!IsStatic && !_methods.Any(m => m.IsConstructor))
+            {
+                var ctor = new NativeInvokeInfo((info) => info.This, "void");
+                ctor.IsConstructor = true;
+                methods.Add(new NativeMethodDefinition(codeClass.Name, ctor));
+            }
+            MethodDefinitions = methods.ToArray();
             Members = _members.ToArray();
         }
 
