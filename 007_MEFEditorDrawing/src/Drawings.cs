@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -5,6 +6,8 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using MEFEditor.ExtensionPoints;
 using MEFEditor.Globals;
+using MEFEditor.Drawing.Compilation;
+using MEFEditor.Drawing.Primitives;
 
 namespace MEFEditor.Drawing {
     /// <summary>
@@ -19,6 +22,15 @@ namespace MEFEditor.Drawing {
         private static UserControl _control;
 
         private static Dictionary<string, PersistentData> _persist = new Dictionary<string, PersistentData>();
+
+        private static HashSet<IInstance> _drawed = new HashSet<IInstance>();
+
+        private static Dictionary<Pair, JoinPoint> _joinPoints = new Dictionary<Pair, JoinPoint>();
+
+        /// <summary>
+        /// Controls of the tool window, set by Services.Start.
+        /// </summary>
+        internal static IUserInterface UserInterface { get; set; }
 
         public static void SetControl(UserControl control) {
             _control = control;
@@ -43,9 +55,51 @@ namespace MEFEditor.Drawing {
         /// Every remembered layout is dropped, so all positions are computed again on the next
         /// arrange.
         /// </summary>
-        internal static void SetCompositionPoint(ICompositionPointHandler handler) {
+        internal static void ClearPersistentData() {
             // on composition point changed
             _persist.Clear();
+        }
+
+        /// <summary>
+        /// Forgets the instances and join points of the previous drawing.
+        /// </summary>
+        internal static void ClearDrawedInstances() {
+            _drawed.Clear();
+            _joinPoints.Clear();
+        }
+
+        internal static void RegisterDrawedInstance(InstanceThumb thumb) {
+            _drawed.Add(thumb.Instance);
+        }
+
+        internal static bool IsDrawed(IInstance instance) {
+            return _drawed.Contains(instance);
+        }
+
+        /// <summary>
+        /// Join point of the instance's import or export, shared by every canvas of the drawing.
+        /// </summary>
+        internal static JoinPoint GetJoinPoint(IInstance instance, object point) {
+            var key = new Pair(instance, point);
+            JoinPoint joinPoint;
+            if (!_joinPoints.TryGetValue(key, out joinPoint)) {
+                joinPoint = new JoinPoint();
+                _joinPoints[key] = joinPoint;
+            }
+            return joinPoint;
+        }
+
+        /// <summary>
+        /// Runs the drawing action; an exception comes back as the error entry, otherwise null.
+        /// </summary>
+        internal static ILogEntry DrawingExceptions(this Action action, string description) {
+            try {
+                action();
+                return null;
+            }
+            catch (Exception ex) {
+                return new LogEntry(LogLevels.error, "Error while " + description + ": " + ex.Message, ex.ToString(), null);
+            }
         }
 
         public static ControlTemplate DragableTemplate {
@@ -55,7 +109,7 @@ namespace MEFEditor.Drawing {
             }
         }
 
-        public static ConnectGlyph GetImport(InstanceThumb sourceThumb, IImpDefinition import) {
+        public static ConnectGlyph GetImport(InstanceThumb sourceThumb, IImport import) {
             var geom = new GeometryGroup();
 
             // Import symbol: an 8x8 square with a stub line to its right. Lines attach at (4,4),
@@ -97,7 +151,7 @@ namespace MEFEditor.Drawing {
             return glyph;
         }
 
-        public static ConnectGlyph GetExport(InstanceThumb sourceThumb, IExpDefinition export) {
+        public static ConnectGlyph GetExport(InstanceThumb sourceThumb, IExport export) {
             var geom = new GeometryGroup();
 
             // Export symbol: a stub line into a circle centered at (10,4). Lines attach at that

@@ -4,15 +4,15 @@ using System.Linq;
 using System.Windows.Threading;
 using MEFEditor.ExtensionPoints;
 using MEFEditor.Drawing.Primitives;
-using MEFEditor.Main;
-using MEFEditor.Main.ChangesHandling;
-using MEFEditor.Main.ComponentModel;
-using MEFEditor.Main.Tools;
+using MEFEditor.Globals;
+using MEFEditor.Globals.ChangesHandling;
+using MEFEditor.Globals.ComponentModel;
+using MEFEditor.Globals.Tools;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using MEFEditor.Main.Editations;
+using MEFEditor.Globals.Editations;
 
 namespace MEFEditor.Drawing
 {
@@ -38,7 +38,7 @@ namespace MEFEditor.Drawing
 		{
 			box.SelectionChanged += onSelect;
 
-			ComponentManager.ComponentChange += fillCompPointSelector;
+			ComponentProvider.Change += fillCompPointSelector;
 		}
 
 		static void setWorkspacePlace(System.Windows.Controls.Grid workspacePlace)
@@ -57,7 +57,7 @@ namespace MEFEditor.Drawing
 
 		internal static void Initialize()
 		{
-			var ui = DrawingTools.UserInterface;
+			var ui = Drawings.UserInterface;
 
 			setComPointSelector(ui.CompositioPointSelector);
 			setWorkspacePlace(ui.WorkspacePlace);
@@ -250,7 +250,7 @@ namespace MEFEditor.Drawing
 			// scheduled.
 			if (_currState != IDEStates.active)
 			{
-				Log.Error("Cannot draw compotion in state {0}", _currState);
+				Log.Error("Cannot draw compotion in state {0}", _currState.ToString());
 				return;
 			}
 
@@ -259,7 +259,7 @@ namespace MEFEditor.Drawing
 			_needRedraw = false;
 
 			_workspace.Clear();
-			DrawingTools.ClearDrawedInstances();
+			Drawings.ClearDrawedInstances();
 
 			if (_actHandler == null)
 				return;
@@ -299,8 +299,8 @@ namespace MEFEditor.Drawing
 					_workspace.ShowError(ex);
 			}
 	
-			Log.Message("Drawing refreshed in {0}ms (executing: {1}ms, callCount: {2}, instanceCount: {3})", startTime.Elapsed.TotalMilliseconds,
-			watch.Elapsed.TotalMilliseconds, data.CallCount, data.InstanceCount);
+			Log.Message("Drawing refreshed in {0}ms (executing: {1}ms, callCount: {2}, instanceCount: {3})", startTime.Elapsed.TotalMilliseconds.ToString(),
+			watch.Elapsed.TotalMilliseconds.ToString(), data.CallCount.ToString(), data.InstanceCount.ToString());
 		}
 
 		static void checkDisplayedInstances(IExecutionData execData)
@@ -310,17 +310,17 @@ namespace MEFEditor.Drawing
 			{
 				if(inst.IsDirty)
 				{	
-					var dirty = new LogEntry(LogLevels.Warning, "Dirty instance in composition point interpreting.", "During interpreting has appeared dirty instance. It may cause that displayed composition schema is not correct.",
+					var dirty = new LogEntry(LogLevels.warning, "Dirty instance in composition point interpreting.", "During interpreting has appeared dirty instance. It may cause that displayed composition schema is not correct.",
 						inst.Editations.CreationPosition);
-					Log.Entry(dirty);
+					Drawings.UserInterface.WriteLog(dirty);
 				}
 
-				if(!DrawingTools.IsDrawed(inst))
+				if(!Drawings.IsDrawed(inst))
 				{
-					var dirty = new LogEntry(LogLevels.Warning, "Instance hasn't been drawed in composition scheme",
+					var dirty = new LogEntry(LogLevels.warning, "Instance hasn't been drawed in composition scheme",
 						"There may be circular relation between logical child and parent. Those instances cannot be displayed.",
 						inst.Editations.CreationPosition);
-					Log.Entry(dirty);
+					Drawings.UserInterface.WriteLog(dirty);
 				}
 			}
 		}
@@ -386,7 +386,7 @@ namespace MEFEditor.Drawing
 			// the code.
 			if(VSEventManager.IsLocked || _currState != IDEStates.active)
 			{
-				Log.Error("Cannot make editation in state {0}", _currState);
+				Log.Error("Cannot make editation in state {0}", _currState.ToString());
 				return;
 
 			}
@@ -396,13 +396,13 @@ namespace MEFEditor.Drawing
 			Services.FlushLanguages();
 
 			if (redraw)
-				DrawingTools.RefreshDrawing();
+				Drawings.RefreshDrawing();
 		}
 
 
 		static void onSelect(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
 		{
-			var compItem = DrawingTools.UserInterface.CompositioPointSelector.SelectedItem as ComboBoxItem;
+			var compItem = Drawings.UserInterface.CompositioPointSelector.SelectedItem as ComboBoxItem;
 			if (compItem == null)
 				return;
 
@@ -414,7 +414,7 @@ namespace MEFEditor.Drawing
 			{
 				// An empty name marks the explicit "none" choice, which matches no handler name.
 				_requestedCompPoint = pointHandler == null ? "" : pointHandler.Name;
-				DrawingTools.ClearPersistentData();
+				Drawings.ClearPersistentData();
 			}
 
 			setActCompPoint(pointHandler);
@@ -475,8 +475,8 @@ namespace MEFEditor.Drawing
 		{
 			_canAffectRequestedCompPoint = false;
 
-			var pointHandlers = ComponentManager.CompositionPoints;
-			var selector = DrawingTools.UserInterface.CompositioPointSelector;
+			var pointHandlers = ComponentProvider.CompositionPoints;
+			var selector = Drawings.UserInterface.CompositioPointSelector;
 			int selectedIndex = 0;
 			var used = new HashSet<string>();
 
@@ -520,7 +520,7 @@ namespace MEFEditor.Drawing
 
 		internal static void WorkspaceReset()
 		{
-			DrawingTools.ClearPersistentData();
+			Drawings.ClearPersistentData();
 			_workspace.Reset();
 			needRedraw();
 		}

@@ -13,7 +13,7 @@ namespace MEFEditor.Drawing {
     /// Draggable wrapper around one drawn instance. It builds the instance's context menu and runs
     /// drag and drop with an adorner preview.
     /// </summary>
-    internal class InstanceThumb : Thumb {
+    internal class InstanceThumb : Thumb, IComparable<InstanceThumb> {
         private bool _isDragged;
         private FrameworkElement _main;
         private DragAdorner _adorner;
@@ -21,10 +21,10 @@ namespace MEFEditor.Drawing {
         private bool _posChanged = true;
         private AdornerLayer _layer;
         public readonly IInstance Instance;
-        public readonly InternalInstanceCanvas ContainingParent;
+        public readonly InstanceDrawingCanvas ContainingParent;
         private DraggedData _draggedData;
 
-        public InstanceThumb (IInstance instance, InternalInstanceCanvas parent) {
+        public InstanceThumb (IInstance instance, InstanceDrawingCanvas parent) {
             if (instance == null)
                 throw new ArgumentNullException("instance cannot be null");
 
@@ -114,8 +114,7 @@ namespace MEFEditor.Drawing {
                 Canvas.SetLeft(this, pos.X);
                 var position = Drawings.GetPersistentData(_draggedData.AfterEditParent.ContainingInstance).
                     ChildPosition(Instance);
-                position.Left = pos.X;
-                position.Top = pos.Y;
+                position.Offset = pos;
                 _posChanged = false;
                 ContainingParent.RedrawJoins();
             }
@@ -170,6 +169,14 @@ namespace MEFEditor.Drawing {
                 return;
 
             _layer.Add(_adorner);
+        }
+
+        public int CompareTo(InstanceThumb other) {
+            // Larger sorts first.
+            var mine = Math.Max(DesiredSize.Width, DesiredSize.Height);
+            var their = Math.Max(other.DesiredSize.Width, other.DesiredSize.Height);
+
+            return their.CompareTo(mine);		// bigger is lesser
         }
     }
 }

@@ -1,7 +1,7 @@
 namespace MEFEditor.Drawing {
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Shapes;
+    using MEFEditor.ExtensionPoints;
 
     /// <summary>
     /// Line between an export glyph and an import glyph, in the coordinates of the canvas that owns
@@ -9,11 +9,11 @@ namespace MEFEditor.Drawing {
     /// </summary>
     internal class Join {
         public readonly ConnectGlyph From, To;
-        public readonly Line Line;
+        public readonly IJoinLine Line;
 
         private readonly Canvas _content;
 
-        public Join(ConnectGlyph from, ConnectGlyph to, Line line, Canvas canvas) {
+        public Join(ConnectGlyph from, ConnectGlyph to, IJoinLine line, Canvas canvas) {
             From = from;
             To = to;
             Line = line;
@@ -24,10 +24,7 @@ namespace MEFEditor.Drawing {
             var source = GetPoint(From);
             var dest = GetPoint(To);
 
-            Line.X1 = source.X;
-            Line.Y1 = source.Y;
-            Line.X2 = dest.X;
-            Line.Y2 = dest.Y;
+            Line.SetPoints(source, dest);
         }
 
         public Point GetPoint(ConnectGlyph glyph) {

@@ -3,13 +3,13 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Main;
-using MEFEditor.Main.Tools;
+using MEFEditor.Globals;
+using MEFEditor.Globals.Tools;
 using Point = System.Windows.Point;
 using DragEventArgs = System.Windows.DragEventArgs;
 using DataObject = System.Windows.DataObject;
 using MEFEditor.Drawing.Compilation;
-using MEFEditor.Main.ComponentModel;
+using MEFEditor.Globals.ComponentModel;
 using System.Windows.Threading;
 
 namespace MEFEditor.Drawing.Primitives

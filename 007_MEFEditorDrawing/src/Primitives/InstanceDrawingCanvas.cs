@@ -3,8 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using MEFEditor.Drawing.Compilation;
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Main;
-using MEFEditor.Main.Tools;
+using MEFEditor.Globals;
+using MEFEditor.Globals.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
@@ -15,7 +15,7 @@ namespace MEFEditor.Drawing.Primitives
 	/// Drawing panel extension for InstanceCanvas IExtendedCanvas extension point.
 	/// This class provide basic functionality for instance drawing.
 	/// </summary>
-	internal abstract class InstanceDrawingCanvas : InstanceCanvas, IComparable<InstanceThumb>
+	internal abstract class InstanceDrawingCanvas : InstanceCanvas
 	{
 		private const int InstanceMargin = 40;
 
@@ -78,6 +78,32 @@ namespace MEFEditor.Drawing.Primitives
 		}
 
 		/// <summary>
+		/// Removes the drawn instances and joins; their positions stay in the persistent data.
+		/// </summary>
+		protected void ClearDrawing()
+		{
+			Children.Clear();
+			_thumbs.Clear();
+			_instances.Clear();
+			_joins.Clear();
+			_joinedCanvases.Clear();
+		}
+
+		/// <summary>
+		/// Forgets the layout, so the next measure places the children again.
+		/// </summary>
+		protected void ResetLayout()
+		{
+			_layoutSize = new Size();
+			_maxRequestedSize = new Size();
+			_lastZIndex = 0;
+			_posInitialized = false;
+			_nextBottom = true;
+			_nextPosition = new Point(InstanceMargin, InstanceMargin);
+			InvalidateMeasure();
+		}
+
+		/// <summary>
 		/// Method which find last position and last Z-index
 		/// </summary>
 		/// <param name="thumb">Thumb.</param>
@@ -103,7 +129,7 @@ namespace MEFEditor.Drawing.Primitives
 
 		private DPosition getPersistentPosition(InstanceThumb thumb)
 		{
-			return DrawingTools.GetPersistentData(ContainingInstance).ChildPosition(thumb.Instance);
+			return Drawings.GetPersistentData(ContainingInstance).ChildPosition(thumb.Instance);
 		}
 
 		public override void DrawInstance(IInstance instance)
@@ -111,17 +137,17 @@ namespace MEFEditor.Drawing.Primitives
 			var thumb = new InstanceThumb(instance, this);
 			// Registered before the definition lookup, so an instance without a definition still
 			// counts as drawn.
-			DrawingTools.RegisterDrawedInstance(thumb);
+			Drawings.RegisterDrawedInstance(thumb);
 			_instances.Add(instance);
 
-			var definition = Main.Drawing.DrawingDefinitionsProvider.GetDefinition(instance.Type);
+			var definition = Globals.Drawing.DrawingDefinitionsProvider.GetDefinition(instance.Type);
 			if (definition == null)
 			{
 				Log.Error("Drawing definition for instance of type '{0}' hasn't been found.", instance.Type.FullName);
 				return;
 			}
 
-			var connector = new DrawingConnector(this, thumb);
+			var connector = new DrawingConnector(thumb);
 			var drawing = definition.GetDrawing(instance, connector);
 
 			setThumbContent(thumb, drawing);
@@ -132,7 +158,7 @@ namespace MEFEditor.Drawing.Primitives
 
 		private void setThumbContent(InstanceThumb thumb, FrameworkElement element)
 		{
-			var dragable = DrawingTools.UserInterface.Dragable;
+			var dragable = Drawings.UserInterface.Dragable;
 			thumb.Template = dragable;
 			// The template must be applied before FindName can find its "Content" grid.
 			thumb.ApplyTemplate();         // call loaded method, etc.
@@ -382,15 +408,6 @@ namespace MEFEditor.Drawing.Primitives
 			return _maxRequestedSize;
 		}
 
-		public int CompareTo(InstanceThumb other)
-		{
-			// Compares this canvas' own size to the other thumb, not two thumbs; larger sorts
-			// first.
-			var mine = Math.Max(DesiredSize.Width, DesiredSize.Height);
-			var their = Math.Max(other.DesiredSize.Width, other.DesiredSize.Height);
-
-			return their.CompareTo(mine);		// bigger is lesser
-		}
 
 
 	} // <--class  InstanceCanvas

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Media;
 using DragEventArgs = System.Windows.DragEventArgs;
-using MEFEditor.Main;
+using MEFEditor.Globals;
 using System;
 using DataObject = System.Windows.DataObject;
 using System.Windows.Controls;
-using MEFEditor.Main.ChangesHandling;
+using MEFEditor.Globals.ChangesHandling;
 using MEFEditor.Drawing.Compilation;
 using MEFEditor.ExtensionPoints;
 

@@ -44,6 +44,7 @@ namespace MEFEditor.Globals.TypeSystem.Primitives
         public void AddStaticEditation(string entryDescription, ArgsCreator argsCreator)
         {
             _type.StaticEditations.Add(new KeyValuePair<string, ArgsCreator>(entryDescription, argsCreator));
+            Editations.StaticEditations.Register(_type);
         }
     }
 }
