@@ -40,7 +40,7 @@ namespace MEFEditor.Tests.Globals
         /// <summary>
         /// Writes a project of the given name with the given C# file and, unless partsSource is
         /// null, a referenced assembly compiled from it; opens the folder as a solution and hands it
-        /// to the services. The services are process-wide, so each name is opened once and its
+        /// to the services. The services are process-wide, so each name is written once and its
         /// types must not share full names with other opened projects.
         /// </summary>
         public static DTE2 Open(string name, string appSource, string partsSource = null)
@@ -48,7 +48,11 @@ namespace MEFEditor.Tests.Globals
             Start();
             DTE2 dte;
             if (_opened.TryGetValue(name, out dte))
+            {
+                // Again, so that this solution's events are the ones handled.
+                MEFEditor.Globals.Services.SetDTE(dte);
                 return dte;
+            }
             var folder = Path.Combine(Path.GetTempPath(), "mefeditor-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, name));
             var references = "<Reference Include=\"System.ComponentModel.Composition\" />" +
