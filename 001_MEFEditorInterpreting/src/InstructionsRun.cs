@@ -7,9 +7,8 @@ using MEFEditor.Globals.ObjectModel;
 namespace MEFEditor.Interpreting
 {
     /// <summary>
-    /// One interpreted call of a semantic method: its arguments, its locals and the variables
-    /// that hold a scope. Every statement and value is reported to the analyzing, so that
-    /// editations find where each instance lives.
+    /// One interpreted call of a semantic method: its arguments and its locals. Every statement
+    /// and value is reported to the analyzing, so that editations find where each instance lives.
     /// </summary>
     class InstructionsRun
     {
@@ -18,7 +17,6 @@ namespace MEFEditor.Interpreting
         readonly IInstanceCreator _creator;
         readonly IInstance[] _arguments;
         readonly Dictionary<string, IInstance> _locals = new Dictionary<string, IInstance>();
-        readonly HashSet<string> _scopes = new HashSet<string>();
 
         public InstructionsRun(IExecInfo execInfo)
         {
@@ -121,8 +119,8 @@ namespace MEFEditor.Interpreting
             if (receiver == _creator.Null)
                 throw new InterpretingException("Cannot call " + node.MethodInfo.Signature + " on null", node.Start);
 
-            // Natives of void methods may return nothing.
-            return receiver.CallMethod(node.MethodInfo, callInfo) ?? _creator.Void;
+            // Natives return nothing for void methods and for unset fields.
+            return receiver.CallMethod(node.MethodInfo, callInfo) ?? _creator.Null;
         }
 
         IInstance construct(ICodeConstructorCall node)
@@ -180,8 +178,6 @@ namespace MEFEditor.Interpreting
                 case NodeKind.argument:
                     var argument = (ICodeArgument)target;
                     _arguments[argument.ArgPos] = value;
-                    // The analyzing opened the parameter's scope with the method.
-                    _scopes.Add(argument.Name);
                     setScope(argument.Name, value);
                     break;
                 default:
@@ -201,13 +197,9 @@ namespace MEFEditor.Interpreting
         /// </summary>
         void setScope(string name, IInstance value)
         {
-            if (_scopes.Remove(name))
-                _analyzing.EndScope(name);
-
-            if (value == _creator.Null || value == _creator.Void)
-                return;
-            _analyzing.BeginScope(value, name);
-            _scopes.Add(name);
+            _analyzing.EndScope(name);
+            if (value != _creator.Null && value != _creator.Void)
+                _analyzing.BeginScope(value, name);
         }
 
         #endregion
