@@ -8,6 +8,18 @@ namespace MEFEditor.ExtensionPoints
                             DataField_WrappedValue = ".mefeditor.wrappedValue-dataField",
                             DataField_ProxyProtocol = ".mefeditor.proxyProtocol-dataField",
 
+                            // Data of the MEF instances: List<IInstance> of what a catalog, container or batch
+                            // holds; Tuple<IInstance, IExport, IInstance, IImport>[] of the joins (exporting
+                            // instance, export, importing instance, import) and Tuple<IInstance, IImport>[] of
+                            // the imports left unsatisfied or ambiguous, on a container; strings of a
+                            // directory catalog's path and search pattern.
+                            DataField_Children = ".mefeditor.children-dataField",
+                            DataField_Joins = ".mefeditor.joins-dataField",
+                            DataField_UnsatisfiedImports = ".mefeditor.unsatisfiedImports-dataField",
+                            DataField_AmbiguousImports = ".mefeditor.ambiguousImports-dataField",
+                            DataField_Path = ".mefeditor.path-dataField",
+                            DataField_Pattern = ".mefeditor.pattern-dataField",
+
                             Language_MSIL = "MSIL",
 
                             Type_Void = "System.Void",

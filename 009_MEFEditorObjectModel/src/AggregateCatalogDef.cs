@@ -1,76 +1,65 @@
-using MEFEditor.Globals;
+using MEFEditor.ExtensionPoints;
 using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 
 namespace MEFEditor.ObjectModel
 {
-    [DefinitionName("AggregateCatalog", true)]
-    [CreateInstance()]
-    [DefinitionName("System.ComponentModel.Composition.Hosting.AggregateCatalog", false)]
-    class AggregateCatalogDef : ComposablePartCatalogDef
+    [Export(typeof(ITypeDefinition))]
+    class AggregateCatalogDef : DefinitionAbstract
     {
-        /// <summary>
-        /// Only the parameterless constructor is interpreted.
-        /// </summary>
-        public override IInstance Construct(IArguments args)
+        public AggregateCatalogDef()
         {
-            AggregateCatalogContainer instance = null;
-            switch (args.Count)
+            _baseType = ComposablePartCatalogDef.TypeName;
+
+            var construct = new NativeInvokeInfo(_construct, RawName, ComposablePartCatalogDef.TypeName);
+            construct.IsConstructor = true;
+            construct.SetParametric();
+            var getCatalogs = new NativeInvokeInfo(_getCatalogs, ICollectionPartCatalogDef.TypeName);
+
+            _methodDefinitions = new IMethodDefinition[]
             {
-                case 0:
-                    instance = new AggregateCatalogContainer(this);
-                    break;
-                default:
-                    throw new NotImplementedException();
-            }
-            args.Call.AddComponentsContainer(instance);
-            // Offers an edit that adds catalogs through .Catalogs.Add; cond limits the accepted
-            // values to catalog instances.
-            AcceptEditation a1 = new AcceptEditation(args.Call, instance, ".Catalogs.Add", cond);
-            instance.AddEditation("Accept", a1);
-            ComposeEditation cmp = new ComposeEditation(args.Call, instance);
-            instance.AddEditation("Add to composition", cmp);
-            return instance;
+                new NativeMethodDefinition("AggregateCatalog", construct),
+                new NativeMethodDefinition("get_Catalogs", getCatalogs)
+            };
         }
 
-        private bool cond(object inst)
+        protected override Type WrappedType
         {
-            return inst is IInstance && (inst as IInstance).Definition is ComposablePartCatalogDef;
+            get { return typeof(AggregateCatalog); }
+        }
+
+        public override bool PreloadRoutines(ITypeLoadingConnector connector, IAssembly runtime)
+        {
+            connector.AddStaticEditation("AggregateCatalog", null);
+            return true;
         }
 
         /// <summary>
-        /// Catalogs returns a fresh collection wrapper over the container's live set, registered so
-        /// that Add and Remove on it can find their owner.
+        /// The catalogs given to the constructor can be excluded by removing their arguments.
         /// </summary>
-        public override IReference CallProperty(IInstance thisObj, string propertyName)
+        IInstance _construct(IExecInfo info)
         {
-            var container = thisObj as AggregateCatalogContainer;
-            // Only aggregate catalog instances are accepted.
-            if (container == null) throw new NotSupportedException("Cannot perform Property Call on given instance");
-            IInstance instance;
-            switch(propertyName)
-            {
-                case nameof(AggregateCatalogContainer.Catalogs):
-                    instance = new Instance(_collDef, container.Catalogs);
-                    _collDef.RegisterContainer(instance, thisObj as AggregateCatalogContainer);
-                    break;
-                default:
-                    return base.CallProperty(thisObj, propertyName);
-            }
-            return new GetPropertyReference(instance);
+            info.SetData(Constants.DataField_Children, new List<IInstance>());
+            var arguments = info.CallInfo.Arguments;
+            for (int i = 0; i < arguments.Length; i++)
+                ObjectModelTools.AddChild(info.This, arguments[i].Instance, ObjectModelTools.ArgumentRemover(info, i));
+
+            // Offers an edit that adds catalogs through .Catalogs.Add; the accepter's type limits the
+            // accepted values to catalog instances.
+            info.This.Editations.AddInstanceAccepter(ComposablePartCatalogDef.TypeName, new InstanceAccepter(info.This, "Catalogs", "Add"));
+            return info.This;
         }
 
-
         /// <summary>
-        /// Shared by every aggregate catalog of this definition; its registry grows with each
-        /// Catalogs read.
+        /// Catalogs returns a fresh collection wrapper over the aggregate, so that Add and Remove on
+        /// it can find their owner.
         /// </summary>
-        ICollectionPartCatalogDef _collDef = new ICollectionPartCatalogDef();
-
-        public override string Type
+        IInstance _getCatalogs(IExecInfo info)
         {
-            get { return typeof(AggregateCatalog).ToString(); }
+            return info.InstanceCreator.CreateInstance(ICollectionPartCatalogDef.TypeName, info.This);
         }
     }
 }

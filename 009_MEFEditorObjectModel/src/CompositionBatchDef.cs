@@ -1,129 +1,72 @@
-using MEFEditor.Globals;
+using MEFEditor.ExtensionPoints;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 
 namespace MEFEditor.ObjectModel
 {
-    [DefinitionName("System.ComponentModel.Composition.Hosting.CompositionBatch", false)]
-    [DefinitionName("CompositionBatch", true)]
-    [CreateInstance()]
-    class CompositionBatchDef : ObjectDef
-    {
-        public override string Type
-        {
-            get { return "System.ComponentModel.Composition.Hosting.CompositionBatch"; }
-        }
-        public override IInstance Construct(IArguments args)
-        {
-            CompositionBatchContainer instance;
-            switch (args.Count)
-            {
-                case 0:
-                    instance = new CompositionBatchContainer(this);
-                    break;
-                default:
-                    throw new NotImplementedException();
-            }
-            args.Call.AddComponentsContainer(instance);
-            return instance;
-        }
-
-        /// <summary>
-        /// Reads the first argument as a component; a value that is not a component gives false.
-        /// </summary>
-        private bool getComponent(IArguments args, out IComponent component)
-        {
-            component = null;
-            IInstance instance;
-            if (!args.TryGetInstance(0, out instance))
-            {
-                if (args.Count != 1) return false;
-            }
-
-            component = instance as IComponent;
-            if (component != null) return true;
-            return false;
-        }
-
-        /// <summary>
-        /// Handles AddPart and RemovePart on a batch and passes every other method to the base
-        /// handling.
-        /// </summary>
-        public override IInstance CallMethod(IInstance thisObj, string methodName, IArguments args)
-        {
-            CompositionBatchContainer container = thisObj as CompositionBatchContainer;
-            if (container == null) throw new NotSupportedException("This instance is not supported");
-            IInstance rInst = null;
-            switch (methodName)
-            {
-                case nameof(CompositionBatchContainer.AddPart):
-                    IComponent component;
-                    if (!getComponent(args, out component)) return null;
-                    container.AddPart(component);
-                    // AddPart returns a void marker, while RemovePart falls through and returns
-                    // null.
-                    rInst = new VoidInst();
-                    break;
-                case nameof(CompositionBatchContainer.RemovePart):
-                    if (!getComponent(args, out component)) return null;
-                    container.RemovePart(component);
-                    break;
-                default:
-                    return base.CallMethod(thisObj, methodName, args);
-            }
-            return rInst;
-        }
-
-
-    }
-
     /// <summary>
-    /// Batch that keeps the parts to add and the parts to remove in separate sets.
+    /// Batch that keeps the parts to add (its children) and the parts to remove in separate lists.
     /// </summary>
-    class CompositionBatchContainer : CommonInstanceContainer
+    [Export(typeof(ITypeDefinition))]
+    class CompositionBatchDef : DefinitionAbstract
     {
+        const string PartsToRemoveProperty = "_PartsToRemove";
 
-        public ICollection<IComponent> PartsToAdd
+        public CompositionBatchDef()
         {
-            get { return _components.ToArray(); }
+            var construct = new NativeInvokeInfo(_construct, RawName);
+            construct.IsConstructor = true;
+            var addPart = new NativeInvokeInfo(_addPart, "System.Void", "System.Object");
+            var removePart = new NativeInvokeInfo(_removePart, "System.Void", "System.Object");
+
+            _methodDefinitions = new IMethodDefinition[]
+            {
+                new NativeMethodDefinition("CompositionBatch", construct),
+                new NativeMethodDefinition("AddPart", addPart),
+                new NativeMethodDefinition("RemovePart", removePart)
+            };
         }
 
-        private HashSet<IComponent> _toRemove = new HashSet<IComponent>();
-
-        public ICollection<IComponent> PartsToRemove
+        protected override Type WrappedType
         {
-            get { return _toRemove.ToArray(); }
+            get { return typeof(CompositionBatch); }
         }
 
-        public CompositionBatchContainer(IDefinition definition)
-            :base(definition)
+        public override bool PreloadRoutines(ITypeLoadingConnector connector, IAssembly runtime)
         {
+            connector.AddStaticEditation("CompositionBatch", null);
+            return true;
+        }
 
+        public static List<IInstance> GetPartsToRemove(IInstance batch)
+        {
+            return (List<IInstance>)batch.GetData(PartsToRemoveProperty);
+        }
+
+        IInstance _construct(IExecInfo info)
+        {
+            info.SetData(Constants.DataField_Children, new List<IInstance>());
+            info.SetData(PartsToRemoveProperty, new List<IInstance>());
+            return info.This;
         }
 
         /// <summary>
-        /// Unlike AddComponent, no parent link is recorded, so added parts do not report this batch
-        /// as a parent.
+        /// The added part can be excluded by removing the AddPart call.
         /// </summary>
-        public void AddPart(IComponent component)
+        IInstance _addPart(IExecInfo info)
         {
-            _components.Add(component);
+            ObjectModelTools.AddChild(info.This, info.CallInfo.Arguments[0].Instance, ObjectModelTools.CallRemover(info));
+            return info.InstanceCreator.Void;
         }
 
-        public void RemovePart(IComponent component)
+        IInstance _removePart(IExecInfo info)
         {
-            // Removal is only recorded; the part stays in the add set if it is there.
-            _toRemove.Add(component);
-        }
-
-        public override ComposableDescription[] Description
-        {
-            get { return new ComposableDescription[]
-                {
-                    new ComposableDescription("Type","CompositionBatch"),
-                }; }
+            // Removal is only recorded; the part stays in the add list if it is there.
+            GetPartsToRemove(info.This).Add(info.CallInfo.Arguments[0].Instance);
+            return info.InstanceCreator.Void;
         }
     }
 }

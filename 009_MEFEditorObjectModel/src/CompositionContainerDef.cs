@@ -4,199 +4,145 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Primitives;
 using System.ComponentModel.Composition.Hosting;
-using MEFEditor.Globals;
+using MEFEditor.ExtensionPoints;
 
 namespace MEFEditor.ObjectModel
 {
     /// <summary>
     /// The alias "CompositionContainer" is the name used for creation edits.
     /// </summary>
-    [DefinitionName("CompositionContainer", true)]
-    [DefinitionName("System.ComponentModel.Composition.Hosting.CompositionContainer", false)]
-    [CreateInstance]
-    class CompositionContainerDef : ObjectDef
+    [Export(typeof(ITypeDefinition))]
+    class CompositionContainerDef : DefinitionAbstract
     {
-        public override IInstance Construct(IArguments args)
+        public CompositionContainerDef()
         {
-            CompositionContainerContainer result = null;
+            var construct = new NativeInvokeInfo(_construct, RawName);
+            construct.IsConstructor = true;
+            var constructFromCatalog = new NativeInvokeInfo(_construct, RawName, ComposablePartCatalogDef.TypeName);
+            constructFromCatalog.IsConstructor = true;
+            var composeParts = new NativeInvokeInfo(_composeParts, "System.Void", "System.Object");
+            composeParts.SetParametric();
+            var compose = new NativeInvokeInfo(_compose, "System.Void", typeof(CompositionBatch).FullName);
 
-            // Only zero or one constructor argument is supported, and the single argument must be
-            // a components container.
-            switch (args.Count)
+            _methodDefinitions = new IMethodDefinition[]
             {
-                case 0:
-                    result = new CompositionContainerContainer(this);
-                    break;
-                case 1:
-                    IInstance container;
-                    args.TryGetInstance(0, out container);
+                new NativeMethodDefinition("CompositionContainer", construct),
+                new NativeMethodDefinition("CompositionContainer", constructFromCatalog),
+                new NativeMethodDefinition("ComposeParts", composeParts),
+                new NativeMethodDefinition("Compose", compose)
+            };
+        }
 
-                    result = new CompositionContainerContainer(this);
+        protected override Type WrappedType
+        {
+            get { return typeof(CompositionContainer); }
+        }
 
-                    IComponentsContainer ccontainer = container as IComponentsContainer;
-                    if (ccontainer == null)
-                        throw new NotSupportedException("Tato instance neni podporovana");
+        public override bool PreloadRoutines(ITypeLoadingConnector connector, IAssembly runtime)
+        {
+            connector.AddStaticEditation("CompositionContainer", null);
+            return true;
+        }
 
-                    result.AddContainer(ccontainer);
-                    break;
-                default:
-                    throw new NotImplementedException();
-            }
-
-            args.Call.AddComponentsContainer(result);
+        /// <summary>
+        /// Zero or one constructor argument, the single argument being a catalog.
+        /// </summary>
+        IInstance _construct(IExecInfo info)
+        {
+            info.SetData(Constants.DataField_Children, new List<IInstance>());
+            if (info.CallInfo.Arguments.Length == 1)
+                ObjectModelTools.AddChild(info.This, info.CallInfo.Arguments[0].Instance, ObjectModelTools.ArgumentRemover(info, 0));
 
             /// přidávání editací: si nevytvářím novou instanci a dávám ji editation\
             /// právě proto, že editace může být provedena jen jednou, zatímco nová instance by se musela vytvářet
             /// za každé kompozice
-            AcceptEditation e = new AcceptEditation(args.Call, result, ".ComposeParts", (object inst) =>
+            // Accepts only values that are components, written as ComposeParts.
+            info.This.Editations.AddInstanceAccepter(typeof(object).FullName, new ComponentAccepter(info.This));
+
+            satisfyImports(info);
+            return info.This;
+        }
+
+        /// <summary>
+        /// Each part is composed and can be excluded by removing its argument.
+        /// </summary>
+        IInstance _composeParts(IExecInfo info)
+        {
+            var arguments = info.CallInfo.Arguments;
+            for (int i = 0; i < arguments.Length; i++)
+                ObjectModelTools.AddChild(info.This, arguments[i].Instance, ObjectModelTools.ArgumentRemover(info, i));
+
+            satisfyImports(info);
+            return info.InstanceCreator.Void;
+        }
+
+        /// <summary>
+        /// Parts to remove are dropped before the batch itself is added.
+        /// </summary>
+        IInstance _compose(IExecInfo info)
+        {
+            var batch = info.CallInfo.Arguments[0].Instance;
+            foreach (var part in CompositionBatchDef.GetPartsToRemove(batch))
+                ObjectModelTools.RemoveChild(info.This, part);
+            ObjectModelTools.AddChild(info.This, batch, ObjectModelTools.ArgumentRemover(info, 0));
+
+            satisfyImports(info);
+            return info.InstanceCreator.Void;
+        }
+
+        /// <summary>
+        /// Matches every import of the container's parts against every export of them, by contract,
+        /// and keeps the joins and the imports that get no export (unless they allow a default or
+        /// many) or several exports (unless they allow many). Runs again after each call, so the
+        /// data tells the state after the last one.
+        /// </summary>
+        private void satisfyImports(IExecInfo info)
+        {
+            var parts = ObjectModelTools.GetParts(info.This);
+            var exports = new List<Tuple<IInstance, IExport>>();
+            foreach (var part in parts)
+                foreach (var export in part.Type.ComponentInfo.SelfExports.Concat(part.Type.ComponentInfo.Exports))
+                    exports.Add(Tuple.Create(part, export));
+
+            var joins = new List<Tuple<IInstance, IExport, IInstance, IImport>>();
+            var unsatisfied = new List<Tuple<IInstance, IImport>>();
+            var ambiguous = new List<Tuple<IInstance, IImport>>();
+            foreach (var part in parts)
+            {
+                foreach (var import in part.Type.ComponentInfo.Imports)
                 {
-                    // Accepts only values that are both instances and components.
-                    return inst is IInstance && inst is IComponent;
-                });
-            result.AddEditation("Accept", e);
+                    var matching = exports.Where(e => e.Item2.Contract == import.Contract).ToArray();
+                    foreach (var export in matching)
+                        joins.Add(Tuple.Create(export.Item1, export.Item2, part, import));
 
-            return result;
-        }
-
-        public override IInstance CallMethod(IInstance thisObj, string methodName, IArguments args)
-        {
-            CompositionContainerContainer container = thisObj as CompositionContainerContainer;
-            if (container == null)
-                throw new NotSupportedException("Cannot perform Call on given instance");
-
-            IInstance compose = null;
-
-            switch (methodName)
-            {
-                case "ComposeParts":
-                    // ComposeParts takes exactly one component. The component is composed and then
-                    // gets an Exclude editation tied to its last removing reference.
-                    if (args.Count > 1 || args.Count < 1)
-                        throw new NotImplementedException();
-
-                    IInstance arg1;
-                    if (!args.TryGetInstance(0, out arg1) || !(arg1 is IComponent))
-                        throw new NotSupportedException();
-
-                    container.ComposeParts(arg1 as IComponent);
-                    (arg1 as IEditable).AddEditation("Exclude",
-                        new ExcludeEditation((arg1 as IEditable).LastRemovingReference, args.Call, inst => true));
-
-                    compose = new VoidInst();
-                    break;
-                case "Compose":
-                    // Compose takes exactly one batch.
-                    if(args.Count != 1)
-                        throw new NotImplementedException();
-
-                    IInstance arg2;
-                    if (!args.TryGetInstance(0, out arg2) || !(arg2 is CompositionBatchContainer))
-                        throw new NotSupportedException();
-
-                    container.Compose(arg2 as CompositionBatchContainer);
-                    compose = new VoidInst();
-                    break;
-                default:
-                    return base.CallMethod(thisObj, methodName, args);
-            }
-
-            return compose;
-        }
-
-        public override string Type
-        {
-            get { return typeof(CompositionContainer).ToString(); }
-        }
-    }
-
-    /// <summary>
-    /// Tracks every import and export seen in registered containers and records a join for each
-    /// matching pair.
-    /// </summary>
-    internal class CompositionContainerContainer : CommonInstanceContainer
-    {
-        private List<ImportDefinition> _imports = new List<ImportDefinition>();
-        private List<ExportDefinition> _exports = new List<ExportDefinition>();
-
-        public CompositionContainerContainer(IDefinition definition)
-            : base(definition)
-        { }
-
-        public void ComposeParts(IComponent component)
-        {
-            // Matches only this component's imports, against the exports already registered plus
-            // its own. Its exports are not stored in _exports.
-            AddComponent(component);
-
-            List<ImportDefinition> imports = new List<ImportDefinition>(component.Imports);
-            List<ExportDefinition> exports = new List<ExportDefinition>(_exports);
-            exports.AddRange(component.Exports);
-            if (component.SelfExport != null)
-                exports.Add(component.SelfExport);
-
-            satifsyImports(imports, exports);
-        }
-
-        public void Compose(CompositionBatchContainer batch)
-        {
-            // Parts to remove are dropped before the batch itself is added.
-            foreach (IComponent part in batch.PartsToRemove)
-            {
-                _components.Remove(part);
-            }
-
-            AddContainer(batch);
-        }
-
-        private void satifsyImports(IEnumerable<ImportDefinition> imports, IEnumerable<ExportDefinition> exports)
-        {
-            foreach (ImportDefinition import in imports)
-            {
-                // Compiled once per import and tested against every export. Each match adds a
-                // join, with no check for duplicates.
-                var constraint = import.Constraint.Compile();
-
-                foreach (ExportDefinition export in exports)
-                {
-                    if (constraint(export))
-                        _joins.Add(new ComposableJoin(import, export));
+                    if (matching.Length == 0 && !import.AllowDefault && !import.AllowMany)
+                        unsatisfied.Add(Tuple.Create(part, import));
+                    if (matching.Length > 1 && !import.AllowMany)
+                        ambiguous.Add(Tuple.Create(part, import));
                 }
             }
+
+            info.SetData(Constants.DataField_Joins, joins.ToArray());
+            info.SetData(Constants.DataField_UnsatisfiedImports, unsatisfied.ToArray());
+            info.SetData(Constants.DataField_AmbiguousImports, ambiguous.ToArray());
         }
 
-        public override void AddContainer(IComponentsContainer container)
+        /// <summary>
+        /// Writes container.ComposeParts(part) for components and refuses anything else.
+        /// </summary>
+        class ComponentAccepter : IInstanceAccepter
         {
-            base.AddContainer(container);
-            registerContainer(container);
-            // All imports are matched again on each call, so pairs joined earlier are added again.
-            satifsyImports(_imports, _exports);
-        }
+            readonly InstanceAccepter _accepter;
 
-        private void registerContainer(IComponentsContainer container)
-        {
-            // Subcontainers are walked recursively before the container's own components.
-            foreach (IComponentsContainer subcontainer in container.Containers)
-                registerContainer(subcontainer);
+            public ComponentAccepter(IInstance container)
+            {
+                _accepter = new InstanceAccepter(container, "ComposeParts");
+            }
 
-            foreach (IComponent component in container.Components)
-                registerComponent(component);
-        }
-
-        private void registerComponent(IComponent component)
-        {
-            if (component.Imports != null)
-                _imports.AddRange(component.Imports);
-
-            if (component.Exports != null)
-                _exports.AddRange(component.Exports);
-
-            if (component.SelfExport != null)
-                _exports.Add(component.SelfExport);
-        }
-
-        public override ComposableDescription[] Description
-        {
-            get { return new ComposableDescription[] { new ComposableDescription("Type", "CompositionContainer") }; }
+            public IEditTransformation Accept(IInstance instance, IEditTransformation origTransformation)
+            {
+                return instance.IsComponent ? _accepter.Accept(instance, origTransformation) : null;
+            }
         }
     }
 }

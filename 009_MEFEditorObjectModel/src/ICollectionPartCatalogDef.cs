@@ -1,6 +1,7 @@
-using MEFEditor.Globals;
+using MEFEditor.ExtensionPoints;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Linq;
@@ -8,78 +9,72 @@ using System.Linq;
 namespace MEFEditor.ObjectModel
 {
     /// <summary>
-    /// Definition for the Catalogs collection of an aggregate catalog; it maps each collection
-    /// wrapper back to its owning aggregate.
+    /// Definition for the Catalogs collection of an aggregate catalog; each collection wrapper keeps
+    /// its owning aggregate.
     /// </summary>
-    class ICollectionPartCatalogDef : ObjectDef
+    [Export(typeof(ITypeDefinition))]
+    class ICollectionPartCatalogDef : DefinitionAbstract
     {
-        public void RegisterContainer(IInstance instance, AggregateCatalogContainer container)
-        {
-            // Dictionary.Add throws if the same wrapper is registered twice.
-            _containers.Add(instance, container);
-        }
+        public static readonly string TypeName = "System.Collections.Generic.ICollection<" + ComposablePartCatalogDef.TypeName + ">";
 
-        public override IInstance CallMethod(IInstance thisObj, string methodName, IArguments args)
+        const string OwnerProperty = "_Owner";
+
+        public ICollectionPartCatalogDef()
         {
-            var collection = thisObj.RawData as ICollection<IComponentsContainer>;
-            if (collection == null) throw new NotSupportedException("This instance is not supported");
-            AggregateCatalogContainer parentContainer = null;
-            IComponentsContainer container = null;
-            IInstance inst;
-            // The owner is looked up only when the first argument is an instance; an unregistered
-            // wrapper throws here.
-            if (args.TryGetInstance(0, out inst))
+            _rawName = TypeName;
+
+            var add = new NativeInvokeInfo(_add, "System.Void", ComposablePartCatalogDef.TypeName);
+            var remove = new NativeInvokeInfo(_remove, "System.Boolean", ComposablePartCatalogDef.TypeName);
+
+            _methodDefinitions = new IMethodDefinition[]
             {
-                container = inst as IComponentsContainer;
-                parentContainer = _containers[thisObj];
-            }
-
-            switch (methodName)
-            {
-                case "Add":
-                    // Adding an aggregate to its own collection raises an interpreted exception
-                    // instead of creating a cycle.
-                    if (container == parentContainer)
-                    {
-                        args.Call.ThrowException("Neni mozne pridavat catalog do sebe sama");
-                        return null;
-                    }
-                    if (container != null)
-                    {
-                        // The exclude edit stays valid only while this same parent still contains
-                        // the catalog.
-                        Condition cond = parent => parentContainer == parent && collection.Contains(container);
-                        inst.AddEditation("Exclude",
-                            new ExcludeEditation(inst.LastRemovingReference, args.Call, cond));
-                        parentContainer.AddContainer(container);
-                    }
-                    // A null container is still added to the collection, without any parent link.
-                    collection.Add(container);
-                    break;
-                case "Remove":
-                    // Throws when no instance argument was given, because the owning container was
-                    // never looked up.
-                    parentContainer.RemoveContainer(container);
-                    collection.Remove(container);
-                    break;
-                default:
-                    return base.CallMethod(thisObj, methodName, args);
-            }
-
-            return new VoidInst();
+                new NativeMethodDefinition("Add", add),
+                new NativeMethodDefinition("Remove", remove)
+            };
         }
 
-        private Dictionary<IInstance, AggregateCatalogContainer> _containers = new Dictionary<IInstance, AggregateCatalogContainer>();
-
-        public override string Type
+        protected override Type WrappedType
         {
-            // Reports a collection of parts as its type name, not a collection of catalogs.
-            get { return typeof(ICollection<ComposablePart>).ToString(); }
+            get { return null; }
         }
 
-        public override IInstance Construct(IArguments args)
+        public override bool PreloadRoutines(ITypeLoadingConnector connector, IAssembly runtime)
         {
-            throw new NotImplementedException();
+            return true;
+        }
+
+        public override bool CanLoadFrom(object data)
+        {
+            return data is IInstance;
+        }
+
+        public override void DirectLoad(IExecInfo info, object data)
+        {
+            info.SetData(OwnerProperty, data);
+        }
+
+        /// <summary>
+        /// Adding an aggregate to its own collection is an error instead of a cycle. The catalog can
+        /// be excluded by removing the Add call.
+        /// </summary>
+        IInstance _add(IExecInfo info)
+        {
+            var parentContainer = (IInstance)info.GetData(OwnerProperty);
+            var container = info.CallInfo.Arguments[0].Instance;
+            if (container == parentContainer)
+                throw new NotSupportedException("Neni mozne pridavat catalog do sebe sama");
+
+            ObjectModelTools.AddChild(parentContainer, container, ObjectModelTools.CallRemover(info));
+            return info.InstanceCreator.Void;
+        }
+
+        IInstance _remove(IExecInfo info)
+        {
+            var parentContainer = (IInstance)info.GetData(OwnerProperty);
+            var container = info.CallInfo.Arguments[0].Instance;
+            var removed = ObjectModelTools.GetChildren(parentContainer).Contains(container);
+            ObjectModelTools.RemoveChild(parentContainer, container);
+            return createInstance(info, removed);
         }
     }
 }

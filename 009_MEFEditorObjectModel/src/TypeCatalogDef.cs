@@ -1,64 +1,61 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Primitives;
 using System.ComponentModel.Composition.Hosting;
-using MEFEditor.Globals;
+using MEFEditor.ExtensionPoints;
 
 namespace MEFEditor.ObjectModel
 {
-    [DefinitionName("TypeCatalog", true)]
-    [DefinitionName("System.ComponentModel.Composition.Hosting.TypeCatalog", false)]
-    [CreateInstance(parameter.typeParams)]
-    class TypeCatalogDef : ComposablePartCatalogDef
+    [Export(typeof(ITypeDefinition))]
+    class TypeCatalogDef : DefinitionAbstract
     {
-        public override string Type
+        public TypeCatalogDef()
         {
-            get { return "System.ComponentModel.Composition.Hosting.TypeCatalog"; }
-        }
+            _baseType = ComposablePartCatalogDef.TypeName;
 
-        public override IInstance Construct(IArguments args)
-        {
-            TypeCatalogContainer result = new TypeCatalogContainer(this);
+            var construct = new NativeInvokeInfo(_construct, RawName, "System.Type");
+            construct.IsConstructor = true;
+            construct.SetParametric();
 
-            // Every argument must be a definition and is made optional so each type can be removed
-            // on its own.
-            for (int i = 0; i < args.Count; i++)
+            _methodDefinitions = new IMethodDefinition[]
             {
-                IDefinition definition;
-                if (!args.TryGet<IDefinition>(i, out definition))
+                new NativeMethodDefinition("TypeCatalog", construct)
+            };
+        }
+
+        protected override Type WrappedType
+        {
+            get { return typeof(TypeCatalog); }
+        }
+
+        public override bool PreloadRoutines(ITypeLoadingConnector connector, IAssembly runtime)
+        {
+            connector.AddStaticEditation("TypeCatalog", null);
+            return true;
+        }
+
+        IInstance _construct(IExecInfo info)
+        {
+            info.SetData(Constants.DataField_Children, new List<IInstance>());
+
+            // Every argument must name a type and is made optional so each type can be removed
+            // on its own.
+            var args = info.CallInfo.Arguments;
+            for (int i = 0; i < args.Length; i++)
+            {
+                IType type = info.CallInfo.CallingMethodContext.FindType(args[i].Instance.Value as string);
+                if (type == null)
                     throw new NotSupportedException("Not supported argument in TypeCatalog constructor");
-                args.SetAsOptional(i);
+                var remover = ObjectModelTools.ArgumentRemover(info, i);
+                if (remover != null)
+                    remover.IsOptional = true;
 
-                result.AddType(definition, args.GetRemovingReference(i));
+                // Types that are not components are ignored.
+                if (type.ComponentInfo != null)
+                    ObjectModelTools.AddChild(info.This, info.InstanceCreator.CreateInstance(type), remover);
             }
-
-            args.Call.AddComponentsContainer(result);
-
-            return result;
-        }
-    }
-
-    internal class TypeCatalogContainer : CommonInstanceContainer
-    {
-        public TypeCatalogContainer(IDefinition definition)
-            : base(definition)
-        { }
-
-        public void AddType(IDefinition definition, RemovingReference remRef)
-        {
-            // Definitions whose implicit instance is not a component are ignored.
-            IInstance expt = definition.ImplicitConstruct();
-            IComponent instance = expt as IComponent;
-            if (instance == null)
-                return;
-
-            expt.AddRemovingReference(remRef);
-            _components.Add(instance);
-        }
-
-        public override ComposableDescription[] Description
-        {
-            get { return new ComposableDescription[] { new ComposableDescription("Type", "TypeCatalog") }; }
+            return info.This;
         }
     }
 }
