@@ -28,6 +28,8 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		}
 		internal void AddChild(IInstance parent, IInstance child)
 		{
+			// A parent is drawn with its children, so it is explored even without a drawing of its own.
+			_explored.Add(parent);
 			if (!_ancestors.ContainsKey(child))
 				_ancestors[child] = new HashSet<IInstance>();
 
