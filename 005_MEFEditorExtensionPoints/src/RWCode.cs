@@ -18,6 +18,7 @@ namespace MEFEditor.ExtensionPoints
         value=6,
         thisObj=7,
         cCall=8,
+        returnStatement=9,
     }
 
     /// <summary>

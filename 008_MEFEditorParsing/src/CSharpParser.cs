@@ -7,7 +7,7 @@ namespace MEFEditor.Parsing
 {
     /// <summary>
     /// Parses a C# method body, given as its CodeElement, into a "SyntaxTree_v1.0" syntax tree.
-    /// Returns null after a syntax error, which the scanner has logged.
+    /// A syntax error, which the scanner has logged, is thrown where the scanner stopped.
     /// </summary>
     [Export(typeof(IParser))]
     public class CSharpParser : IParser
@@ -25,7 +25,7 @@ namespace MEFEditor.Parsing
             IScanner scanner = _language.ScannerFactory.GetScanner(element);
             INodeAST root = Parser.Parse(scanner);
             if (root == null || scanner.IsException)
-                return null;
+                throw new ParsingException(((Scanner)scanner).Message, scanner.Current.Position);
             return new SyntaxTree(element, root, invokeInfo.Dependencies);
         }
 

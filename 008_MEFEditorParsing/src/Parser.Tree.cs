@@ -94,14 +94,17 @@ namespace MEFEditor.Parsing
         }
 
         /// <summary>
-        /// A prefix operator, or a primary that a following name makes the type of a declaration.
+        /// A prefix operator (also new and return), or a primary that a following name makes the type
+        /// of a declaration.
         /// </summary>
         private static Node getUnary()
         {
-            if (_token != null && (_token.Value == "new" || _operator.IsMatch(_token.Value)))
+            if (_token != null && (_token.Value == "new" || _token.Value == "return" || _operator.IsMatch(_token.Value)))
             {
                 Node prefix = new Node(NodeTypes.PrefixOperator, move());
-                Node operand = prefix.Value == "new" ? getPrimary() : getUnary();
+                if (prefix.Value == "return" && _token != null && _token.Value == ";")
+                    return prefix;
+                Node operand = prefix.Value == "new" ? getPrimary() : prefix.Value == "return" ? getExpression() : getUnary();
                 return operand == null ? null : prefix.SetOperands(operand);
             }
             Node primary = getPrimary();

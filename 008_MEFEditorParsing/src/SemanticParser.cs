@@ -66,9 +66,9 @@ namespace MEFEditor.Parsing
                 }
                 ICodeStatement statement = getStatement(node);
                 // One statement that cannot be resolved abandons the whole method. The reason has
-                // already been logged and IsException set.
+                // already been logged and IsException set; the run reports it at the statement.
                 if (statement == null)
-                    return null;
+                    throw new ParsingException(_message, node.StartingToken.Position);
                 addInstruction(instructions, new CodeInstruction(statement));
             }
 
@@ -135,6 +135,8 @@ namespace MEFEditor.Parsing
                     return getDeclaration(node, null);
 
                 case NodeTypes.PrefixOperator:
+                    if (node.Value == "return")
+                        return getReturn(node);
                     return resolvePrefixOperator(node) as ICodeStatement;
 
             }
@@ -163,9 +165,9 @@ namespace MEFEditor.Parsing
                     ICodeValueProvider provider = traverseHierarchy(lValueNode, out secondLast);
                     if (secondLast != null)
                     {
-                        // The last node is matched against locals by name only. If it is not a
-                        // local, the assignment becomes a setter call.
-                        lValue = getLocalVariable(secondLast);
+                        // The last node is matched against locals and parameters by name only. If it
+                        // is neither, the assignment becomes a setter call.
+                        lValue = getLocalValue(secondLast) as ICodeLValue;
                         if (lValue == null)
                             return getSetterCall(provider, secondLast, assignedValue);
                     }
@@ -658,6 +660,22 @@ namespace MEFEditor.Parsing
             return new CodeConstructorCall(type, constructor, container.Arguments, node);
         }
 
+        /// <summary>
+        /// The returned value, if any, is the only operand.
+        /// </summary>
+        private ICodeStatement getReturn(INodeAST node)
+        {
+            ICodeValueProvider value = null;
+            if (node.Operands.Length == 1)
+            {
+                node.Operands[0].RemoveProvider = RemoveProvider.GetRemove(node.RemoveProvider, node.Operands[0], false);
+                value = getValueProvider(node.Operands[0]);
+                if (value == null)
+                    return null;
+            }
+            return new CodeReturn(value, node);
+        }
+
         private ICodeVariable getLocalVariable(INodeAST node)
         {
             if (_variables.ContainsKey(node.Value) == false)
@@ -673,7 +691,14 @@ namespace MEFEditor.Parsing
                 return new CodeThis(_context.ContextType, _isStaticMethod, node);
 
             ICodeVariable variable = getLocalVariable(node);
-            return variable;
+            if (variable != null)
+                return variable;
+
+            // Parameters come after locals.
+            ICodeArgument argument;
+            if (_arguments.TryGetValue(node.Value, out argument))
+                return new CodeArgument((CodeArgument)argument, node);
+            return null;
 
         }
 
@@ -729,7 +754,8 @@ namespace MEFEditor.Parsing
         private void throwException(string message, params string[] args)
         {
 
-            MEFEditor.Globals.Log.Error(message, args);
+            _message = string.Format(message, args);
+            MEFEditor.Globals.Log.Error("{0}", _message);
             IsException = true;
         }
 
@@ -739,6 +765,7 @@ namespace MEFEditor.Parsing
         }
 
         private bool _isException;
+        private string _message;
 
         public bool IsException
         {

@@ -15,6 +15,17 @@ namespace MEFEditor.Parsing.CodeInstructions
             ArgPos = argPos;
             ReturnedType = type;
         }
+
+        /// <summary>
+        /// A use of the parameter, placed at the node that names it.
+        /// </summary>
+        public CodeArgument(CodeArgument parameter, INodeAST node)
+            : this(parameter.Name, parameter.ArgPos, parameter.ReturnedType)
+        {
+            End = NodeTools.NodeEnding(node);
+            Start = NodeTools.NodeStart(node);
+            RemoveProvider = node.RemoveProvider;
+        }
         public string Name { get; private set; }
 
         public int ArgPos { get; private set; }
@@ -37,21 +48,12 @@ namespace MEFEditor.Parsing.CodeInstructions
         }
 
         /// <summary>
-        /// Arguments carry no source span, so reading End, Start or RemoveProvider throws.
+        /// The parameter itself carries no source span; End, Start and RemoveProvider are null.
         /// </summary>
-        public IPosition End
-        {
-            get { throw new NotImplementedException(); }
-        }
+        public IPosition End { get; private set; }
 
-        public IPosition Start
-        {
-            get { throw new NotImplementedException(); }
-        }
+        public IPosition Start { get; private set; }
 
-        public IRemoveProvider RemoveProvider
-        {
-            get { throw new NotImplementedException(); }
-        }
+        public IRemoveProvider RemoveProvider { get; private set; }
     }
 }
