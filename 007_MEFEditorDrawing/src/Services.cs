@@ -1,3 +1,4 @@
+using System.ComponentModel.Composition.Hosting;
 using System.Windows.Controls;
 using MEFEditor.Drawing.Definitions;
 using MEFEditor.ExtensionPoints;
@@ -28,6 +29,8 @@ namespace MEFEditor.Drawing {
             zoom.ValueChanged += (sender, e) => IDERoutines.SetWorkspaceScale(e.NewValue);
 
             Globals.Services.Export(new ObjectDrawing());
+            foreach (var type in new[] { typeof(CompositionContainer), typeof(AggregateCatalog), typeof(TypeCatalog), typeof(DirectoryCatalog), typeof(CompositionBatch) })
+                Globals.Services.Export(new ContainerDrawing(type.FullName));
         }
 
         public static void ResetWorkspace() {
