@@ -1,8 +1,10 @@
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using EnvDTE;
 using EnvDTE80;
 using MEFEditor.Drawing;
+using MEFEditor.ExtensionPoints;
 using MEFEditor.Globals;
 
 namespace MEFEditor
@@ -39,7 +41,8 @@ namespace MEFEditor
                 MEFEditor.Drawing.Services.Start(this, Main, compositionPoints, zoom);
                 MEFEditor.Parsing.Services.Start();
                 MEFEditor.Interpreting.Services.Start();
-                MEFEditor.Globals.Services.Start(@"C:\Users\telrevio\Documents\Visual Studio 2010\Projects\MEFEditor_v1.1\Extensions\bin\Debug\");
+                // Extensions are looked up in a folder beside the package's own assembly.
+                MEFEditor.Globals.Services.Start(Path.Combine(Path.GetDirectoryName(typeof(MEFEditorPackage).Assembly.Location), "Extensions"));
                 isStarted = true;
             }
 
