@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MEFEditor.ExtensionPoints;
@@ -48,7 +49,8 @@ namespace MEFEditor
         }
 
         /// <summary>
-        /// Prints the error of an execution, or its instances with their types, exports and imports.
+        /// Prints the error of an execution, or its instances as trees of what each holds, with
+        /// types, exports and imports, and on a container which export fills which import.
         /// </summary>
         private static void print(string pointName, IExecutionData data)
         {
@@ -61,17 +63,36 @@ namespace MEFEditor
                 return;
             }
             Console.WriteLine("{0} instances, {1} calls", data.InstanceCount, data.CallCount);
-            foreach (var instance in data.ExploredInstances)
+            foreach (var instance in data.WithoutParentInstances)
+                print(instance, "");
+        }
+
+        private static void print(IInstance instance, string indent)
+        {
+            var path = instance.GetData(Constants.DataField_Path);
+            Console.WriteLine("{0}{1}: {2}{3}", indent, instance.ID, instance.Type.FullName,
+                path == null ? "" : string.Format(" ({0}, {1})", path, instance.GetData(Constants.DataField_Pattern)));
+            indent += "  ";
+            var info = instance.Type.ComponentInfo;
+            if (info != null)
             {
-                Console.WriteLine("{0}: {1}", instance.ID, instance.Type.FullName);
-                var info = instance.Type.ComponentInfo;
-                if (info == null)
-                    continue;
                 foreach (var export in info.SelfExports.Concat(info.Exports))
-                    Console.WriteLine("  export " + export.Contract);
+                    Console.WriteLine(indent + "export " + export.Contract);
                 foreach (var import in info.Imports)
-                    Console.WriteLine("  import " + import.Contract);
+                    Console.WriteLine(indent + "import " + import.Contract);
             }
+            foreach (var child in instance.GetData(Constants.DataField_Children) as IEnumerable<IInstance> ?? new IInstance[0])
+                print(child, indent);
+            foreach (var join in instance.GetData(Constants.DataField_Joins) as Tuple<IInstance, IExport, IInstance, IImport>[] ?? new Tuple<IInstance, IExport, IInstance, IImport>[0])
+                Console.WriteLine("{0}{1} fills {2} of {3}", indent, join.Item1.ID, join.Item4.Contract, join.Item3.ID);
+            printImports(indent + "unsatisfied: ", instance.GetData(Constants.DataField_UnsatisfiedImports));
+            printImports(indent + "ambiguous: ", instance.GetData(Constants.DataField_AmbiguousImports));
+        }
+
+        private static void printImports(string prefix, object imports)
+        {
+            foreach (var import in imports as Tuple<IInstance, IImport>[] ?? new Tuple<IInstance, IImport>[0])
+                Console.WriteLine("{0}{1} of {2}", prefix, import.Item2.Contract, import.Item1.ID);
         }
     }
 }
