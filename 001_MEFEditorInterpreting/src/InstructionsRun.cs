@@ -128,6 +128,7 @@ namespace MEFEditor.Interpreting
             var callInfo = createCallInfo(node);
             var instance = _creator.ConstructInstance(node.ConstructedType, node.MethodInfo, callInfo);
             instance.Editations.SetCreationPosition(node.Start);
+            instance.Editations.SetLastModification(_analyzing.CurrentLine);
             return instance;
         }
 
