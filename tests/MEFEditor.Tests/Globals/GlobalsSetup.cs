@@ -33,8 +33,9 @@ namespace MEFEditor.Tests.Globals
             if (_started)
                 return;
             _started = true;
-            MEFEditor.Globals.Services.Export(new ObjectDefinition());
-            MEFEditor.Globals.Services.Start(Path.Combine(Path.GetTempPath(), "no-such-extensions-folder"));
+            MEFEditor.Parsing.Services.Start();
+            MEFEditor.Interpreting.Services.Start();
+            MEFEditor.Globals.Services.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extensions"));
         }
 
         /// <summary>
