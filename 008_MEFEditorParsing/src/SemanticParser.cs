@@ -64,11 +64,16 @@ namespace MEFEditor.Parsing
                     case NodeTypes.Sequence:
                         throw new NotImplementedException();
                 }
+                _message = null;
                 ICodeStatement statement = getStatement(node);
-                // One statement that cannot be resolved abandons the whole method. The reason has
-                // already been logged and IsException set; the run reports it at the statement.
+                // One statement that cannot be resolved abandons the whole method. The reason is
+                // logged and IsException set; the run reports it at the statement.
                 if (statement == null)
+                {
+                    if (_message == null)
+                        throwException("Unrecognized statement", node);
                     throw new ParsingException(_message, node.StartingToken.Position);
+                }
                 addInstruction(instructions, new CodeInstruction(statement));
             }
 
