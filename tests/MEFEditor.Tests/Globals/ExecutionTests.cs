@@ -27,7 +27,11 @@ namespace Exec
             part.Name = ""given"";
         }
         [CompositionPoint(""given"", 2)]
-        public void WithArguments(string name, int count) { var part = new Part(); }
+        public void WithArguments(string name, int count)
+        {
+            var part = new Part();
+            part.Name = name;
+        }
     }
 }";
 
@@ -42,6 +46,11 @@ namespace Exec
             return data.ExploredInstances.Single(i => i.Type.FullName == "Exec.Part");
         }
 
+        static object name(IExecutionData data)
+        {
+            return ((IInstance)part(data).GetData("Name")).Value;
+        }
+
         [Fact]
         public void ExecutingAgainGivesNewInstances()
         {
@@ -50,7 +59,7 @@ namespace Exec
 
             Assert.Null(second.Error);
             Assert.Equal(first.CallCount, second.CallCount);
-            Assert.Equal("given", ((IInstance)part(second).GetData("Name")).Value);
+            Assert.Equal("given", name(second));
             Assert.NotSame(part(first), part(second));
         }
 
@@ -60,7 +69,7 @@ namespace Exec
             var data = execute("WithArguments(,,)");
 
             Assert.Null(data.Error);
-            Assert.NotNull(part(data));
+            Assert.Equal("given", name(data));
         }
     }
 }
