@@ -58,8 +58,7 @@ namespace MEFEditor
             Console.WriteLine("== " + pointName);
             if (data.Error != null)
             {
-                var position = data.Error.Position;
-                Console.WriteLine("Error: {0}{1}", data.Error.Message, position == null ? "" : " at offset " + position.Offset);
+                Console.WriteLine("Error: " + data.Error.Message);
                 return;
             }
             Console.WriteLine("{0} instances, {1} calls", data.InstanceCount, data.CallCount);
