@@ -1,0 +1,102 @@
+using System.Linq;
+using MEFEditor.ExtensionPoints;
+using MEFEditor.Globals.ComponentModel;
+using MEFEditor.Tests.Globals;
+using Xunit;
+
+namespace MEFEditor.Tests.Interpreting
+{
+    [Collection("Globals")]
+    public class InterpreterTests
+    {
+        const string App = @"
+using System.ComponentModel.Composition;
+using MEFEditor;
+namespace Interp
+{
+    [Export]
+    public class Part
+    {
+        public Part Link;
+        public string Name;
+        public Part(string name) { Name = name; }
+        public Part Join(Part other) { Link = other; return this; }
+    }
+    public class Factory
+    {
+        public static Part Make(string name) { return Create(name); }
+        static Part Create(string name) { var part = new Part(name); return part; }
+    }
+    public class Host
+    {
+        [CompositionPoint]
+        public void Compose()
+        {
+            var first = new Part(""a"");
+            Part second;
+            second = Factory.Make(""b"");
+            var joined = first.Join(second);
+        }
+        [CompositionPoint]
+        public void Missing()
+        {
+            var part = new Part(""c"");
+            part.Unknown();
+        }
+        [CompositionPoint]
+        public void Deep() { Loop(); }
+        public void Loop() { Loop(); }
+    }
+}";
+
+        static IExecutionData execute(string method)
+        {
+            GlobalsSetup.Open("Interp", App);
+            return ComponentProvider.CompositionPoints.Single(p => p.Name == "Interp.Interp.Host." + method + "()").Execute();
+        }
+
+        /// <summary>
+        /// Source text of the method body from the position on.
+        /// </summary>
+        static string textAt(IPosition position)
+        {
+            return CodeWriter.GetTextFromElement(position.Source).Substring(position.Offset).TrimStart();
+        }
+
+        static object value(IInstance instance, string field)
+        {
+            return ((IInstance)instance.GetData(field)).Value;
+        }
+
+        [Fact]
+        public void CompositionPointRunsUserMethodsToTheirInstances()
+        {
+            var data = execute("Compose");
+
+            Assert.Null(data.Error);
+            var parts = data.ExploredInstances.Where(i => i.Type.FullName == "Interp.Part").ToArray();
+            Assert.Equal(new object[] { "a", "b" }, parts.Select(p => value(p, "Name")));
+            Assert.Same(parts[1], parts[0].GetData("Link"));
+            // Compose, Part(a) and its Name setter, Make, Create, Part(b) and its setter, Join and
+            // its Link setter.
+            Assert.Equal(9, data.CallCount);
+
+            var first = parts[0];
+            Assert.StartsWith("Part(\"a\")", textAt(first.Editations.CreationPosition));
+            Assert.Contains(first.Editations.GetEditations(), e => e.MenuEntry == "Remove");
+            Assert.Equal(new[] { "first", "joined" }, data.EntryMethod.GetScopes(first).Select(s => s.VariableName));
+        }
+
+        [Fact]
+        public void MissingMethodAndCallLimitEndInErrorWithPosition()
+        {
+            var missing = execute("Missing");
+            Assert.StartsWith("part.Unknown", textAt(missing.Error.Position));
+
+            var deep = execute("Deep");
+            Assert.Contains("Limit of calls", deep.Error.Message);
+            Assert.Equal("Loop", ((EnvDTE.CodeFunction)deep.Error.Position.Source).Name);
+            Assert.StartsWith("Loop();", textAt(deep.Error.Position));
+        }
+    }
+}
