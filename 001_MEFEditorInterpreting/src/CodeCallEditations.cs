@@ -23,17 +23,12 @@ namespace MEFEditor.Interpreting
         }
 
         /// <summary>
-        /// Null for a parameter of the calling method, which has no source node of its own.
+        /// A chained argument (a.b()) carries the remover of its last node; the argument's own
+        /// remover is the one under the call's.
         /// </summary>
         static IRemoveProvider argumentRemover(ICodeArgumented call, int index)
         {
-            var argument = call.Arguments[index];
-            if (argument.Kind == NodeKind.argument)
-                return null;
-
-            // A chained argument (a.b()) carries the remover of its last node; the argument's own
-            // remover is the one under the call's.
-            var remover = argument.RemoveProvider;
+            var remover = call.Arguments[index].RemoveProvider;
             while (remover != null && remover.Parent != null && remover.Parent != call.RemoveProvider)
                 remover = remover.Parent;
             return remover;

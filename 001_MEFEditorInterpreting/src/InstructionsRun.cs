@@ -76,8 +76,8 @@ namespace MEFEditor.Interpreting
             switch (node.Kind)
             {
                 case NodeKind.argument:
-                    // Parameters have no source node, so there is nothing to report.
-                    return _arguments[((ICodeArgument)node).ArgPos];
+                    result = _arguments[((ICodeArgument)node).ArgPos];
+                    break;
                 case NodeKind.staticClass:
                     return _creator.GetSharedInstance(node.ReturnedType);
                 case NodeKind.thisObj:
