@@ -4,8 +4,7 @@ using MEFEditor.ExtensionPoints;
 namespace MEFEditor.Parsing.CodeInstructions
 {
     /// <summary>
-    /// Value that names a type, so IsType is always true; the class node is accepted but not
-    /// stored.
+    /// Value that names a type, so IsType is always true; its span and remover are the class node's.
     /// </summary>
     internal class CodeValueProvider : ICodeValueProvider
     {
@@ -16,6 +15,9 @@ namespace MEFEditor.Parsing.CodeInstructions
 
             ReturnedType = type;
             IsType = true;
+            RemoveProvider = classNode.RemoveProvider;
+            End = NodeTools.NodeEnding(classNode);
+            Start = NodeTools.NodeStart(classNode);
         }
 
         #region ICodeValueProvider Members
@@ -34,9 +36,6 @@ namespace MEFEditor.Parsing.CodeInstructions
             get { return NodeKind.staticClass; }
         }
 
-        /// <summary>
-        /// Start, End and RemoveProvider are never set here and stay null.
-        /// </summary>
         public IPosition End
         {
             get; private set;

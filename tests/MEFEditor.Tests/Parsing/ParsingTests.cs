@@ -31,6 +31,7 @@ namespace Parse
             Part other;
             other = Part.Make(@""c"""""", 2);
             part.Join(other).Join(part);
+            Part.Make(""d"", 3);
             other = null;
             Kept = part;
             var type = typeof(Parse.Part);
@@ -71,7 +72,7 @@ namespace Parse
             var data = execute("Parse", "Compose");
             Assert.Null(data.Error);
             var found = statements(data);
-            Assert.Equal(new[] { NodeKind.assign, NodeKind.declaration, NodeKind.assign, NodeKind.fCall, NodeKind.assign, NodeKind.fCall, NodeKind.assign },
+            Assert.Equal(new[] { NodeKind.assign, NodeKind.declaration, NodeKind.assign, NodeKind.fCall, NodeKind.fCall, NodeKind.assign, NodeKind.fCall, NodeKind.assign },
                 found.Select(s => s.Kind).ToArray());
 
             // A statement spans its line with the whitespace around it.
@@ -87,7 +88,7 @@ namespace Parse
             Assert.True(make.CalledObject.IsType);
             Assert.Equal(new object[] { "c\"", 2 }, make.Arguments.Select(a => ((ICodeValue)a).Instance.Value).ToArray());
             Assert.Equal("Join", ((ICodeCall)((ICodeCall)found[3]).CalledObject).MethodInfo.Signature);
-            Assert.Equal(NodeKind.value, ((ICodeAssign)found[6]).ValueProvider.Kind);
+            Assert.Equal(NodeKind.value, ((ICodeAssign)found[7]).ValueProvider.Kind);
         }
 
         [Fact]
@@ -115,7 +116,7 @@ namespace Parse
             var data = execute("Written", "Compose");
             var lang = data.EntryMethod.Language;
             var context = data.EntryMethod.Context;
-            var line = statements(data)[6].RemoveProvider.BeforeLinePosition(StandardTransformations.Identity);
+            var line = statements(data)[7].RemoveProvider.BeforeLinePosition(StandardTransformations.Identity);
 
             var call = lang.Line(lang.Call(lang.Property("part", "Link"), "Join", "other"));
             var declaration = lang.Line(lang.Declaration("extra", context.FindType("Written.Part"), context));
@@ -125,7 +126,7 @@ namespace Parse
             var found = statements(execute("Written", "Compose"));
             var body = CodeWriter.GetTextFromElement(found[0].Start.Source);
             Assert.Contains("part.Link.Join(other);\nWritten.Part extra;\nvar type", body);
-            Assert.Equal(new[] { NodeKind.fCall, NodeKind.declaration, NodeKind.assign }, found.Skip(6).Select(s => s.Kind).ToArray());
+            Assert.Equal(new[] { NodeKind.fCall, NodeKind.declaration, NodeKind.assign }, found.Skip(7).Select(s => s.Kind).ToArray());
         }
     }
 }
