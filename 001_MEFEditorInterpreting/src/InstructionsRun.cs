@@ -118,6 +118,8 @@ namespace MEFEditor.Interpreting
             var callInfo = createCallInfo(node);
             if (receiver == _creator.Null)
                 throw new InterpretingException("Cannot call " + node.MethodInfo.Signature + " on null", node.Start);
+            // A call may change its receiver, so code that uses the receiver is written after it.
+            receiver.Editations.SetLastModification(_analyzing.CurrentLine);
 
             // Natives return nothing for void methods and for unset fields.
             return receiver.CallMethod(node.MethodInfo, callInfo) ?? _creator.Null;

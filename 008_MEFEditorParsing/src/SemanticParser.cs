@@ -174,7 +174,16 @@ namespace MEFEditor.Parsing
                         // is neither, the assignment becomes a setter call.
                         lValue = getLocalValue(secondLast) as ICodeLValue;
                         if (lValue == null)
-                            return getSetterCall(provider, secondLast, assignedValue);
+                        {
+                            // As a statement, the setter call spans the whole assignment.
+                            var setter = getSetterCall(provider, secondLast, assignedValue);
+                            if (setter != null)
+                            {
+                                setter.Start = NodeTools.NodeStart(assignNode);
+                                setter.End = NodeTools.NodeEnding(assignNode);
+                            }
+                            return setter;
+                        }
                     }
                     break;
             }

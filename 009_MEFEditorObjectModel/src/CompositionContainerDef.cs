@@ -64,13 +64,19 @@ namespace MEFEditor.ObjectModel
         }
 
         /// <summary>
-        /// Each part is composed and can be excluded by removing its argument.
+        /// Each part is composed and can be excluded by removing its argument; the call goes with
+        /// its only part.
         /// </summary>
         IInstance _composeParts(IExecInfo info)
         {
             var arguments = info.CallInfo.Arguments;
             for (int i = 0; i < arguments.Length; i++)
-                ObjectModelTools.AddChild(info.This, arguments[i].Instance, ObjectModelTools.ArgumentRemover(info, i));
+            {
+                var remover = ObjectModelTools.ArgumentRemover(info, i);
+                if (remover != null && arguments.Length > 1)
+                    remover.IsOptional = true;
+                ObjectModelTools.AddChild(info.This, arguments[i].Instance, remover);
+            }
 
             satisfyImports(info);
             return info.InstanceCreator.Void;

@@ -205,19 +205,10 @@ namespace MEFEditor.Globals
 				return type.Alias;
 
 			var fullName = type.FullName;
-			// Takes the namespaces sorting at or below the full name; the last one is the nearest
-			// candidate prefix.
-			var names = _namespaces.GetViewBetween("", fullName).ToArray();
-			if (names.Length == 0)
-				return fullName;
-			var bestSuffix = names[names.Length - 1];
-			if (bestSuffix.Length >= fullName.Length)
-				return fullName;
-			// Strips the prefix plus its dot, e.g. "A.B" and "A.B.C" give "C"; a plain string
-			// prefix like "A.Bx" is rejected by the length check only when equal length.
-			if (bestSuffix == fullName.Substring(0, bestSuffix.Length))
-				return fullName.Substring(bestSuffix.Length + 1);
-			return fullName;
+			// Strips the longest namespace that is a prefix plus its dot, e.g. "A.B" and "A.B.C"
+			// give "C".
+			var prefix = _namespaces.Where(n => fullName.StartsWith(n + ".")).OrderBy(n => n.Length).LastOrDefault();
+			return prefix == null ? fullName : fullName.Substring(prefix.Length + 1);
 		}
 		#endregion
 

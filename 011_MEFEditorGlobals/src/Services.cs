@@ -121,6 +121,7 @@ namespace MEFEditor.Globals
                     }
                     componentsChange(assembly);
                 }
+                VSEventManager.SolutionLoaded();
             }
             catch (Exception ex)
             {
@@ -129,12 +130,20 @@ namespace MEFEditor.Globals
         }
 
         /// <summary>
-        /// Calls Flush on every language definition.
+        /// Calls Flush on every language definition; the workspace is locked meanwhile.
         /// </summary>
         public static void FlushLanguages()
         {
-            foreach (var language in _extensions.Languages ?? new ILanguageDefinition[0])
-                language.Flush();
+            VSEventManager.Lock(true);
+            try
+            {
+                foreach (var language in _extensions.Languages ?? new ILanguageDefinition[0])
+                    language.Flush();
+            }
+            finally
+            {
+                VSEventManager.Lock(false);
+            }
         }
 
         /// <summary>
@@ -160,6 +169,7 @@ namespace MEFEditor.Globals
         {
             TerminationError = new ErrorEntry(message, ex == null ? null : ex.ToString(), null);
             Log.Error("{0}: {1}", message, ex == null ? "" : ex.Message);
+            VSEventManager.Flush();
         }
     }
 }

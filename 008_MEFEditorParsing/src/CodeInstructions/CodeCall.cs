@@ -65,13 +65,13 @@ namespace MEFEditor.Parsing.CodeInstructions
         public IPosition End
         {
             get;
-            private set;
+            internal set;
         }
 
         public IPosition Start
         {
             get;
-            private set;
+            internal set;
         }
         #endregion
         #region ICodeStatement Members

@@ -40,6 +40,11 @@ namespace MEFEditor.Globals.CacheSystem
       return ret;
     }
 
+    public static void Clear()
+    {
+      _conversions.Clear();
+    }
+
     public static void SetConversion(IInvokeInfo invokeInfo, IInvokeInfo convertedInvokeInfo)
     {
       // Replaces any earlier conversion for the same source.

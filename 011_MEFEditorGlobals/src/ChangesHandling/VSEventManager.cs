@@ -4,21 +4,22 @@ namespace MEFEditor.Globals.ChangesHandling
 {
     /// <summary>
     /// State of the IDE and of the type system, for the workspace. Changes are handled as Visual Studio
-    /// reports them (ElementEventManager), so nothing waits, nothing locks, and only Flush raises a state.
+    /// reports them (ElementEventManager), so nothing waits: the workspace is locked while Services
+    /// writes edits, and Flush tells the state after them.
     /// </summary>
     public static class VSEventManager
     {
         public static event Action TypeSystemProceeding, ComponentsProceeding, ComponentsFinished, Locked, TypeSystemStopped, SolutionChange;
 
-        public static bool IsSolutionLoaded
-        {
-            get { return true; }
-        }
+        /// <summary>
+        /// Set once Services has loaded a solution.
+        /// </summary>
+        public static bool IsSolutionLoaded { get; private set; }
 
-        public static bool IsLocked
-        {
-            get { return false; }
-        }
+        /// <summary>
+        /// True while Services writes the edits of an editation into the source.
+        /// </summary>
+        public static bool IsLocked { get; private set; }
 
         public static string TypeSystemStoppedDescription
         {
@@ -33,6 +34,21 @@ namespace MEFEditor.Globals.ChangesHandling
             var state = Services.TerminationError == null ? ComponentsFinished : TypeSystemStopped;
             if (state != null)
                 state();
+        }
+
+        internal static void SolutionLoaded()
+        {
+            IsSolutionLoaded = true;
+            if (SolutionChange != null)
+                SolutionChange();
+            Flush();
+        }
+
+        internal static void Lock(bool locked)
+        {
+            IsLocked = locked;
+            if (locked && Locked != null)
+                Locked();
         }
 
         public static void StartTypeSystem()

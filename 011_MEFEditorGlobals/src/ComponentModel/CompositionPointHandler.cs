@@ -86,10 +86,12 @@ namespace MEFEditor.Globals.ComponentModel
 
         /// <summary>
         /// This is only registered inside Execute, after which _execData is set. It flags that data
-        /// as stale, then notifies listeners.
+        /// as stale, then notifies listeners, once however many of its dependencies fire.
         /// </summary>
         private void invalidate()
         {
+            if (_execData.Invalidated)
+                return;
             _execData.Invalidated = true;
             if (Change != null)
                 Change();

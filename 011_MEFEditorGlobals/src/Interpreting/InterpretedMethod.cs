@@ -67,11 +67,14 @@ namespace MEFEditor.Globals.Interpreting
 		}
 
 		/// <summary>
-		/// Ends every open scope on the last line and closes the method after all lines interpreted
-		/// so far, including those of nested calls.
+		/// Variables live to the method's end, so open scopes end on a line just after the last
+		/// line: code can be written after the last line within them. The method closes after all
+		/// lines interpreted so far, including those of nested calls.
 		/// </summary>
 		internal void EndMethod(InterpretedLine lastLine)
 		{
+			if (_openScopes.Count > 0)
+				lastLine = new InterpretedLine(this, lastLine.LineEnd, lastLine.LineEnd.Shift(1), null);
 			foreach (var scope in _openScopes.Values)
 				scope.ScopeEnd = lastLine;
 			_openScopes.Clear();

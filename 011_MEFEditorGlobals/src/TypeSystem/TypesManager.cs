@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using MEFEditor.ExtensionPoints;
+using MEFEditor.Globals.CacheSystem;
+using MEFEditor.Globals.DependencyHandling;
 using MEFEditor.Globals.Tools;
 using MEFEditor.Globals.TypeSystem.Internals;
 
@@ -120,6 +122,10 @@ namespace MEFEditor.Globals.TypeSystem {
 
             if(null != TypeInvalidate)
                 TypeInvalidate(type.FullName);
+            // Parsed methods hold the types they resolved, and what looked the type up by name
+            // has to run again.
+            InvokeInfoCache.Clear();
+            DependencyManager.OnStructure(type.FullName);
         }
 
         internal void AddDefinition(ITypeDefinition definition) {

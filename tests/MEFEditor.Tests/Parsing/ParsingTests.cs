@@ -125,7 +125,7 @@ namespace Parse
 
             var found = statements(execute("Written", "Compose"));
             var body = CodeWriter.GetTextFromElement(found[0].Start.Source);
-            Assert.Contains("part.Link.Join(other);\nWritten.Part extra;\nvar type", body);
+            Assert.Contains("part.Link.Join(other);\nPart extra;\nvar type", body);
             Assert.Equal(new[] { NodeKind.fCall, NodeKind.declaration, NodeKind.assign }, found.Skip(7).Select(s => s.Kind).ToArray());
         }
     }
