@@ -237,7 +237,7 @@ namespace Edit
         }
 
         [Fact]
-        public void EditingAMethodBodyInvalidatesThePointsThatRunIt()
+        public void EditingOrRemovingAMethodInvalidatesThePointsThatRunIt()
         {
             var filled = point("Filled");
             var alone = point("Apart");
@@ -254,6 +254,12 @@ namespace Edit
 
             Assert.Equal(new[] { "Filled" }, changed);
             Assert.Equal(3, children(container(filled.Execute())).Count);
+
+            var fill = (CodeFunction)filler.Members.Item(1);
+            var whole = fill.GetStartPoint(vsCMPart.vsCMPartWholeWithAttributes).CreateEditPoint();
+            whole.ReplaceText(fill.GetEndPoint(vsCMPart.vsCMPartWholeWithAttributes), "", 0);
+            Assert.Equal(new[] { "Filled", "Filled" }, changed);
+            Assert.NotNull(filled.Execute().Error);
         }
 
         [Fact]
