@@ -87,25 +87,5 @@ namespace MEFEditor.Tests.Globals
                 new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
             Assert.True(compilation.Emit(path).Success);
         }
-
-        /// <summary>
-        /// Root of the runtime's types.
-        /// </summary>
-        [Export(typeof(ITypeDefinition))]
-        class ObjectDefinition : DefinitionAbstract
-        {
-            public ObjectDefinition()
-            {
-                _rawName = "System.Object";
-                _baseType = null;
-            }
-
-            protected override Type WrappedType { get { return typeof(object); } }
-
-            public override bool PreloadRoutines(ITypeLoadingConnector connector, IAssembly runtime)
-            {
-                return true;
-            }
-        }
     }
 }
