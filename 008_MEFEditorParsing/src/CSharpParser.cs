@@ -24,7 +24,7 @@ namespace MEFEditor.Parsing
             CodeElement element = invokeInfo.Instructions as CodeElement;
             IScanner scanner = _language.ScannerFactory.GetScanner(element);
             INodeAST root = Parser.Parse(scanner);
-            if (root == null || scanner.IsException)
+            if (root == null)
                 throw new ParsingException(((Scanner)scanner).Message, scanner.Current.Position);
             return new SyntaxTree(element, root, invokeInfo.Dependencies);
         }
