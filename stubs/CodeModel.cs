@@ -43,7 +43,7 @@ namespace MEFEditor.Stubs
             Node = node;
             Key = key;
             Header = header(kind, node);
-            Proxy = Com.Make<CodeElement>(this, interfaces(kind));
+            Proxy = Com.Make<CodeElement>(this, kindInterface(kind));
         }
 
         /// <summary>
@@ -55,29 +55,31 @@ namespace MEFEditor.Stubs
             ElementKind = kind;
             _externalName = name;
             _externalFullName = fullName;
-            Proxy = Com.Make<CodeElement>(this, interfaces(kind));
+            Proxy = Com.Make<CodeElement>(this, kindInterface(kind));
         }
 
-        private static System.Type[] interfaces(vsCMElement kind)
+        /// <summary>
+        /// The newest interface of the kind; the proxy also carries the older ones it extends.
+        /// </summary>
+        private static System.Type kindInterface(vsCMElement kind)
         {
             switch (kind)
             {
-                case vsCMElement.vsCMElementNamespace: return new[] { typeof(CodeNamespace) };
-                case vsCMElement.vsCMElementClass: return new[] { typeof(CodeType), typeof(CodeClass), typeof(CodeClass2) };
-                case vsCMElement.vsCMElementInterface: return new[] { typeof(CodeType), typeof(CodeInterface), typeof(CodeInterface2) };
-                case vsCMElement.vsCMElementFunction: return new[] { typeof(CodeFunction), typeof(CodeFunction2) };
-                case vsCMElement.vsCMElementVariable: return new[] { typeof(CodeVariable), typeof(CodeVariable2) };
-                case vsCMElement.vsCMElementProperty: return new[] { typeof(CodeProperty), typeof(CodeProperty2) };
-                case vsCMElement.vsCMElementParameter: return new[] { typeof(CodeParameter), typeof(CodeParameter2) };
-                case vsCMElement.vsCMElementAttribute: return new[] { typeof(CodeAttribute), typeof(CodeAttribute2) };
-                case vsCMElement.vsCMElementImportStmt: return new[] { typeof(CodeImport) };
-                default: return new[] { typeof(CodeAttributeArgument) };
+                case vsCMElement.vsCMElementNamespace: return typeof(CodeNamespace);
+                case vsCMElement.vsCMElementClass: return typeof(CodeClass2);
+                case vsCMElement.vsCMElementInterface: return typeof(CodeInterface2);
+                case vsCMElement.vsCMElementFunction: return typeof(CodeFunction2);
+                case vsCMElement.vsCMElementVariable: return typeof(CodeVariable2);
+                case vsCMElement.vsCMElementProperty: return typeof(CodeProperty2);
+                case vsCMElement.vsCMElementParameter: return typeof(CodeParameter2);
+                case vsCMElement.vsCMElementAttribute: return typeof(CodeAttribute2);
+                case vsCMElement.vsCMElementImportStmt: return typeof(CodeImport);
+                default: return typeof(CodeAttributeArgument);
             }
         }
 
         #region Members read through the proxies
 
-        public vsCMElement Kind { get { return ElementKind; } }
         public string Language { get { return CodeModelLanguageConstants.vsCMLanguageCSharp; } }
         public DTE DTE { get { return Dte.Proxy; } }
         public ProjectItem ProjectItem { get { return File == null ? null : File.ItemProxy; } }
@@ -222,28 +224,16 @@ namespace MEFEditor.Stubs
         }
 
         /// <summary>
-        /// An attribute's arguments as written, or an attribute argument's expression.
+        /// An attribute argument's expression.
         /// </summary>
         public string Value
         {
-            get
-            {
-                var argument = Node as AttributeArgumentSyntax;
-                if (argument != null)
-                    return argument.Expression.ToString();
-                var list = ((AttributeSyntax)Node).ArgumentList;
-                return list == null ? "" : list.Arguments.ToString();
-            }
+            get { return ((AttributeArgumentSyntax)Node).Expression.ToString(); }
         }
 
         public string Namespace
         {
-            get
-            {
-                if (ElementKind != vsCMElement.vsCMElementImportStmt)
-                    throw new NotImplementedException("The stand-in for Visual Studio has no CodeType.Namespace");
-                return ((UsingDirectiveSyntax)Node).Name.ToString();
-            }
+            get { return ((UsingDirectiveSyntax)Node).Name.ToString(); }
         }
 
         public EnvDTE80.vsCMParameterKind ParameterKind
@@ -260,16 +250,6 @@ namespace MEFEditor.Stubs
             }
         }
 
-        public string DefaultValue
-        {
-            get
-            {
-                var parameter = (ParameterSyntax)Node;
-                return parameter.Default == null ? null : parameter.Default.Value.ToString();
-            }
-        }
-
-        public TextPoint StartPoint { get { return GetStartPoint(vsCMPart.vsCMPartWholeWithAttributes); } }
         public TextPoint EndPoint { get { return GetEndPoint(vsCMPart.vsCMPartWholeWithAttributes); } }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace MEFEditor.Stubs
     }
 
     /// <summary>
-    /// A plain list behind CodeElements and Projects.
+    /// A plain list behind CodeElements.
     /// </summary>
     internal class Items
     {
@@ -112,16 +112,6 @@ namespace MEFEditor.Stubs
         public IEnumerator GetEnumerator()
         {
             return _items.GetEnumerator();
-        }
-
-        /// <summary>
-        /// A 1-based index.
-        /// </summary>
-        public object Item(object index)
-        {
-            if (!(index is int))
-                throw new ArgumentException("The stand-in for Visual Studio takes items by number only");
-            return _items[(int)index - 1];
         }
     }
 
@@ -166,9 +156,12 @@ namespace MEFEditor.Stubs
         public UndoContext UndoContext { get { return (UndoContext)_undoContext; } }
         public Document ActiveDocument { get { return ActiveFile == null ? null : ActiveFile.DocumentProxy; } }
 
-        public int Count { get { return ProjectModels.Count; } }
         public IEnumerator GetEnumerator() { return ProjectModels.Select(p => p.Proxy).GetEnumerator(); }
-        public Project Item(object index) { return (Project)new Items(ProjectModels.Select(p => p.Proxy).ToList()).Item(index); }
+
+        /// <summary>
+        /// A 1-based index.
+        /// </summary>
+        public Project Item(object index) { return ProjectModels[(int)index - 1].Proxy; }
 
         public TextEditorEvents get_TextEditorEvents(TextDocument filter) { return (TextEditorEvents)_textEditorEvents; }
         public CodeModelEvents get_CodeModelEvents(CodeElement reserved) { return (CodeModelEvents)_codeModelEvents; }
@@ -300,12 +293,10 @@ namespace MEFEditor.Stubs
 
         public string Name { get { return Path.GetFileNameWithoutExtension(_path); } }
         public string FullName { get { return _path; } }
-        public DTE DTE { get { return Dte.Proxy; } }
         public ProjectItems ProjectItems { get { return (ProjectItems)_items; } }
         public object Object { get { return _vsProject; } }
         public ConfigurationManager ConfigurationManager { get { return (ConfigurationManager)_configuration; } }
 
-        public int Count { get { return Files.Count; } }
         public IEnumerator GetEnumerator() { return Files.Select(f => f.ItemProxy).GetEnumerator(); }
 
         internal void Invalidate()
@@ -419,7 +410,8 @@ namespace MEFEditor.Stubs
         }
 
         /// <summary>
-        /// The ConfigurationManager; it also answers as the active Configuration and its Properties.
+        /// The ConfigurationManager; it also answers as the active Configuration, its Properties and
+        /// their OutputPath Property.
         /// </summary>
         private class Settings
         {
@@ -429,29 +421,19 @@ namespace MEFEditor.Stubs
             {
                 _configuration = Com.Make<Configuration>(this);
                 _properties = Com.Make<Properties>(this);
-                _outputPath = Com.Make<Property>(new Prop(outputPath.Replace('\\', Path.DirectorySeparatorChar)));
+                _outputPath = Com.Make<Property>(this);
+                Value = outputPath.Replace('\\', Path.DirectorySeparatorChar);
             }
 
             public Configuration ActiveConfiguration { get { return (Configuration)_configuration; } }
             public Properties Properties { get { return (Properties)_properties; } }
+            public object Value { get; private set; }
 
             public Property Item(object index)
             {
                 if ("OutputPath".Equals(index))
                     return (Property)_outputPath;
                 throw new ArgumentException("The stand-in for Visual Studio has no property " + index);
-            }
-
-            private class Prop
-            {
-                internal Prop(string value)
-                {
-                    Name = "OutputPath";
-                    this.Value = value;
-                }
-
-                public string Name { get; private set; }
-                public object Value { get; private set; }
             }
         }
     }

@@ -249,13 +249,13 @@ namespace Edit
 
             var file = _dte.Solution.Projects.Item(1).ProjectItems.Cast<ProjectItem>().Single().FileCodeModel;
             var filler = file.CodeElements.OfType<CodeNamespace>().Single().Members.OfType<CodeClass>().Single(c => c.Name == "Filler");
-            var body = ((CodeFunction)filler.Members.Item(1)).GetStartPoint(vsCMPart.vsCMPartBody).CreateEditPoint();
+            var body = filler.Members.OfType<CodeFunction>().Single().GetStartPoint(vsCMPart.vsCMPartBody).CreateEditPoint();
             body.ReplaceText(body, "container.ComposeParts(new Part());\n", 0);
 
             Assert.Equal(new[] { "Filled" }, changed);
             Assert.Equal(3, children(container(filled.Execute())).Count);
 
-            var fill = (CodeFunction)filler.Members.Item(1);
+            var fill = filler.Members.OfType<CodeFunction>().Single();
             var whole = fill.GetStartPoint(vsCMPart.vsCMPartWholeWithAttributes).CreateEditPoint();
             whole.ReplaceText(fill.GetEndPoint(vsCMPart.vsCMPartWholeWithAttributes), "", 0);
             Assert.Equal(new[] { "Filled", "Filled" }, changed);
