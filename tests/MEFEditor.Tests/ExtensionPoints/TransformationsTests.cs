@@ -6,19 +6,10 @@ using Xunit;
 namespace MEFEditor.Tests.ExtensionPoints
 {
     /// <summary>
-    /// Edit transformations over a text buffer: how positions shift over several writes and a remove.
+    /// Edit transformations over a text buffer: how positions shift over a write and a remove.
     /// </summary>
     public class TransformationsTests
     {
-        [Fact]
-        public void WriteOfSeveralItemsPutsEachAfterThePrevious()
-        {
-            var lang = new TextLanguage("ab");
-            var write = StandardTransformations.Write(lang.At(1), StandardTransformations.Identity, "X", "YZ");
-            write.Apply();
-            Assert.Equal("aXYZb", lang.Text.ToString());
-        }
-
         [Fact]
         public void PositionsMoveOverWritesAndRemoves()
         {

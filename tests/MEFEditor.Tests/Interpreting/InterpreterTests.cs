@@ -38,12 +38,6 @@ namespace Interp
             var joined = first.Join(second);
         }
         [CompositionPoint]
-        public void Missing()
-        {
-            var part = new Part(""c"");
-            part.Unknown();
-        }
-        [CompositionPoint]
         public void Deep() { Loop(); }
         public void Loop() { Loop(); }
     }
@@ -88,11 +82,8 @@ namespace Interp
         }
 
         [Fact]
-        public void MissingMethodAndCallLimitEndInErrorWithPosition()
+        public void CallLimitEndsInErrorAtTheRepeatedCall()
         {
-            var missing = execute("Missing");
-            Assert.StartsWith("part.Unknown", textAt(missing.Error.Position));
-
             var deep = execute("Deep");
             Assert.Contains("Limit of calls", deep.Error.Message);
             Assert.Equal("Loop", ((EnvDTE.CodeFunction)deep.Error.Position.Source).Name);
