@@ -83,6 +83,9 @@ namespace MEFEditor.Globals
       if (element is EnvDTE.CodeFunction)
         value = (element as CodeFunction).Parent;
 
+      if (element is EnvDTE.CodeVariable)
+        value = (element as CodeVariable).Parent;
+
       // Fake elements are checked after the real kinds, so an element that also matches one of
       // them gets its parent from the fake element.
       if (element is FakeCodeElement)

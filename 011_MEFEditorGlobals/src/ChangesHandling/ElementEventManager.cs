@@ -63,7 +63,7 @@ namespace MEFEditor.Globals.ChangesHandling
                 DependencyManager.OnStructure(element.FullName);
                 return;
             }
-            var parent = element.GetParent() ?? (element is CodeVariable ? (element as CodeVariable).Parent : null);
+            var parent = element.GetParent();
             if (parent != null)
                 onElementChanged(parent as CodeElement, vsCMChangeKind.vsCMChangeKindUnknown);
         }
