@@ -43,8 +43,8 @@ namespace MEFEditor.Globals
 		/// <returns></returns>
 		internal static bool IsComponent(CodeClass2 cls)
 		{
-			// A class counts as a component if the class itself or any field carries an import or
-			// export attribute.
+			// A class counts as a component if the class itself or any field or property carries an
+			// import or export attribute, or a method is a composition point or importing constructor.
 			foreach (CodeAttribute2 attribute in cls.Attributes)
 				if (ComponentAttributes.Contains(attribute.FullName))
 					return true;

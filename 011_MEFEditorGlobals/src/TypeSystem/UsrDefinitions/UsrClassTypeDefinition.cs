@@ -35,8 +35,8 @@ namespace MEFEditor.Globals.TypeSystem.UsrDefinitions
             }
             RawName = rawName;
             IsStatic = codeClass.IsShared;
-            // Only CodeFunction2 and CodeVariable2 members are taken, and other member kinds are
-            // skipped.
+            // Only CodeFunction2, CodeVariable2 and CodeProperty2 members are taken, and other member
+            // kinds are skipped.
             foreach (CodeElement code in codeClass.Members)
             {
                 if (code is CodeFunction2)
