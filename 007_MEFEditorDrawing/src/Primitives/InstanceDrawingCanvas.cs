@@ -80,19 +80,18 @@ namespace MEFEditor.Drawing.Primitives
 		/// <summary>
 		/// Removes the drawn instances and joins; their positions stay in the persistent data.
 		/// </summary>
-		protected void ClearDrawing()
+		internal void Clear()
 		{
 			Children.Clear();
 			_thumbs.Clear();
 			_instances.Clear();
 			_joins.Clear();
-			_joinedCanvases.Clear();
 		}
 
 		/// <summary>
 		/// Forgets the layout, so the next measure places the children again.
 		/// </summary>
-		protected void ResetLayout()
+		internal void Refresh()
 		{
 			_layoutSize = new Size();
 			_maxRequestedSize = new Size();
@@ -407,7 +406,6 @@ namespace MEFEditor.Drawing.Primitives
 
 			return _maxRequestedSize;
 		}
-
 
 
 	} // <--class  InstanceCanvas

@@ -21,19 +21,6 @@ namespace MEFEditor.Drawing.Primitives
 			LayoutTransform = new ScaleTransform(scale, scale);
 		}
 
-		internal void Clear()
-		{
-			ClearDrawing();
-		}
-
-		/// <summary>
-		/// Prepares a new drawing.
-		/// </summary>
-		internal void Refresh()
-		{
-			ResetLayout();
-		}
-
 		internal void Reset()
 		{
 			Clear();
