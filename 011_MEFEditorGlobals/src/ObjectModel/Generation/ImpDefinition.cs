@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using EnvDTE80;
 using MEFEditor.ExtensionPoints;
-using MEFEditor.Globals.TypeSystem.Internals;
 using MEFEditor.Globals.TypeSystem.MSIL;
 using Mono.Cecil;
 
@@ -12,16 +11,11 @@ namespace MEFEditor.Globals.ObjectModel.Generation
     /// Import read from an Import or ImportMany attribute on a field or property. The contract is
     /// the attribute's contract argument, else the imported item's type.
     /// </summary>
-    public class ImpDefinition : IImpDefinition, IImport, IImportTypeInfo
+    public class ImpDefinition : ContractDefinition, IImpDefinition, IImport, IImportTypeInfo
     {
-        readonly string _contractName;
-        readonly string _contractType;
-        readonly string _memberName;
-        readonly string[] _namespaces;
         readonly string _importType;
         string _itemType;
         string _metaDataType;
-        InternalType _owner;
 
         public ImpDefinition(CodeAttribute2 attribute, CodeVariable2 variable)
             : this(attribute, variable.Type.AsFullName, variable.Name, variable.Parent as EnvDTE.CodeElement)
@@ -34,24 +28,20 @@ namespace MEFEditor.Globals.ObjectModel.Generation
         }
 
         ImpDefinition(CodeAttribute2 attribute, string typeName, string memberName, EnvDTE.CodeElement cls)
+            : base(attribute, memberName, cls)
         {
             _importType = typeName;
-            _memberName = memberName;
-            _namespaces = NameResolving.GetNamespaces(cls);
             AllowMany = attribute.FullName == typeof(ImportManyAttribute).FullName;
             AllowDefault = ComponentTools.GetNamedArgument(attribute, "AllowDefault") == "true";
-            NameResolving.ReadContract(ComponentTools.GetPositionalArguments(attribute), out _contractName, out _contractType);
             readItemType();
         }
 
         public ImpDefinition(CustomAttribute attribute, TypeReference type, string memberName = null)
+            : base(attribute, memberName)
         {
             _importType = MSILTypeDefinition.TranslateName(type);
-            _memberName = memberName;
-            _namespaces = new string[0];
             AllowMany = attribute.AttributeType.FullName == typeof(ImportManyAttribute).FullName;
             AllowDefault = attribute.Properties.Any(p => p.Name == "AllowDefault" && true.Equals(p.Argument.Value));
-            NameResolving.ReadContract(attribute, out _contractName, out _contractType);
             readItemType();
         }
 
@@ -83,22 +73,9 @@ namespace MEFEditor.Globals.ObjectModel.Generation
             }
         }
 
-        /// <summary>
-        /// Connects the import to the type that declares it, so its types and setter can be found.
-        /// </summary>
-        internal void Bind(InternalType owner)
-        {
-            _owner = owner;
-        }
-
         public string Contract
         {
-            get
-            {
-                if (_contractName != null)
-                    return _contractName;
-                return resolve(_contractType ?? _itemType);
-            }
+            get { return getContract(_itemType); }
         }
 
         public IImportTypeInfo ImportTypeInfo { get { return this; } }
@@ -108,12 +85,7 @@ namespace MEFEditor.Globals.ObjectModel.Generation
         /// </summary>
         public IMethodInfo Setter
         {
-            get
-            {
-                if (_memberName == null || _owner == null)
-                    return null;
-                return _owner.GetOverloads("set_" + _memberName).FirstOrDefault();
-            }
+            get { return getAccessor("set_"); }
         }
 
         /// <summary>
@@ -132,15 +104,5 @@ namespace MEFEditor.Globals.ObjectModel.Generation
         public IType MetaDataType { get { return findType(_metaDataType); } }
 
         public IType ImportType { get { return findType(_importType); } }
-
-        string resolve(string name)
-        {
-            return _owner == null ? name : NameResolving.Resolve(_owner.InternalAssembly, name, _namespaces);
-        }
-
-        IType findType(string name)
-        {
-            return _owner == null || name == null ? null : _owner.InternalAssembly.FindType(resolve(name));
-        }
     }
 }
