@@ -147,8 +147,6 @@ namespace MEFEditor.Stubs
                         var info = File.Model.GetSymbolInfo(Node);
                         var constructor = info.Symbol ?? info.CandidateSymbols.FirstOrDefault();
                         return constructor != null ? TypeName(constructor.ContainingType) : Name;
-                    case vsCMElement.vsCMElementImportStmt:
-                        return Namespace;
                     default:
                         return Name;
                 }
@@ -291,23 +289,11 @@ namespace MEFEditor.Stubs
         {
             if (File == null)
                 throw new COMException("The element is outside the solution.");
-            var whole = declaration.Span;
-            var attributes = declaration.ChildNodes().OfType<AttributeListSyntax>().ToArray();
             switch (part)
             {
                 case vsCMPart.vsCMPartWholeWithAttributes:
-                    return whole;
-                case vsCMPart.vsCMPartWhole:
-                    return attributes.Length == 0 ? whole : TextSpan.FromBounds(attributes.Last().GetLastToken().GetNextToken().SpanStart, whole.End);
-                case vsCMPart.vsCMPartAttributes:
-                    if (attributes.Length == 0)
-                        throw new COMException("The element has no attributes.");
-                    return TextSpan.FromBounds(attributes.First().SpanStart, attributes.Last().Span.End);
-                case vsCMPart.vsCMPartName:
-                    var identifier = Node.ChildTokens().FirstOrDefault(t => t.IsKind(SyntaxKind.IdentifierToken));
-                    return identifier.RawKind != 0 ? identifier.Span : nameSyntax(Node).Span;
+                    return declaration.Span;
                 case vsCMPart.vsCMPartBody:
-                case vsCMPart.vsCMPartBodyWithDelimiter:
                     var method = Node as BaseMethodDeclarationSyntax;
                     if (method != null && method.ExpressionBody != null)
                         return method.ExpressionBody.Expression.Span;
@@ -315,7 +301,7 @@ namespace MEFEditor.Stubs
                     var close = braces(Node, SyntaxKind.CloseBraceToken);
                     if (open.RawKind == 0 || close.RawKind == 0)
                         throw new COMException("The element has no body.");
-                    return part == vsCMPart.vsCMPartBody ? TextSpan.FromBounds(open.Span.End, close.SpanStart) : TextSpan.FromBounds(open.SpanStart, close.Span.End);
+                    return TextSpan.FromBounds(open.Span.End, close.SpanStart);
                 default:
                     throw new NotImplementedException("The stand-in for Visual Studio has no " + part);
             }
