@@ -26,11 +26,6 @@ namespace MEFEditor.ExtensionPoints
 		IType ContextType { get; }
 
 		/// <summary>
-		/// Same as ContextType.
-		/// </summary>
-		IType CurrentType { get; }
-
-		/// <summary>
 		/// Resolves a method on a type by signature, argument types and return type.
 		/// </summary>
 		IMethodInfo GetMethod(IType type, IMethodSearchingPattern pattern);
