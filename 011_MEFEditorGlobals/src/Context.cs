@@ -30,7 +30,6 @@ namespace MEFEditor.Globals
 			_ccData = ccData;
 			_currentType = method.ContainingType as InternalType;
 			CalledMethodImplementation = method;
-			InterpretedInstructions = method.InvokeInfo;
 
 			addDependency(_currentType.FullName);
 			string currType = _currentType.FullName;
