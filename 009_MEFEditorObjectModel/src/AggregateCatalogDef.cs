@@ -38,14 +38,20 @@ namespace MEFEditor.ObjectModel
         }
 
         /// <summary>
-        /// The catalogs given to the constructor can be excluded by removing their arguments.
+        /// The catalogs given to the constructor are optional, so each can be excluded by removing
+        /// its argument alone.
         /// </summary>
         IInstance _construct(IExecInfo info)
         {
             info.SetData(Constants.DataField_Children, new List<IInstance>());
             var arguments = info.CallInfo.Arguments;
             for (int i = 0; i < arguments.Length; i++)
-                ObjectModelTools.AddChild(info.This, arguments[i].Instance, ObjectModelTools.ArgumentRemover(info, i));
+            {
+                var remover = ObjectModelTools.ArgumentRemover(info, i);
+                if (remover != null)
+                    remover.IsOptional = true;
+                ObjectModelTools.AddChild(info.This, arguments[i].Instance, remover);
+            }
 
             // Offers an edit that adds catalogs through .Catalogs.Add; the accepter's type limits the
             // accepted values to catalog instances.

@@ -60,7 +60,7 @@ namespace Edit
         [CompositionPoint]
         public void Move()
         {
-            var container = new CompositionContainer(new AggregateCatalog());
+            var container = new CompositionContainer(new AggregateCatalog(new TypeCatalog(typeof(Part)), new TypeCatalog(typeof(Other))));
             var part = new Part();
             var other = new Part();
             container.ComposeParts(part, other);
@@ -183,6 +183,11 @@ namespace Edit
         public void ExcludedChildLeavesAndAcceptedInstanceJoinsAfterItsLastChange()
         {
             var data = run("Move");
+            var catalog = of(data, typeof(System.ComponentModel.Composition.Hosting.AggregateCatalog).FullName).Single();
+            apply(catalog.Editations.ExcludeChild(children(catalog)[0], StandardTransformations.Identity));
+            Assert.Contains("new CompositionContainer(new AggregateCatalog(new TypeCatalog(typeof(Other))));", code("Move"));
+
+            data = run("Move");
             apply(container(data).Editations.ExcludeChild(children(container(data))[1], StandardTransformations.Identity));
             Assert.Contains("container.ComposeParts(other);", code("Move"));
 
