@@ -174,6 +174,11 @@ namespace MEFEditor.Stubs
             }
         }
 
+        public vsCMOverrideKind OverrideKind
+        {
+            get { return ((IMethodSymbol)symbol).IsOverride ? vsCMOverrideKind.vsCMOverrideKindOverride : vsCMOverrideKind.vsCMOverrideKindNone; }
+        }
+
         public vsCMFunction FunctionKind
         {
             get { return Node is ConstructorDeclarationSyntax ? vsCMFunction.vsCMFunctionConstructor : vsCMFunction.vsCMFunctionFunction; }

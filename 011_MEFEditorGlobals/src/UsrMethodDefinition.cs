@@ -35,6 +35,7 @@ namespace MEFEditor.Globals
             RawName = getRawName(function.FullName);
             IsStatic = function.IsShared;
             IsVirtual = function.CanOverride;
+            IsOverride = (function.OverrideKind & vsCMOverrideKind.vsCMOverrideKindOverride) != 0;
             IsConstructor = function.FunctionKind == vsCMFunction.vsCMFunctionConstructor;
             if (function.Access == vsCMAccess.vsCMAccessPublic)
                 Access = Access.Public;

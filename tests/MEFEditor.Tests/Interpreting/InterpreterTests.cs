@@ -14,11 +14,17 @@ using System.ComponentModel.Composition;
 using MEFEditor;
 namespace Interp
 {
+    public class Base
+    {
+        public virtual string Label() { return ""base""; }
+    }
     [Export]
-    public class Part
+    public class Part : Base
     {
         public Part Link;
         public string Name;
+        public string Title;
+        public override string Label() { return ""over""; }
         public Part(string name) { Name = name; }
         public Part Join(Part other) { Link = other; return this; }
     }
@@ -36,6 +42,7 @@ namespace Interp
             Part second;
             second = Factory.Make(""b"");
             var joined = first.Join(second);
+            first.Title = first.Label();
         }
         [CompositionPoint]
         public void Deep() { Loop(); }
@@ -71,9 +78,10 @@ namespace Interp
             var parts = data.ExploredInstances.Where(i => i.Type.FullName == "Interp.Part").ToArray();
             Assert.Equal(new object[] { "a", "b" }, parts.Select(p => value(p, "Name")));
             Assert.Same(parts[1], parts[0].GetData("Link"));
+            Assert.Equal("over", value(parts[0], "Title"));
             // Compose, Part(a) and its Name setter, Make, Create, Part(b) and its setter, Join and
-            // its Link setter.
-            Assert.Equal(9, data.CallCount);
+            // its Link setter, the overriding Label and the Title setter.
+            Assert.Equal(11, data.CallCount);
 
             var first = parts[0];
             Assert.StartsWith("Part(\"a\")", textAt(first.Editations.CreationPosition));
