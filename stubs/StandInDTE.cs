@@ -121,10 +121,10 @@ namespace MEFEditor.Stubs
     internal class Dte
     {
         internal readonly DTE2 Proxy;
-        internal readonly List<ProjectModel> ProjectModels;
+        internal readonly List<ProjectModel> ProjectModels = new List<ProjectModel>();
         internal FileModel ActiveFile;
         private readonly Dictionary<string, Element> _external = new Dictionary<string, Element>();
-        private readonly object _solution, _projects, _events, _textEditorEvents, _codeModelEvents, _undoContext;
+        private readonly object _solution, _projects, _events, _solutionEvents, _textEditorEvents, _codeModelEvents, _undoContext;
 
         internal Dte(string folder)
         {
@@ -132,13 +132,34 @@ namespace MEFEditor.Stubs
             _solution = Com.Make<Solution>(this);
             _projects = Com.Make<Projects>(this);
             _events = Com.Make<Events2>(this);
+            _solutionEvents = Com.Make<SolutionEvents>(this);
             _textEditorEvents = Com.Make<TextEditorEvents>(this);
             _codeModelEvents = Com.Make<CodeModelEvents>(this);
             _undoContext = Com.Make<UndoContext>(new Undo());
-            ProjectModels = findProjects(Path.GetFullPath(folder)).OrderBy(p => p, StringComparer.Ordinal)
-                .Select(p => new ProjectModel(this, p)).ToList();
+            Open(folder);
+        }
+
+        /// <summary>
+        /// Closes the open folder's projects, then opens the folder's as the solution.
+        /// </summary>
+        public void Open(string folder)
+        {
+            if (ProjectModels.Count > 0)
+                Close(false);
+            ProjectModels.AddRange(findProjects(Path.GetFullPath(folder)).OrderBy(p => p, StringComparer.Ordinal)
+                .Select(p => new ProjectModel(this, p)));
             foreach (var project in ProjectModels)
                 project.Load();
+            if (Opened != null)
+                Opened();
+        }
+
+        public void Close(bool saveFirst)
+        {
+            ProjectModels.Clear();
+            ActiveFile = null;
+            if (AfterClosing != null)
+                AfterClosing();
         }
 
         private static IEnumerable<string> findProjects(string folder)
@@ -153,6 +174,7 @@ namespace MEFEditor.Stubs
         public Solution Solution { get { return (Solution)_solution; } }
         public Projects Projects { get { return (Projects)_projects; } }
         public Events Events { get { return (Events)_events; } }
+        public SolutionEvents SolutionEvents { get { return (SolutionEvents)_solutionEvents; } }
         public UndoContext UndoContext { get { return (UndoContext)_undoContext; } }
         public Document ActiveDocument { get { return ActiveFile == null ? null : ActiveFile.DocumentProxy; } }
 
@@ -170,6 +192,8 @@ namespace MEFEditor.Stubs
         public event _dispCodeModelEvents_ElementAddedEventHandler ElementAdded;
         public event _dispCodeModelEvents_ElementChangedEventHandler ElementChanged;
         public event _dispCodeModelEvents_ElementDeletedEventHandler ElementDeleted;
+        public event _dispSolutionEvents_OpenedEventHandler Opened;
+        public event _dispSolutionEvents_AfterClosingEventHandler AfterClosing;
 
         /// <summary>
         /// A type outside the solution, as it appears among Bases.

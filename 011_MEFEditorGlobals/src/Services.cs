@@ -43,6 +43,8 @@ namespace MEFEditor.Globals
         static CompositionContainer _container;
         static Extensions _extensions = new Extensions();
         static Dictionary<UsrProject, Component[]> _projectComponents = new Dictionary<UsrProject, Component[]>();
+        static SolutionEvents _solutionEvents;
+        static _dispSolutionEvents_OpenedEventHandler _solutionOpened;
 
         static Services()
         {
@@ -103,7 +105,8 @@ namespace MEFEditor.Globals
         }
 
         /// <summary>
-        /// Loads every project of the solution; it can be called again with the same or another DTE.
+        /// Loads every project of the solution and follows the solutions opened and closed later;
+        /// it can be called again with the same or another DTE.
         /// </summary>
         public static void SetDTE(DTE2 dte)
         {
@@ -111,9 +114,36 @@ namespace MEFEditor.Globals
             {
                 SourceCodeEnvironment.SetDTE(dte);
                 ElementEventManager.SetDTE(dte);
-                foreach (Project project in dte.Solution.Projects)
+                if (_solutionEvents != null)
                 {
-                    var assembly = AssemblyLoader.LoadAssembly(project);
+                    _solutionEvents.Opened -= _solutionOpened;
+                    _solutionEvents.AfterClosing -= solutionClosed;
+                }
+                // The events object is kept, so that its handlers stay registered.
+                _solutionEvents = dte.Events.SolutionEvents;
+                _solutionOpened = () => loadSolution(dte);
+                _solutionEvents.Opened += _solutionOpened;
+                _solutionEvents.AfterClosing += solutionClosed;
+            }
+            catch (Exception ex)
+            {
+                terminate("Solution cannot be loaded", ex);
+                return;
+            }
+            loadSolution(dte);
+        }
+
+        static void loadSolution(DTE2 dte)
+        {
+            try
+            {
+                VSEventManager.Proceeding(true);
+                var assemblies = new List<UsrProject>();
+                foreach (Project project in dte.Solution.Projects)
+                    assemblies.Add(AssemblyLoader.LoadAssembly(project));
+                VSEventManager.Proceeding(false);
+                foreach (var assembly in assemblies)
+                {
                     if (!_projectComponents.ContainsKey(assembly))
                     {
                         _projectComponents[assembly] = new Component[0];
@@ -121,12 +151,24 @@ namespace MEFEditor.Globals
                     }
                     componentsChange(assembly);
                 }
-                VSEventManager.SolutionLoaded();
+                VSEventManager.SolutionLoaded(true);
             }
             catch (Exception ex)
             {
                 terminate("Solution cannot be loaded", ex);
             }
+        }
+
+        /// <summary>
+        /// The closed solution's components and composition points leave the ComponentProvider.
+        /// </summary>
+        static void solutionClosed()
+        {
+            foreach (InternalType type in ComponentProvider.Components ?? new IType[0])
+                ComponentProvider.UnregisterComponent(type);
+            ComponentProvider.CompositionPointsChange(_projectComponents.Values.SelectMany(c => c).SelectMany(c => c.Handlers).ToArray());
+            _projectComponents.Clear();
+            VSEventManager.SolutionLoaded(false);
         }
 
         /// <summary>

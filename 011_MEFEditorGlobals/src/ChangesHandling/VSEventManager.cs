@@ -12,7 +12,7 @@ namespace MEFEditor.Globals.ChangesHandling
         public static event Action TypeSystemProceeding, ComponentsProceeding, ComponentsFinished, Locked, TypeSystemStopped, SolutionChange;
 
         /// <summary>
-        /// Set once Services has loaded a solution.
+        /// Set while Services has a solution loaded.
         /// </summary>
         public static bool IsSolutionLoaded { get; private set; }
 
@@ -36,12 +36,26 @@ namespace MEFEditor.Globals.ChangesHandling
                 state();
         }
 
-        internal static void SolutionLoaded()
+        /// <summary>
+        /// Reports a solution loaded, then the state after it, or a solution closed.
+        /// </summary>
+        internal static void SolutionLoaded(bool loaded)
         {
-            IsSolutionLoaded = true;
+            IsSolutionLoaded = loaded;
             if (SolutionChange != null)
                 SolutionChange();
-            Flush();
+            if (loaded)
+                Flush();
+        }
+
+        /// <summary>
+        /// Reports the type system loading projects, else the components being registered.
+        /// </summary>
+        internal static void Proceeding(bool typeSystem)
+        {
+            var state = typeSystem ? TypeSystemProceeding : ComponentsProceeding;
+            if (state != null)
+                state();
         }
 
         internal static void Lock(bool locked)

@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using EnvDTE;
 using MEFEditor.ExtensionPoints;
+using MEFEditor.Globals.ChangesHandling;
 using MEFEditor.Globals.ComponentModel;
 using Xunit;
 
@@ -101,6 +104,40 @@ namespace App
             end.ReplaceText(end, "[CompositionPoint] public void Other() { }\n", 0);
 
             Assert.Contains("App.App.Host.Other()", ComponentProvider.CompositionPoints.Select(p => p.Name));
+        }
+
+        [Fact]
+        public void ClosedSolutionLeavesAndOpenedOneIsLoaded()
+        {
+            var point = "namespace {0} {{ public class Host {{ [MEFEditor.CompositionPoint] public void Compose() {{ var host = new Host(); }} }} }}";
+            var dte = GlobalsSetup.Open("Closed", string.Format(point, "Closed"));
+            var states = new List<string>();
+            Action change = () => states.Add("loaded " + VSEventManager.IsSolutionLoaded), typeSystem = () => states.Add("type system"),
+                components = () => states.Add("components " + ComponentProvider.CompositionPoints.Length), finished = () => states.Add("finished");
+            VSEventManager.SolutionChange += change;
+            VSEventManager.TypeSystemProceeding += typeSystem;
+            VSEventManager.ComponentsProceeding += components;
+            VSEventManager.ComponentsFinished += finished;
+            try
+            {
+                dte.Solution.Close();
+                Assert.Empty(ComponentProvider.CompositionPoints);
+                Assert.Empty(ComponentProvider.Components);
+                Assert.Equal(new[] { "loaded False" }, states);
+
+                dte.Solution.Open(GlobalsSetup.Write("Opened", string.Format(point, "Opened")));
+                Assert.Equal(new[] { "loaded False", "type system", "components 0", "loaded True", "finished" }, states);
+                var data = ComponentProvider.CompositionPoints.Single().Execute();
+                Assert.Null(data.Error);
+                Assert.Equal(2, data.ExploredInstances.Count(i => i.Type.FullName == "Opened.Host"));
+            }
+            finally
+            {
+                VSEventManager.SolutionChange -= change;
+                VSEventManager.TypeSystemProceeding -= typeSystem;
+                VSEventManager.ComponentsProceeding -= components;
+                VSEventManager.ComponentsFinished -= finished;
+            }
         }
     }
 }

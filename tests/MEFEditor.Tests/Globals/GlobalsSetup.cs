@@ -54,6 +54,17 @@ namespace MEFEditor.Tests.Globals
                 MEFEditor.Globals.Services.SetDTE(dte);
                 return dte;
             }
+            _opened[name] = dte = MEFEditor.Stubs.StandInDTE.Open(Write(name, appSource, partsSource));
+            MEFEditor.Globals.Services.SetDTE(dte);
+            Assert.Null(MEFEditor.Globals.Services.TerminationError);
+            return dte;
+        }
+
+        /// <summary>
+        /// Writes the solution folder that Open opens.
+        /// </summary>
+        public static string Write(string name, string appSource, string partsSource = null)
+        {
             var folder = Path.Combine(Path.GetTempPath(), "mefeditor-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, name));
             var references = "<Reference Include=\"System.ComponentModel.Composition\" />" +
@@ -67,10 +78,7 @@ namespace MEFEditor.Tests.Globals
             File.WriteAllText(Path.Combine(folder, name, name + ".csproj"),
                 "<Project Sdk=\"Microsoft.NET.Sdk\"><ItemGroup>" + references + "</ItemGroup></Project>");
             File.WriteAllText(Path.Combine(folder, name, "Program.cs"), appSource);
-            _opened[name] = dte = MEFEditor.Stubs.StandInDTE.Open(folder);
-            MEFEditor.Globals.Services.SetDTE(dte);
-            Assert.Null(MEFEditor.Globals.Services.TerminationError);
-            return dte;
+            return folder;
         }
 
         static string reference(string path)
