@@ -43,10 +43,10 @@ namespace MEFEditor.Drawing {
             }
             set {
                 _leftOffset = value - _center.X;
-                // Limits the right edge using twice the grab offset, not the element width. E.g.
-                // width 400 and grab X 30 give a largest offset of 340.
-                _leftOffset = Math.Min(_bounds.ActualWidth - (_center.X * 2), _leftOffset);
-                // Checked after the upper limit, so when the scope is narrower than that allowance
+                // Limits the right edge by the preview's width. E.g. scope width 400 and preview
+                // width 100 give a largest offset of 300.
+                _leftOffset = Math.Min(_bounds.ActualWidth - _child.DesiredSize.Width, _leftOffset);
+                // Checked after the upper limit, so when the scope is narrower than the preview
                 // the offset becomes 0.
                 if (_leftOffset < 0) _leftOffset = 0;
                 UpdatePosition();
@@ -58,7 +58,7 @@ namespace MEFEditor.Drawing {
             }
             set {
                 _topOffset = value - _center.Y;
-                _topOffset = Math.Min(_bounds.ActualHeight - (_center.Y * 2), _topOffset);
+                _topOffset = Math.Min(_bounds.ActualHeight - _child.DesiredSize.Height, _topOffset);
                 if (_topOffset < 0) _topOffset = 0;
                 UpdatePosition();
             }

@@ -82,6 +82,7 @@ namespace MEFEditor.Drawing {
                 // No adorner layer means no preview can be shown, so the drag is abandoned before
                 // DoDragDrop.
                 if (_layer == null) {
+                    _dragScope.PreviewDragOver -= updateAdorner;
                     _isDragged = false;
                     return;
                 }

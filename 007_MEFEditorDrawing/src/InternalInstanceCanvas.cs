@@ -170,12 +170,13 @@ namespace MEFEditor.Drawing {
             _widthOffs += InstanceMargin + size.Width;
             _maxHeight = Math.Max(size.Height, _maxHeight);
 
-            // On wrap the thumb goes to the start of the next row. The running offset is reset to
-            // the margin without this thumb's width, so the next thumb lands on the same spot.
+            // On wrap the thumb goes to the start of the next row. The running offset then passes
+            // this thumb, so the next thumb is placed after it.
             if (_widthOffs > arrSize.Width) {
                 _heightOffs += _maxHeight + InstanceMargin;
-                _maxHeight = 0;
-                x = _widthOffs = InstanceMargin;
+                _maxHeight = size.Height;
+                x = InstanceMargin;
+                _widthOffs = 2 * InstanceMargin + size.Width;
             }
             y = _heightOffs;
             position.Left = x;
