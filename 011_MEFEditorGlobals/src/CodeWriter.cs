@@ -127,26 +127,37 @@ namespace MEFEditor.Globals
         {
             string s = null;
             CodeElement element;
-            foreach (var x in _elements)
+            try
             {
-                element = x.Key;
-                // The offset tracking is reset for each element, because records are positioned
-                // within a single element's text.
-                _topPoint = _plusOffset = 0;
-                foreach (var rec in x.Value)
+                foreach (var x in _elements)
                 {
-                    _writeBuff(element, rec.Position, rec.Data);
-                }
+                    element = x.Key;
+                    // The offset tracking is reset for each element, because records are positioned
+                    // within a single element's text.
+                    _topPoint = _plusOffset = 0;
+                    foreach (var rec in x.Value)
+                    {
+                        _writeBuff(element, rec.Position, rec.Data);
+                    }
 
-                // On an error the loop stops, and the remaining elements are dropped by the Clear
-                // below, not kept for a later try.
-                if ((s = _flipBuff(element)) != null)
-                {
-                    break;
+                    // On an error the loop stops, and the remaining elements are dropped by the Clear
+                    // below, not kept for a later try.
+                    if ((s = _flipBuff(element)) != null)
+                    {
+                        break;
+                    }
                 }
             }
-            _elements.Clear();
-            _buffer.Clear();
+            catch (Exception ex)
+            {
+                // A failed write or replace is returned as the error message.
+                s = ex.Message;
+            }
+            finally
+            {
+                _elements.Clear();
+                _buffer.Clear();
+            }
 
             // The editor is refreshed and listeners are told on every Commit, even when there was
             // nothing to apply.
@@ -173,6 +184,18 @@ namespace MEFEditor.Globals
         /// <param name="element"></param>
         private static string _flipBuff(CodeElement element)
         {
+            // the buffer of an initializer or an attribute argument holds only its value
+            if (element is CodeVariable)
+            {
+                (element as CodeVariable).InitExpression = _buffer[element].ToString();
+                return null;
+            }
+            if (element is CodeAttributeArgument)
+            {
+                (element as CodeAttributeArgument).Value = _buffer[element].ToString();
+                return null;
+            }
+
             // get edit point at the start of the body
             EditPoint editPoint = getEditPoint(element);
 
@@ -219,7 +242,7 @@ namespace MEFEditor.Globals
                 _plusOffset += value.Length - position.Length;
             }
             else
-                _plusOffset -= position.Length;
+                _plusOffset -= length;
             // _topPoint moves to this record's end even when it ends before the old value, so it
             // can move backwards.
             _topPoint = position.StartOffset + position.Length;
