@@ -76,11 +76,11 @@ namespace MEFEditor.Globals
                 throw new FormatException("name " + name + " is not in generic format");
             }
             // Several handlers may wait on one name; all run once and are then dropped together.
-            if(!_dependencies.ContainsKey(name))
+            if(!_dependencies.ContainsKey(g.Signature))
             {
-                _dependencies[name] = new List<Action>();
+                _dependencies[g.Signature] = new List<Action>();
             }
-            _dependencies[name].Add(handler);
+            _dependencies[g.Signature].Add(handler);
         }
 
         internal void AddType(InternalType type)
@@ -100,8 +100,8 @@ namespace MEFEditor.Globals
             {
                 var component = new Component(_assembly, type.FullName);                
                 component.SetInfo(type.ComponentInfo);
-                // Components are keyed by full name, while removeAll removes them by signature, so
-                // a component is removed there only when the two strings match.
+                // Components are keyed by full name, so removeAll removes them with each full name
+                // of the signature.
                 _components.Add(type.FullName, component);
             }
         }        
@@ -147,8 +147,8 @@ namespace MEFEditor.Globals
                 return;
             }
             Log.Message("Removing all according to {0}", signature);
-            // removeFullName only touches _types, so the set is not changed while it is being
-            // enumerated.
+            // removeFullName only touches _types and _components, so the set is not changed while
+            // it is being enumerated.
             foreach(var fullName in _fullNames[signature])
             {                                
                 removeFullName(fullName);                
@@ -171,6 +171,7 @@ namespace MEFEditor.Globals
         private void removeFullName(string fullName)
         {
             _types.Remove(fullName);                        
+            _components.Remove(fullName);
             fireDependency(fullName);
         }
 
@@ -190,12 +191,12 @@ namespace MEFEditor.Globals
         private void addDefinition(string rawName, ITypeDefinition definition)
         {
             var signature = GenericInfo.GetSignature(rawName);            
-            // Add throws on a signature that is already defined, so a definition must be removed
-            // before it can be replaced.
-            _definitions.Add(signature, definition);
-            // Any types already built under this signature are dropped, so the next lookup
+            // Any types already built under this signature are dropped first, so the next lookup
             // rebuilds them from the new definition.
             removeAll(signature);
+            // Add throws on a signature that is still defined, so a definition must be removed
+            // before it can be replaced.
+            _definitions.Add(signature, definition);
         }
 
         internal InternalType FindTypeInternal(string fullName)
