@@ -139,10 +139,11 @@ namespace MEFEditor.Globals
             {
                 foreach (var item in definition.MethodDefinitions)
                 {
-                    // Abstract redeclarations are skipped here, so they are never passed back as
-                    // orphans and createMethodEntry never sees them.
+                    // Abstract declarations are passed back as orphans, so createMethodEntry records
+                    // them as must-implement methods of the created type.
                     if (item.InvokeInfo == null)//Abstract method 
                     {
+                        orphansMethods.Add(item);
                         continue;//Skip
                     }
                     //Test if given definition is that one which must bee implemented..
@@ -173,6 +174,14 @@ namespace MEFEditor.Globals
                         }
                     }
                 }
+            }
+
+            // Abstract infos that no definition implemented stay required, so the created type is
+            // abstract too.
+            createdType._mustImplementMethods.AddRange(toImplementMethods);
+            if (toImplementMethods.Count > 0)
+            {
+                createdType.IsAbstract = true;
             }
 
             // Every non-constructor method of the base is copied down. Overrides were added first,
@@ -228,8 +237,24 @@ namespace MEFEditor.Globals
             return null;
         }
 
+        /// <summary>
+        /// An abstract method matches by the same rule as a virtual one in getVirtualToOverride.
+        /// </summary>
         private InternalMethodInfo getMustImplementInfo(IMethodDefinition method)
         {
+            foreach (IMethodInfo info in _mustImplementMethods)
+            {
+                if (info.Signature != method.RawName || info.ReturnType != method.ReturnType)
+                {
+                    continue;
+                }
+                int c = info.ParametersInfo.Parameters.Length;
+                IParameter[] parameters = method.Parameters;
+                if ((parameters == null && c == 0) || (parameters != null && c == parameters.Length))
+                {
+                    return info as InternalMethodInfo;
+                }
+            }
             return null;
         }
 
