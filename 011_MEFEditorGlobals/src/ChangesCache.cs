@@ -84,12 +84,14 @@ namespace MEFEditor.Globals
 
         private void add(object parent, object element)
         {
+            if(_children.ContainsKey(element))
+            {
+                return;
+            }
             if(!_cache.ContainsKey(parent))
             {
                 _cache[parent] = new HashSet<object>();
             }
-            // The Project and ProjectItem overloads skip the duplicate check, so adding the same
-            // element twice makes this Add throw.
             _children.Add(element, parent);
             _cache[parent].Add(element);
         }
