@@ -36,7 +36,9 @@ namespace MEFEditor.Globals
 
     public override bool Equals(object obj)
     {
-      return Object.Equals(obj);
+      // Another wrapper is compared by the object it wraps.
+      var wrapper = obj as HashCodeWrapper;
+      return Object.Equals(wrapper == null ? obj : wrapper.Object);
     }
   }
 }
