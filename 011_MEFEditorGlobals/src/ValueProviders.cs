@@ -31,6 +31,9 @@ namespace MEFEditor.Globals
         public static string StringProvider(string oldString)
         {
             var str = Interaction.InputBox("Zadejte hodnotu řetězce", "String provider", oldString);
+            // A cancelled box gives an empty text; the old value comes back unchanged then.
+            if (str == "")
+                return oldString;
             return createString(str);
         }
 
@@ -80,6 +83,9 @@ namespace MEFEditor.Globals
         {
             string message = "Zadejte název objektu" + "\n" + errMessage;
             var name = Interaction.InputBox(message, "Name provider", oldName);
+            // A cancelled box gives an empty text; the offered name is kept then.
+            if (name == "")
+                return oldName;
             return name;
         }
         
