@@ -40,9 +40,9 @@ namespace MEFEditor.Globals
         public void Remove()
         {
             var node = _node;
-            // Climb through expression or call parents that wrap only this node, so the whole
-            // wrapping expression is removed and no empty shell is left behind.
-            while (node.NodeType == NodeTypes.expression || node.NodeType == NodeTypes.call)
+            // Climb from a hierarchy or call node to a parent that wraps only this node, so the
+            // whole wrapping expression is removed and no empty shell is left behind.
+            while (node.NodeType == NodeTypes.hierarchy || node.NodeType == NodeTypes.call)
             {
                 if (node.Parent != null 
                     && node.Parent.Operands.Length == 1 
