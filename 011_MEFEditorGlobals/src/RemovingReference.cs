@@ -55,13 +55,13 @@ namespace MEFEditor.Globals
             if (removingReference == null)
                 return;
 
-            // The child is added to the list before the parent check, so a rejected child still
-            // stays in Children.
-            Children.Add(removingReference);
             // Each reference may belong to only one parent, which keeps the tree a tree. Re-adding
             // to the same parent is allowed but adds a duplicate entry.
             if (removingReference.Parent != null && removingReference.Parent != this)
                 throw new NotSupportedException("removing reference cannot have more than one parent");
+            // The child is added to the list after the parent check, so a rejected child is not
+            // kept in Children.
+            Children.Add(removingReference);
             removingReference.Parent = this;
         }
 
