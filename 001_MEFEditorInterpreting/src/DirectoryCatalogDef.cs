@@ -19,7 +19,7 @@ namespace MEFEditor.Interpreting
             // The first argument must be a string path, or nothing is constructed.
             if (!args.TryGet<string>(0, out path))
                 return null;
-            // Only one or two arguments construct a catalog; any other count leaves retValue null.
+            // Only one or two arguments construct a catalog; any other count constructs nothing.
             switch (args.Count)
             {
                 case 1: {
@@ -31,6 +31,8 @@ namespace MEFEditor.Interpreting
                     retValue = new Instance(this, new DirectoryCatalog(path, path2));
                     break;
                 }
+                default:
+                    return null;
             }
             // Exposes the path argument as an editable named "Path" on the new instance.
             addPathEdit(args, retValue);

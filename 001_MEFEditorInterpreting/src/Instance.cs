@@ -30,6 +30,7 @@ namespace MEFEditor.Interpreting
         {
             _definition = definition;
             _data = data as InstanceData;
+            RawData = data;
         }
 
         public IEditable[] Children

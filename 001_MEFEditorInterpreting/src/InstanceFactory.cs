@@ -16,9 +16,10 @@ namespace MEFEditor.Interpreting
 
         static InstanceFactory()
         {
-            // Only string and DirectoryCatalog are registered, so CreateValue of any other type,
-            // int included, returns null.
+            // Only string, int and DirectoryCatalog are registered, so CreateValue of any other
+            // type returns null.
             RegisterDef(typeof(string), new StringDef());
+            RegisterDef(typeof(int), new IntDef());
             RegisterDef(typeof(System.ComponentModel.Composition.Hosting.DirectoryCatalog), new DirectoryCatalogDef());
         }
 
@@ -32,12 +33,12 @@ namespace MEFEditor.Interpreting
                 return null;
             if (text == "null" || text == "")
                 return new Null();
-            // Length above 2 means at least one character between the quotes, so "\"\"" is not
-            // taken as a string here; for "\"ab\"" the substring is "ab".
-            if (text.Length > 2 && text[0]=='"' && text[text.Length-1] == '"')
+            // Length 2 or more means both quotes are there, so "\"\"" gives the empty string;
+            // for "\"ab\"" the substring is "ab".
+            if (text.Length >= 2 && text[0]=='"' && text[text.Length-1] == '"')
                 return CreateValue<string>(text.Substring(1, text.Length - 2));
             // Verbatim string: "@\"ab\"" has length 5, Substring(2, 2) gives "ab".
-            if (text.Length > 3 && text[0] == '@' && text[1] == '"' && text[text.Length - 1] == '\"')
+            if (text.Length >= 3 && text[0] == '@' && text[1] == '"' && text[text.Length - 1] == '\"')
                 return CreateValue<string>(text.Substring(2, text.Length - 3));
             int iValue;
             if( Int32.TryParse(text,out iValue) )

@@ -121,6 +121,8 @@ namespace MEFEditor.Interpreting
                     // can remove the call text.
                     if (context is IInstance) (context as IInstance).AddRemovingReference(rr);
                     IArguments args = evalArguments(call, node, rr);
+                    if (call.Stop)
+                        return null;
                     IInstance retValue = context.EvalMethod(node.Value, args);
                     if (retValue != null)
                         retValue.AddRemovingReference(rr);
@@ -199,7 +201,8 @@ namespace MEFEditor.Interpreting
     
         /// <summary>
         /// Argument removal references go under the call's, so deleting the call deletes its
-        /// arguments. Each argument is paired with the call node.
+        /// arguments. Each argument is paired with its own node. An argument that fails to evaluate
+        /// raises an exception and no arguments are returned.
         /// </summary>
         private static ArgumentsObject evalArguments(IFuncCall call, INodeAST node, RemovingReference remRef)
         {
@@ -207,8 +210,13 @@ namespace MEFEditor.Interpreting
             foreach (INodeAST argAST in node.Arguments)
             {
                 IInstance argument = EvalInstance(call, argAST);
+                if (argument == null)
+                {
+                    call.ThrowException("Cannot evaluate argument: " + argAST.Value);
+                    return null;
+                }
                 remRef.AddChild(argument.LastRemovingReference);
-                retValue.Add(argument, node);
+                retValue.Add(argument, argAST);
             }
             return retValue;
         }
