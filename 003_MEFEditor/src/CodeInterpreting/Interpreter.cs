@@ -99,7 +99,10 @@ namespace MEFEditor.CodeInterpreting {
                             call.ThrowException("wrong constructor call");
                             return null;
                         }
-                        result = definition.Construct(evalArguments(call, node.Operands[0], removingReference));
+                        ArgumentsObject args = evalArguments(call, node.Operands[0], removingReference);
+                        if (call.Stop)
+                            return null;
+                        result = definition.Construct(args);
                         // Removing this node's code also removes the constructed instance.
                         removingReference.OnRemove += delegate { RemovingHandler.RemoveInstance(result); };
                         if (result == null) {
@@ -211,6 +214,8 @@ namespace MEFEditor.CodeInterpreting {
                     }
                     else {
                         ArgumentsObject args = evalArguments(call, node, removingReference);
+                        if (call.Stop)
+                            return null;
                         result = receiver.EvalMethod(node.Value, args);
                     }
                     break;
