@@ -17,9 +17,9 @@ namespace MEFEditor.Interpreting
         static InstanceFactory()
         {
             // Only string, int and DirectoryCatalog are registered, so CreateValue of any other
-            // type returns null.
+            // type returns null. An int shares the string's definition: neither has members here.
             RegisterDef(typeof(string), new StringDef());
-            RegisterDef(typeof(int), new IntDef());
+            RegisterDef(typeof(int), new StringDef());
             RegisterDef(typeof(System.ComponentModel.Composition.Hosting.DirectoryCatalog), new DirectoryCatalogDef());
         }
 

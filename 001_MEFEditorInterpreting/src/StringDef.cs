@@ -4,7 +4,7 @@ using MEFEditor.Globals;
 namespace MEFEditor.Interpreting
 {
     /// <summary>
-    /// Definition used for string values registered in InstanceFactory.
+    /// Definition used for the string and int values registered in InstanceFactory.
     /// </summary>
     class StringDef : IDefinition
     {
