@@ -83,13 +83,19 @@ namespace MEFEditor.ObjectModel
         }
 
         /// <summary>
-        /// Parts to remove are dropped before the batch itself is added.
+        /// Parts to remove are dropped, from the container and from the batches it holds, before the
+        /// batch itself is added.
         /// </summary>
         IInstance _compose(IExecInfo info)
         {
             var batch = info.CallInfo.Arguments[0].Instance;
             foreach (var part in CompositionBatchDef.GetPartsToRemove(batch))
+            {
                 ObjectModelTools.RemoveChild(info.This, part);
+                foreach (var composed in ObjectModelTools.GetChildren(info.This))
+                    if (CompositionBatchDef.GetPartsToRemove(composed) != null)
+                        ObjectModelTools.RemoveChild(composed, part);
+            }
             ObjectModelTools.AddChild(info.This, batch, ObjectModelTools.ArgumentRemover(info, 0));
 
             satisfyImports(info);

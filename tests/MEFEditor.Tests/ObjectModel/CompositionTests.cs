@@ -50,6 +50,20 @@ namespace Mef
             var part = new First();
             var other = new Second();
         }
+        [CompositionPoint]
+        public void Batch()
+        {
+            var container = new CompositionContainer();
+            var consumer = new Consumer();
+            var first = new First();
+            var add = new CompositionBatch();
+            add.AddPart(consumer);
+            add.AddPart(first);
+            container.Compose(add);
+            var remove = new CompositionBatch();
+            remove.RemovePart(first);
+            container.Compose(remove);
+        }
     }
 }";
 
@@ -106,6 +120,15 @@ namespace Plugins { [Export(""Plugin"")] public class Plugin { } }";
             Assert.Equal(new[] { "Mef.First>consumer.Twice", "Mef.Second>consumer.Twice", "Plugins.Plugin>consumer.Plugin" }, joins.OrderBy(j => j, StringComparer.Ordinal));
             Assert.Equal(new[] { "consumer.Missing" }, imports(container, Constants.DataField_UnsatisfiedImports));
             Assert.Equal(new[] { "consumer.Twice" }, imports(container, Constants.DataField_AmbiguousImports));
+        }
+
+        [Fact]
+        public void ABatchRemovesAPartAddedByAnEarlierBatch()
+        {
+            var container = root(execute("Batch"), typeof(System.ComponentModel.Composition.Hosting.CompositionContainer));
+
+            Assert.Empty((Array)container.GetData(Constants.DataField_Joins));
+            Assert.Contains("consumer.Twice", imports(container, Constants.DataField_UnsatisfiedImports));
         }
 
         [Fact]
