@@ -79,7 +79,7 @@ namespace MEFEditor.ObjectModel
             else if (val.Length >= 2 && val[0] == '"' && val[val.Length - 1] == '"')
             {
                 val = val.Substring(1, val.Length - 2);
-                val = val.Replace("\\\\", "\\");
+                val = System.Text.RegularExpressions.Regex.Unescape(val);
 
                 return CreateValue(val);
             }

@@ -51,7 +51,7 @@ namespace MEFEditor.ObjectModel
         /// Finds the variable name that held this instance at the editation's position in its call.
         /// Scope offsets are sorted, so the last entry whose offset is not past the start offset
         /// wins; with names at offsets 10 and 40 and a start of 25, the result is the name at 10.
-        /// Returns null when the call never stored this instance.
+        /// Returns null when the call never stored this instance, or no longer held it there.
         /// </summary>
         public string GetScopeNameFor(IEditation editation)
         {
@@ -79,7 +79,8 @@ namespace MEFEditor.ObjectModel
         }
 
         /// <summary>
-        /// Per call, a sorted map from source offset to the variable name assigned there.
+        /// Per call, a sorted map from source offset to the variable name assigned there; null where
+        /// the instance was taken out of its variable.
         /// </summary>
         Dictionary<IFuncCall, SortedList<int, string>> _scopes = new Dictionary<IFuncCall, SortedList<int, string>>();
 
@@ -132,19 +133,18 @@ namespace MEFEditor.ObjectModel
         }
 
         /// <summary>
-        /// SortedList.Add throws if the same offset is recorded twice within one call.
+        /// Recording the same offset again within one call (a loop) keeps the latest name.
         /// </summary>
         public void AddedToVariable(IReference reference, Scope scope)
         {
             if (!_scopes.ContainsKey(scope.Call)) _scopes.Add(scope.Call, new SortedList<int, string>());
-            _scopes[scope.Call].Add(scope.Offset,reference.Name);
+            _scopes[scope.Call][scope.Offset] = reference.Name;
         }
 
         public void RemovedFromVariable(IReference reference, Scope scope)
         {
-           // Drops the most recently added removing reference regardless of the arguments, and
-           // throws when the list is empty.
-           _remRefs.RemoveAt(_remRefs.Count - 1);
+           // From the scope's offset on, the variable no longer names this instance.
+           if (_scopes.ContainsKey(scope.Call)) _scopes[scope.Call][scope.Offset] = null;
         }
 
         public IInstance EvalBinOperator(string OperatorName, IInstance op2)
