@@ -76,8 +76,8 @@ namespace MEFEditor.ExtensionPoints
         }
 
         /// <summary>
-        /// Returns an error message, or null on success. The buffer is cleared only when the loop
-        /// finishes; on an exception it is kept and the exception is swallowed.
+        /// Returns an error message, or null on success. The buffer is cleared either way; on an
+        /// exception its message is returned.
         /// </summary>
         public static string Commit()
         {
@@ -101,8 +101,10 @@ namespace MEFEditor.ExtensionPoints
                 }
                 _buffer.Clear();
             }
-            catch
+            catch (Exception e)
             {
+                _buffer.Clear();
+                msg = e.Message;
             }
             finally
             {

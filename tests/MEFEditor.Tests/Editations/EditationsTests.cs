@@ -211,6 +211,18 @@ namespace Edit
         }
 
         [Fact]
+        public void WritingIntoARemovedMethodFailsAndIsDropped()
+        {
+            var position = of(run("Apart"), "Edit.Part").Single().Editations.CreationPosition;
+            position.Language.Write("new Other();\n", position, 0);
+            var create = (CodeFunction)position.Source;
+            create.GetStartPoint(vsCMPart.vsCMPartWholeWithAttributes).CreateEditPoint().ReplaceText(create.GetEndPoint(vsCMPart.vsCMPartWholeWithAttributes), "", 0);
+
+            Assert.False(position.Language.Flush());
+            Assert.True(position.Language.Flush());
+        }
+
+        [Fact]
         public void WrittenArgumentChangesTheCatalogFolder()
         {
             var catalog = children(container(run("Folder"))).Single();
