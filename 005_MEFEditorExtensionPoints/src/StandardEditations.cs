@@ -212,12 +212,12 @@ namespace MEFEditor.ExtensionPoints {
 
     /// <summary>
     /// Drops methods that close before the border line, because a call inserted there would come
-    /// before the last modification.
+    /// before the last modification. A null border is no restriction and drops none.
     /// </summary>
     public static IInterpretedMethod[] FilterOutLesser(IInterpretedMethod[] methods, IInterpretedLine border) {
       List<IInterpretedMethod> filteredMethods=new List<IInterpretedMethod>();
       foreach(var method in methods)//filter out methods which dont satisfy condition that close index of method must be bigger then border index (methods rapidy before border)
-        if(method.CloseIndex<border.Index)
+        if(border!=null && method.CloseIndex<border.Index)
           continue;
         else
           filteredMethods.Add(method);
@@ -277,9 +277,9 @@ namespace MEFEditor.ExtensionPoints {
           var maxLine=GetMax(str1.CurrentStart, str2.CurrentStart, origTransformation);
           var minLine=GetMin(str1.CurrentEnd, str2.CurrentEnd, origTransformation);
 
-          // The overlap must start at or before the restrictive line and end after it, or the
-          // insertion point would fall outside one of the scopes.
-          if(IsLE(restrictiveLine, maxLine, origTransformation))
+          // The overlap must start at or before the restrictive line, when there is one, and end
+          // after it, or the insertion point would fall outside one of the scopes.
+          if(restrictiveLine!=null && IsLE(restrictiveLine, maxLine, origTransformation))
             continue;
           if(IsLEQ(minLine, restrictiveLine, origTransformation))
             continue;
@@ -287,7 +287,7 @@ namespace MEFEditor.ExtensionPoints {
           // The insertion point is the later of the overlap start's end and the last
           // modification's end, when both lie in one source.
           IPosition restEnd=maxLine.GetEnd(origTransformation);
-          IPosition modEnd=restrictiveLine.GetEnd(origTransformation);
+          IPosition modEnd=restrictiveLine==null ? restEnd : restrictiveLine.GetEnd(origTransformation);
           IPosition transformedLast=restEnd;
 
           if(restEnd.Source==modEnd.Source)
@@ -318,6 +318,7 @@ namespace MEFEditor.ExtensionPoints {
             var commonPosition=followingStr.CurrentStart.GetEnd(scopeTransformation);
             if(commonPosition==null)
            {
+              preceedingStr.Next();
               continue;
             }
 
