@@ -42,9 +42,10 @@ namespace MEFEditor.ExtensionPoints
         public void Apply()
         {
             var lang = _start.Language;
-            // Cancelling the dialog yields an empty string, which is passed on as the name
-            // unchanged.
+            // Cancelling the dialog yields an empty string, and then nothing is written.
             string name = Microsoft.VisualBasic.Interaction.InputBox("Zadejte nazev promenne", "Name provider", "", -1, -1);
+            if (name == "")
+                return;
             object[] args = null;
             // Without a creator the arguments stay null, leaving the language to decide how a
             // constructor call with no arguments is written.

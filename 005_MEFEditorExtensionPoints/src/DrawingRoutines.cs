@@ -51,16 +51,21 @@ namespace MEFEditor.ExtensionPoints
       ToolTipService.SetInitialShowDelay(parent, delay);
     }
 
+    [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+    static extern bool DeleteObject(IntPtr hObject);
+
     /// <summary>
-    /// The HBITMAP made by GetHbitmap is never released here.
+    /// The HBITMAP made by GetHbitmap is released once the BitmapSource holds a copy.
     /// </summary>
     public static BitmapSource Convert(System.Drawing.Bitmap source) {
+      IntPtr hBitmap=source.GetHbitmap();
       BitmapSource bitmap=
     System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-            source.GetHbitmap(),
+            hBitmap,
             IntPtr.Zero,
             System.Windows.Int32Rect.Empty,
             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+      DeleteObject(hBitmap);
       return bitmap;
     }
 

@@ -49,9 +49,8 @@ namespace MEFEditor.ExtensionPoints {
       if(compareTo==null)
         compareTo=data;
 
-      // Reference equality: a boxed value type only matches when the creator returns this same
-      // object.
-      return inst!=null && inst.Value==compareTo;
+      // Value equality, so a boxed value type matches an equal value boxed elsewhere.
+      return inst!=null && object.Equals(inst.Value, compareTo);
     }
 
     protected IMethodDefinition[] _methodDefinitions=null;
