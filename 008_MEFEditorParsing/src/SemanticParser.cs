@@ -111,10 +111,9 @@ namespace MEFEditor.Parsing
                         break;
                     return getCall(provider, lastNode);
 
-                // Only an operator whose text contains '=' with exactly two operands is accepted
-                // as a statement.
+                // Only the operator '=' with exactly two operands is accepted as a statement.
                 case NodeTypes.Operator: // Operator has to be '='
-                    if (node.Value.Contains('=') == false)
+                    if (node.Value != "=")
                     {
                         throwException("unrecognized statement", node);
                         return null;
@@ -150,7 +149,7 @@ namespace MEFEditor.Parsing
         }
 
         /// <summary>
-        /// The target is a declaration, a local variable ending a chain, or else a property setter
+        /// The target is a declaration, a local variable named alone, or else a property setter
         /// called on the object before the last name.
         /// </summary>
         private ICodeStatement makeAssign(INodeAST lValueNode, ICodeValueProvider assignedValue, INodeAST assignNode)
@@ -170,9 +169,11 @@ namespace MEFEditor.Parsing
                     ICodeValueProvider provider = traverseHierarchy(lValueNode, out secondLast);
                     if (secondLast != null)
                     {
-                        // The last node is matched against locals and parameters by name only. If it
-                        // is neither, the assignment becomes a setter call.
-                        lValue = getLocalValue(secondLast) as ICodeLValue;
+                        // A lone name is matched against locals and parameters by name. If it is
+                        // neither, or it follows a receiver (this.name), the assignment becomes a
+                        // setter call.
+                        if (secondLast == lValueNode)
+                            lValue = getLocalValue(secondLast) as ICodeLValue;
                         if (lValue == null)
                         {
                             // As a statement, the setter call spans the whole assignment.
@@ -363,7 +364,10 @@ namespace MEFEditor.Parsing
                         return null;
                 }
 
-                // Each resolved step becomes the receiver of the next.
+                // Each resolved step becomes the receiver of the next; an unresolved one ends the
+                // chain.
+                if (valueProvider == null)
+                    return null;
                 obj = valueProvider;
                 INodeAST oldNode = node;
                 node = node.Operands[0];
@@ -572,6 +576,7 @@ namespace MEFEditor.Parsing
             if (instance == null)
             {
                 throwException("unrecognized type in typeof()", node.Arguments[0]);
+                return null;
             }
             return new CodeValue(instance, node);
         }
@@ -597,9 +602,9 @@ namespace MEFEditor.Parsing
                 case NodeTypes.Call:
                     return getCall(valProv, lastNode);
                 case NodeTypes.Name:
-                    // A final name that is a local is returned as the variable, before any getter
-                    // is tried.
-                    ICodeValueProvider codeLocal = getLocalValue(lastNode);
+                    // A lone name that is a local is returned as the variable, before any getter
+                    // is tried. A name after a receiver is always read by its getter.
+                    ICodeValueProvider codeLocal = lastNode == node ? getLocalValue(lastNode) : null;
                     if (codeLocal != null)
                         return codeLocal;
 

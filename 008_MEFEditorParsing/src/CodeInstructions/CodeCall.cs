@@ -38,8 +38,9 @@ namespace MEFEditor.Parsing.CodeInstructions
 
             res.CalledObject = obj;
             res.MethodInfo = methodInfo;
-            // IsType and the span are copied from the called object, not taken from the call node.
-            res.IsType = obj.IsType;
+            // The span is copied from the called object, not taken from the call node. The result
+            // is a value, even when the called object is a type.
+            res.IsType = false;
             res.ReturnedType = retType;
             res.End = obj.End;
             res.Start = obj.Start;

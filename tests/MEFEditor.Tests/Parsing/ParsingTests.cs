@@ -19,6 +19,7 @@ namespace Parse
         public Part Link;
         public Part(string name) { }
         public Part Join(Part other) { Link = other; return this; }
+        public Part Keep(Part Link) { this.Link = Link; Link = null; return this.Link; }
         public static Part Make(string name, int count) { return new Part(name); }
     }
     public class Host
@@ -37,6 +38,12 @@ namespace Parse
             var type = typeof(Parse.Part);
         }
         [CompositionPoint]
+        public void Chains()
+        {
+            var part = Part.Make(""e"", 1).Keep(new Part(""f""));
+            part.Join(part);
+        }
+        [CompositionPoint]
         public void Unknown()
         {
             var part = new Part(""c"");
@@ -47,6 +54,18 @@ namespace Parse
         {
             var part = new Part(""c"");
             if (part) { }
+        }
+        [CompositionPoint]
+        public void Missing()
+        {
+            var part = new Part(""c"");
+            part.Missing.Link.Join(part);
+        }
+        [CompositionPoint]
+        public void Compound()
+        {
+            var count = 1;
+            count += 2;
         }
     }
 }";
@@ -92,6 +111,14 @@ namespace Parse
         }
 
         [Fact]
+        public void ChainsCallOnStaticCallResultsAndSetFieldsThroughThis()
+        {
+            // Make's result is a value, so Keep is an instance call; in Keep, this.Link is the
+            // field, not the parameter Link, when written and when read.
+            Assert.Null(execute("Parse", "Chains").Error);
+        }
+
+        [Fact]
         public void StatementItCannotReadEndsTheRunAtItsPosition()
         {
             var logged = new List<string>();
@@ -99,6 +126,8 @@ namespace Parse
             MEFEditor.Globals.Log.OnLog += log;
             var unknown = execute("Parse", "Unknown");
             var syntax = execute("Parse", "Syntax");
+            var missing = execute("Parse", "Missing");
+            var compound = execute("Parse", "Compound");
             MEFEditor.Globals.Log.OnLog -= log;
 
             var body = CodeWriter.GetTextFromElement(unknown.Error.Position.Source);
@@ -107,7 +136,13 @@ namespace Parse
             body = CodeWriter.GetTextFromElement(syntax.Error.Position.Source);
             Assert.Contains("';' expected", syntax.Error.Message);
             Assert.Equal(body.IndexOf("{ }"), syntax.Error.Position.Offset);
-            Assert.Equal(new[] { unknown.Error.Message, syntax.Error.Message }, logged);
+            body = CodeWriter.GetTextFromElement(missing.Error.Position.Source);
+            Assert.Contains("Unrecognized statement", missing.Error.Message);
+            Assert.Equal(body.IndexOf("part.Missing"), missing.Error.Position.Offset);
+            body = CodeWriter.GetTextFromElement(compound.Error.Position.Source);
+            Assert.Contains("'+='", compound.Error.Message);
+            Assert.Equal(body.IndexOf("count +="), compound.Error.Position.Offset);
+            Assert.Equal(new[] { unknown.Error.Message, syntax.Error.Message, missing.Error.Message, compound.Error.Message }, logged);
         }
 
         [Fact]
