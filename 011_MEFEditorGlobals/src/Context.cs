@@ -20,7 +20,7 @@ namespace MEFEditor.Globals
 		InternalType _currentType = null;
 		CrossCallData _ccData;
 
-		SortedSet<string> _namespaces = new SortedSet<string>();
+		List<string> _namespaces = new List<string>();
 		List<string> _declaredVariables = new List<string>();
 
 		#region constructors
@@ -181,8 +181,9 @@ namespace MEFEditor.Globals
 
 			LastError = null;
 			IType type;
-			// Namespaces are tried in sorted order and the first hit wins; the prefix reassignment
-			// below has no effect on later iterations.
+			// Namespaces are tried nearest first (the current type, its outer names, then the
+			// method's namespaces) and the first hit wins; the prefix reassignment below has no
+			// effect on later iterations.
 			foreach (var suffix in _namespaces)
 			{
 				var prefix = suffix;

@@ -73,7 +73,10 @@ namespace MEFEditor.Globals.Editations
 
         public void DisallowRemove()
         {
-            // Throws NullReferenceException if no remove provider was added before.
+            // Before any remove provider, an empty editation is made inactive, so later providers
+            // are ignored.
+            if (_remEdit == null)
+                _remEdit = new InstanceRemoveEditation(null);
             _remEdit.Deactivate();
         }
 

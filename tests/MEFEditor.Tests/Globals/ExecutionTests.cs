@@ -18,6 +18,8 @@ namespace Exec
     {
         public string Name;
     }
+    [Export]
+    public class Named { }
     public class Host
     {
         [CompositionPoint]
@@ -31,6 +33,19 @@ namespace Exec
         {
             var part = new Part();
             part.Name = name;
+        }
+    }
+}
+namespace Exec.Inner
+{
+    [Export]
+    public class Named { }
+    public class Host
+    {
+        [CompositionPoint]
+        public void Run()
+        {
+            var named = new Named();
         }
     }
 }";
@@ -61,6 +76,27 @@ namespace Exec
             Assert.Equal(first.CallCount, second.CallCount);
             Assert.Equal("given", name(second));
             Assert.NotSame(part(first), part(second));
+        }
+
+        [Fact]
+        public void NearerNamespaceHidesTheOuterOfTheSameName()
+        {
+            GlobalsSetup.Open("Exec", App);
+            var data = ComponentProvider.CompositionPoints.Single(p => p.Name == "Exec.Exec.Inner.Host.Run()").Execute();
+
+            Assert.Null(data.Error);
+            Assert.Contains(data.ExploredInstances, i => i.Type.FullName == "Exec.Inner.Named");
+            Assert.DoesNotContain(data.ExploredInstances, i => i.Type.FullName == "Exec.Named");
+        }
+
+        [Fact]
+        public void RemoveCanBeDisallowedBeforeAnyRemoveProvider()
+        {
+            var host = execute("Run()").ExploredInstances.Single(i => i.Type.FullName == "Exec.Host");
+
+            host.Editations.DisallowRemove();
+
+            Assert.DoesNotContain(host.Editations.GetEditations(), e => e.IsActive);
         }
 
         [Fact]
