@@ -366,6 +366,10 @@ namespace MEFEditor.Globals.TypeSystem.Internals
                     pointerMethods.Add(method);
                 }
             }
+            // Requirements left unfilled stay with the created type, which is then abstract too
+            createdType._mustImplementMethods.AddRange(methodsToCancel);
+            if (methodsToCancel.Count != 0)
+                createdType.IsAbstract = true;
             // Lastly add all given methods
             addImplementedMethods(createdType);
             return new InheritanceInfo(pointerMethods.ToArray());
@@ -501,7 +505,7 @@ namespace MEFEditor.Globals.TypeSystem.Internals
         {
             // Unlike override matching, this compares every parameter type and the params flag in
             // order.
-            var parameters = method.Parameters;
+            var parameters = method.Parameters ?? new IParameter[0];
             foreach (var func in mustImplementMethods)
             {
                 // Not the same function?
