@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MEFEditor.ExtensionPoints;
 using MEFEditor.Globals.TypeSystem.Internals;
 using Mono.Cecil;
@@ -56,7 +57,8 @@ namespace MEFEditor.Globals.TypeSystem.MSIL
             Name = paramDef.Name;
             Type = paramDef.ParameterType.FullName;
             IsOutput = paramDef.IsOut;
-            IsParam = paramDef.IsOptional;
+            IsRef = paramDef.ParameterType.IsByReference && !paramDef.IsOut;
+            IsParam = paramDef.CustomAttributes.Any(a => a.AttributeType.FullName == "System.ParamArrayAttribute");
         }
     }
 }
