@@ -214,43 +214,41 @@ namespace MEFEditor.Globals
         {
             foreach(IMethod item in _virtualMethods)
             {
-                IMethodInfo info = item.MethodInfo;
-                if (info.Signature != method.RawName)
+                if (matches(item.MethodInfo, method))
                 {
-                    continue;
-                }
-
-                if (info.ReturnType != method.ReturnType)
-                {
-                    continue;
-                }
-                int c = info.ParametersInfo.Parameters.Length;
-                IParameter[] parameters = method.Parameters;
-                // A null parameter array counts as zero parameters, the same rule
-                // InternalParametersInfo uses.
-                if ((parameters == null && c == 0) || (parameters != null && c == parameters.Length))
-                {
-                    InternalMethodInfo result = info as InternalMethodInfo;
+                    InternalMethodInfo result = item.MethodInfo as InternalMethodInfo;
                     return result;
                 }
             }
             return null;
         }
 
+        private static bool matches(IMethodInfo info, IMethodDefinition method)
+        {
+            if (info.Signature != method.RawName)
+            {
+                return false;
+            }
+
+            if (info.ReturnType != method.ReturnType)
+            {
+                return false;
+            }
+            int c = info.ParametersInfo.Parameters.Length;
+            IParameter[] parameters = method.Parameters;
+            // A null parameter array counts as zero parameters, the same rule
+            // InternalParametersInfo uses.
+            return (parameters == null && c == 0) || (parameters != null && c == parameters.Length);
+        }
+
         /// <summary>
-        /// An abstract method matches by the same rule as a virtual one in getVirtualToOverride.
+        /// An abstract method is found by the same rule as a virtual one to override (matches).
         /// </summary>
         private InternalMethodInfo getMustImplementInfo(IMethodDefinition method)
         {
             foreach (IMethodInfo info in _mustImplementMethods)
             {
-                if (info.Signature != method.RawName || info.ReturnType != method.ReturnType)
-                {
-                    continue;
-                }
-                int c = info.ParametersInfo.Parameters.Length;
-                IParameter[] parameters = method.Parameters;
-                if ((parameters == null && c == 0) || (parameters != null && c == parameters.Length))
+                if (matches(info, method))
                 {
                     return info as InternalMethodInfo;
                 }
