@@ -99,15 +99,14 @@ namespace MEFEditor.ExtensionPoints
                         break;
                     }
                 }
-                _buffer.Clear();
             }
             catch (Exception e)
             {
-                _buffer.Clear();
                 msg = e.Message;
             }
             finally
             {
+                _buffer.Clear();
                 if (undo)
                     _dte.UndoContext.Close();
             }
