@@ -34,9 +34,7 @@ namespace MEFEditor.MSILInterpreting
             List<IComponent> components = new List<IComponent>();
             foreach (TypeDefinition t in loadedTypes)
             {
-                TypeDefinition resolve = t.Resolve();
-                bool isComponent = ComponentTools.IsComponent(t);
-                if (!isComponent)
+                if (!ComponentTools.IsComponent(t))
                     continue;
                 components.Add(new MSILTypeComponent(t));
             }
