@@ -57,11 +57,11 @@ namespace MEFEditor
             // Log events may arrive off the UI thread, and textBox1 may only be touched on its
             // dispatcher thread; BeginInvoke queues the update without blocking the caller.
             textBox1.Dispatcher.BeginInvoke(
-                (System.Action)(() => loggingDelegate(message, level))
+                (System.Action)(() => prependLogLine(message, level))
             );
         }
 
-        private void loggingDelegate(string message, LogLevels level)
+        private void prependLogLine(string message, LogLevels level)
         {
             // Prepending keeps the newest message at the top.
             textBox1.Text = string.Format("{0}, {1} \n", level, message) + textBox1.Text;
