@@ -23,10 +23,10 @@ namespace MEFEditor.ObjectModel
             // replaces that folder entirely.
             string fullpath = System.IO.Path.Combine(info.EnvironmentInfo.CodeBase, _path);
             info.SetFolderDependency(fullpath);
-            List<IType> temp = new List<IType>();
+            List<IType> components = new List<IType>();
             foreach (var file in GetFiles(fullpath,_pattern))
-                temp.AddRange(info.InstanceCreator.GetAssembly(file).Components);
-            Components = temp.ToArray();
+                components.AddRange(info.InstanceCreator.GetAssembly(file).Components);
+            Components = components.ToArray();
         }
 
         public IType[] Components
