@@ -47,7 +47,7 @@ namespace MEFEditor.ObjectModel
             if (_type == "var")
                 _type = instance.Definition.Type;
 
-            IInstance tmp = _instance;
+            IInstance oldInstance = _instance;
             _instance = instance;
 
 
@@ -56,7 +56,7 @@ namespace MEFEditor.ObjectModel
             if (instance.LastRemovingReference != null)
             {
                 Scope scope = new Scope(instance.LastRemovingReference);
-                tmp.RemovedFromVariable(this, scope);
+                oldInstance.RemovedFromVariable(this, scope);
                 instance.AddedToVariable(this, scope);
             }
         }
