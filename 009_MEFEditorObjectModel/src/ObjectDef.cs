@@ -57,17 +57,17 @@ namespace MEFEditor.ObjectModel
         {
             if (!_scopes.ContainsKey(editation.Call)) return null;
             SortedList<int,string> scope = _scopes[editation.Call];
-            string r = null;
+            string name = null;
             foreach (var item in scope)
             {
                 if (item.Key > editation.Position.StartOffset)
                 {
                     break;
                 }
-                r = item.Value;
+                name = item.Value;
             }
 
-            return r;
+            return name;
         }
 
         private object _data;
@@ -196,26 +196,26 @@ namespace MEFEditor.ObjectModel
         public virtual IInstance CallMethod(IInstance thisObj, string methodName, IArguments args)
         {
             if (thisObj == null) throw new NullReferenceException("Cannot call method on null");
-            IInstance r = null;
-            object o;
+            IInstance result = null;
+            object other;
             switch (methodName)
             {
                 case nameof(GetHashCode):
                     if (args.Count != 0) break;
-                    r = InstanceFactory.CreateValue(thisObj.RawData.GetHashCode());
+                    result = InstanceFactory.CreateValue(thisObj.RawData.GetHashCode());
                     break;
                 case nameof(ToString):
                     if (args.Count != 0) break;
-                    r = InstanceFactory.CreateValue(thisObj.RawData.ToString());
+                    result = InstanceFactory.CreateValue(thisObj.RawData.ToString());
                     break;
                 case nameof(Equals):
                     if(args.Count != 1)break;
-                    if (!args.TryGet<object>(0, out o)) break;
+                    if (!args.TryGet<object>(0, out other)) break;
                     // Equals on null raw data would throw here.
-                    r = InstanceFactory.CreateValue(_equals(thisObj.RawData, o));
+                    result = InstanceFactory.CreateValue(_equals(thisObj.RawData, other));
                     break;
             }
-            return r;
+            return result;
         }
 
         public virtual IReference CallProperty(IInstance thisObj, string propertyName)
@@ -225,17 +225,17 @@ namespace MEFEditor.ObjectModel
 
         public virtual IInstance CallBinOperator(IInstance op1, string OperatorName, IInstance op2)
         {
-            IInstance r = null;
+            IInstance result = null;
             switch (OperatorName)
             {
                 case "==":
                     // Compares the two instance wrappers, not their raw data, so two distinct
                     // instances around equal values are not equal unless an instance's own Equals
                     // says so.
-                    r = InstanceFactory.CreateValue(_equals(op1, op2));
+                    result = InstanceFactory.CreateValue(_equals(op1, op2));
                     break;
             }
-            return r;
+            return result;
         }
 
         public IInstance CallUnOperator(IInstance op1, string OperatorName, bool prefix = true)
