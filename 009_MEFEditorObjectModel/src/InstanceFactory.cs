@@ -36,9 +36,9 @@ namespace MEFEditor.ObjectModel
         /// For TypeCatalogDef this is "TypeCatalog". Duplicate types or names throw from
         /// Dictionary.Add.
         /// </summary>
-        private static void _registerDef(Type T, IDefinition definition)
+        private static void _registerDef(Type dataType, IDefinition definition)
         {
-            _types.Add(T, definition);
+            _types.Add(dataType, definition);
             Type type = definition.GetType();
 
             object[] atrs = type.GetCustomAttributes(typeof(DefinitionNameAttribute), false);
