@@ -22,9 +22,9 @@ namespace MEFEditor.CodeInterpreting
         /// </summary>
         CodeElement[] findCodeElements<T>(CodeElements elements, string name)
         {
-            var methods = from CodeElement m in elements where (m is T) && m.Name == name select m;
+            var matches = from CodeElement m in elements where (m is T) && m.Name == name select m;
 
-            return methods.ToArray();
+            return matches.ToArray();
         }
 
         public override IInstance CallMethod(IInstance thisObj, string methodName, IArguments args)
@@ -120,11 +120,11 @@ namespace MEFEditor.CodeInterpreting
                     elements.Add((_element.Parent as CodeNamespace).Members);
             }
             
-            foreach (var el in elements)
+            foreach (var members in elements)
             {
-                var lClasses = findCodeElements<CodeClass2>(el, childName);
-                if (lClasses.Length != 0)
-                    return new ClassDef(_source, lClasses[0] as CodeClass2);
+                var classes = findCodeElements<CodeClass2>(members, childName);
+                if (classes.Length != 0)
+                    return new ClassDef(_source, classes[0] as CodeClass2);
             }
 
             return base.GetDefinition(childName);
