@@ -76,8 +76,7 @@ namespace MEFEditor.CodeInterpreting
                 data.Add(v.Name, r);
             }
 
-            var inData = new InstanceData(data);
-            return inData;
+            return new InstanceData(data);
         }
 
         bool _isComponent;
