@@ -127,26 +127,26 @@ namespace MEFEditor.CodeInterpreting {
                     }                    
                     // The left operand is evaluated before the right, so side effects happen in
                     // source order.
-                    IInstance inst1 = evalInstance(call, node.Operands[0]);
-                    IInstance inst2 = evalInstance(call, node.Operands[1]);
-                    if (inst1 == null || inst2 == null) {
+                    IInstance left = evalInstance(call, node.Operands[0]);
+                    IInstance right = evalInstance(call, node.Operands[1]);
+                    if (left == null || right == null) {
                         call.ThrowException("Cannot apply binary operator on null");
                         return null;
                     }
-                    removingReference.AddChild(inst1.LastRemovingReference);
-                    removingReference.AddChild(inst2.LastRemovingReference);
-                    result = inst1.EvalBinOperator(node.Value, inst2);
+                    removingReference.AddChild(left.LastRemovingReference);
+                    removingReference.AddChild(right.LastRemovingReference);
+                    result = left.EvalBinOperator(node.Value, right);
                     break;
 
                 case NodeTypes.Subsequence:
                     if (node.Value == "{") {
                         // Statements run in order, and a return or exception ends the block early
                         // with the pending return value.
-                        foreach (var nde in node.Subsequence.Lines)
+                        foreach (var line in node.Subsequence.Lines)
                         {
                             if (call.Stop)
                                 return call.ReturnValue;
-                            evalEvaluable(call, nde);
+                            evalEvaluable(call, line);
                         }
                     }
                     // Blocks yield a fresh VoidInst without this node's removing reference.
