@@ -266,16 +266,14 @@ namespace MEFEditor.CodeInterpreting {
         /// </summary>
         private static IEvaluable evalEvaluable(IFuncCall call, INodeAST node) {
             IInstance instance = evalInstance(call, node);
-            IEvaluable evaluable = instance;
-            if (evaluable != null)
-                return evaluable;
+            if (instance != null)
+                return instance;
             if (call.Stop) {
                 if (call.HasReturnValue)
                     return null;
                 call.ClearStop();
             }
-            evaluable = evalDefinition(call, node);
-            return evaluable;
+            return evalDefinition(call, node);
         }
 
         /// <summary>
