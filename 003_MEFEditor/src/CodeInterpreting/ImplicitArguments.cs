@@ -67,8 +67,8 @@ namespace MEFEditor.CodeInterpreting
 
             arg = (T)_args[argPos].Instance.RawData;
 
-            // A null RawData is never "is T", so this only fails when the cast yields a default of
-            // a value type check; kept as the final guard.
+            // A null RawData is never "is T", so this check cannot fail; it is kept as the final
+            // guard.
             return (arg != null);
         }
 
