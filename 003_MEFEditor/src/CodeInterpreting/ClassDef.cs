@@ -71,9 +71,9 @@ namespace MEFEditor.CodeInterpreting
 
             foreach (var v in variables)
             {
-                var r = new Reference(v.Name, v.Type.AsFullName);
+                var reference = new Reference(v.Name, v.Type.AsFullName);
                 // Two variables with the same name would make Add throw.
-                data.Add(v.Name, r);
+                data.Add(v.Name, reference);
             }
 
             return new InstanceData(data);
