@@ -26,7 +26,7 @@ namespace MEFEditor.Parsing.CodeInstructions
 
             // Gives the variable node its own remove provider, derived from the declaration's
             // provider.
-            varNode.RemoveProvider = (IRemoveProvider)MEFEditor.Parsing.RemoveProvider.GetRemove(declNode.RemoveProvider, varNode, false);
+            varNode.RemoveProvider = MEFEditor.Parsing.RemoveProvider.GetRemove(declNode.RemoveProvider, varNode, false);
             
             InternalVariableInfo = new VariableInfo(type, isConstant, varNode);
             

@@ -9,8 +9,7 @@ namespace MEFEditor.Parsing.CodeInstructions
         /// </summary>
         public static IPosition NodeEnding(INodeAST node)
         {
-            IPosition position = node.EndingToken.Next.Position;
-            return position;
+            return node.EndingToken.Next.Position;
         }
 
         public static IPosition NodeStart(INodeAST node)
