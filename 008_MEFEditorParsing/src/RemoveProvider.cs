@@ -156,9 +156,8 @@ namespace MEFEditor.Parsing
             {
                 IRemoveProvider rem = toRemove.Dequeue();
 
-                foreach (var tmp in rem.Children)
+                foreach (var child in rem.Children)
                 {
-                    IRemoveProvider child = tmp;
                     toRemove.Enqueue(child);
                 }
                removed.Add(rem);
@@ -167,9 +166,8 @@ namespace MEFEditor.Parsing
             // Descendants with side effects that were not explicitly forced are read before the
             // text is deleted, because afterwards their source is gone.
             var readLater = new List<object>();
-            foreach (var tmp in removed )
+            foreach (var rem in removed )
             {
-                IRemoveProvider rem = tmp;
                 if (forceRemove.Contains(rem) || !rem.HasSideEffect) continue;
                 readLater.Add(rem.Read());
             }
