@@ -78,8 +78,8 @@ namespace MEFEditor.Parsing
         {
             var res = new RemoveProvider(parent,removedNode);
 
-            var s = leftBorder.EndingToken;
-            res._remStart = s.Position.Shift(s.Value.Length);
+            var borderEnd = leftBorder.EndingToken;
+            res._remStart = borderEnd.Position.Shift(borderEnd.Value.Length);
 
             res.checkBoundaries();
             return res;
@@ -205,10 +205,10 @@ namespace MEFEditor.Parsing
 
 
 
-        public void AddChild(RemoveProvider children)
+        public void AddChild(RemoveProvider child)
         {
-            _children.Add(children);
-            children.Parent = this;
+            _children.Add(child);
+            child.Parent = this;
         }
 
 
