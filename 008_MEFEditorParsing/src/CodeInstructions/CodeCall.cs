@@ -17,14 +17,14 @@ namespace MEFEditor.Parsing.CodeInstructions
 
         public IType ReturnedType { get; private set; }
 
-        internal static CodeCall GetCall(ICodeValueProvider obj, IMethodInfo methodInfo, IContext _context, INodeAST node, ICodeValueProvider[] arguments = null)
+        internal static CodeCall GetCall(ICodeValueProvider calledObject, IMethodInfo methodInfo, IContext context, INodeAST node, ICodeValueProvider[] arguments = null)
         {
             // Null means the call could not be resolved; callers must check for it.
             if (methodInfo == null) return null;
 
             // Returns null when the return type is not found in the context rather than building a
             // call with no type.
-            var retType = _context.FindType(methodInfo.ReturnType);
+            var retType = context.FindType(methodInfo.ReturnType);
             if (retType == null) return null;
 
             var res = new CodeCall();
@@ -36,14 +36,14 @@ namespace MEFEditor.Parsing.CodeInstructions
             if (res.Arguments.Length == 0) res.NextArgument = node.StartingToken.Next.Position.Shift(1);
             else  res.NextArgument = arguments[arguments.Length-1].End;
 
-            res.CalledObject = obj;
+            res.CalledObject = calledObject;
             res.MethodInfo = methodInfo;
             // The span is copied from the called object, not taken from the call node. The result
             // is a value, even when the called object is a type.
             res.IsType = false;
             res.ReturnedType = retType;
-            res.End = obj.End;
-            res.Start = obj.Start;
+            res.End = calledObject.End;
+            res.Start = calledObject.Start;
             res.RemoveProvider = node.RemoveProvider;
             return res;
         }
