@@ -25,9 +25,9 @@ namespace MEFEditor.Parsing
 
         private bool _isStaticMethod = false;
         private IContext _context;
-        private IParsingServices _execInfo;
+        private IParsingServices _services;
 
-        public IInvokeInfo ParseMethod(IParsingServices execInfo, IInvokeInfo invokeInfo)
+        public IInvokeInfo ParseMethod(IParsingServices services, IInvokeInfo invokeInfo)
         {
             // Reset here so that IsException reports only errors from this parse.
             IsException = false;
@@ -47,8 +47,8 @@ namespace MEFEditor.Parsing
             // instance.
             _isStaticMethod = funcElement.IsShared;
 
-            _execInfo = execInfo;
-            _context = execInfo.Context;
+            _services = services;
+            _context = services.Context;
             _arguments.Clear();
             _variables.Clear();
 
@@ -234,7 +234,7 @@ namespace MEFEditor.Parsing
                 return null;
             }
 
-            CodeDeclaration codeDeclaration = new CodeDeclaration(type, isConst, node, _execInfo.Context);
+            CodeDeclaration codeDeclaration = new CodeDeclaration(type, isConst, node, _services.Context);
             VariableInfo variableInfo = codeDeclaration.InternalVariableInfo;
 
             // Variables have one scope for the whole method, so a name may be declared only once
@@ -570,7 +570,7 @@ namespace MEFEditor.Parsing
                 return null;
             }
 
-            IInstanceCreator creator = _execInfo.InstanceCreator;
+            IInstanceCreator creator = _services.InstanceCreator;
             // The typeof value is a System.Type instance created for the resolved type.
             IInstance instance = creator.CreateInstance("System.Type", type);
             if (instance == null)
@@ -728,7 +728,7 @@ namespace MEFEditor.Parsing
             if (_context.Language == null)
                 return null;
 
-            if (_context.Language.GetValue(node.Value, _execInfo, out instance) == false)
+            if (_context.Language.GetValue(node.Value, _services, out instance) == false)
                 return null;
 
             return new CodeValue(instance, node);
@@ -791,7 +791,7 @@ namespace MEFEditor.Parsing
             get { return this._isException; }
             private set { this._isException = value; }
         }
-        public IInvokeInfo ParseInline(IParsingServices execInfo, IInvokeInfo invokeInfo)
+        public IInvokeInfo ParseInline(IParsingServices services, IInvokeInfo invokeInfo)
         {
             throw new NotImplementedException();
         }
