@@ -251,7 +251,7 @@ namespace MEFEditor.Parsing
             return codeDeclaration;
         }
 
-        private CodeCall getCall(ICodeValueProvider obj, INodeAST node)
+        private CodeCall getCall(ICodeValueProvider calledObject, INodeAST node)
         {
             ArgumentNodesContainer container = getArguments(node);
 
@@ -260,8 +260,8 @@ namespace MEFEditor.Parsing
 
             // A receiver that is a type (e.g. `Math.Abs(x)`) looks up static methods, an instance
             // receiver instance ones.
-            container.Pattern.IsStatic = obj.IsType;
-            IMethodInfo method = _context.GetMethod(obj.ReturnedType, container.Pattern);
+            container.Pattern.IsStatic = calledObject.IsType;
+            IMethodInfo method = _context.GetMethod(calledObject.ReturnedType, container.Pattern);
 
             if (method == null)
             {
@@ -269,16 +269,16 @@ namespace MEFEditor.Parsing
                 return null;
             }
 
-            CodeCall call = CodeCall.GetCall(obj, method, _context, node, container.Arguments);
+            CodeCall call = CodeCall.GetCall(calledObject, method, _context, node, container.Arguments);
             if (call == null)
                 throwException("Cannot make call", node);
 
             return call;
         }
 
-        private CodeCall getSetterCall(ICodeValueProvider obj, INodeAST node, ICodeValueProvider argument)
+        private CodeCall getSetterCall(ICodeValueProvider calledObject, INodeAST node, ICodeValueProvider argument)
         {
-            IMethodInfo setter = getSetter(obj.ReturnedType, node, obj.IsType, true);
+            IMethodInfo setter = getSetter(calledObject.ReturnedType, node, calledObject.IsType, true);
             if (setter == null)
             {
                 throwException("property doesnt have setter");
@@ -292,16 +292,16 @@ namespace MEFEditor.Parsing
                 throwException("type mismatch", node);
                 return null;
             }
-            return CodeCall.GetCall(obj, setter, _context, node, new ICodeValueProvider[] { argument });
+            return CodeCall.GetCall(calledObject, setter, _context, node, new ICodeValueProvider[] { argument });
         }
 
-        private ICodeValueProvider getGetterCall(ICodeValueProvider obj, INodeAST node)
+        private ICodeValueProvider getGetterCall(ICodeValueProvider calledObject, INodeAST node)
         {
-            IMethodInfo getter = getGetter(obj.ReturnedType, node, obj.IsType, true);
+            IMethodInfo getter = getGetter(calledObject.ReturnedType, node, calledObject.IsType, true);
             if (getter == null)
                 return null;
 
-            return CodeCall.GetCall(obj, getter, _context, node, null);
+            return CodeCall.GetCall(calledObject, getter, _context, node, null);
         }
 
         private IMethodInfo getGetter(IType calledType, INodeAST node, bool isStatic, bool quiet = true)
@@ -340,8 +340,8 @@ namespace MEFEditor.Parsing
             }
 
             INodeAST callableNode;
-            ICodeValueProvider obj = getCallable(node, out callableNode);
-            if (obj == null)
+            ICodeValueProvider calledObject = getCallable(node, out callableNode);
+            if (calledObject == null)
                 return null;
 
             // Continues from the first element getCallable did not consume.
@@ -352,10 +352,10 @@ namespace MEFEditor.Parsing
                 switch (node.NodeType)
                 {
                     case NodeTypes.Name:
-                        valueProvider = getGetterCall(obj, node);
+                        valueProvider = getGetterCall(calledObject, node);
                         break;
                     case NodeTypes.Call:
-                        valueProvider = getCall(obj, node);
+                        valueProvider = getCall(calledObject, node);
                         break;
                     case NodeTypes.Access:
                         throw new NotImplementedException();
@@ -368,7 +368,7 @@ namespace MEFEditor.Parsing
                 // chain.
                 if (valueProvider == null)
                     return null;
-                obj = valueProvider;
+                calledObject = valueProvider;
                 INodeAST oldNode = node;
                 node = node.Operands[0];
                 // Each chain element's remover derives from the previous one's.
@@ -381,7 +381,7 @@ namespace MEFEditor.Parsing
                 return null;
             }
             lastNode = node;
-            return obj;
+            return calledObject;
         }
 
         /// <summary>
