@@ -31,15 +31,15 @@ namespace MEFEditor.Parsing
         {
             // Reset here so that IsException reports only errors from this parse.
             IsException = false;
-            ISynaxTree synaxTree = invokeInfo.Instructions as ISynaxTree;
-            if (synaxTree == null || synaxTree.Node == null)
+            ISynaxTree syntaxTree = invokeInfo.Instructions as ISynaxTree;
+            if (syntaxTree == null || syntaxTree.Node == null)
                 return null;
 
-            ISeqAST sequence = synaxTree.Node.Subsequence;
+            ISeqAST sequence = syntaxTree.Node.Subsequence;
             if (sequence == null) // Empty function
                 return null;
 
-            CodeFunction2 funcElement = synaxTree.SourceElement as CodeFunction2;
+            CodeFunction2 funcElement = syntaxTree.SourceElement as CodeFunction2;
             if (funcElement == null)
                 return null;
 
@@ -87,12 +87,12 @@ namespace MEFEditor.Parsing
         /// <summary>
         /// Links the previous tail to the new instruction, so the chain follows source order.
         /// </summary>
-        private void addInstruction(List<CodeInstruction> instructions, CodeInstruction nInstruction)
+        private void addInstruction(List<CodeInstruction> instructions, CodeInstruction instruction)
         {
             if (instructions.Count != 0)
-                instructions[instructions.Count - 1].Next = nInstruction;
+                instructions[instructions.Count - 1].Next = instruction;
 
-            instructions.Add(nInstruction);
+            instructions.Add(instruction);
         }
 
         private ICodeStatement getStatement(INodeAST node)
@@ -286,8 +286,8 @@ namespace MEFEditor.Parsing
             }
             // The setter's first parameter is the property type. The assigned value must convert
             // to it implicitly.
-            string conversionSearch = setter.ParametersInfo.Parameters[0].Type;
-            if (_context.ImplicitConversion(argument.ReturnedType, conversionSearch) == false)
+            string propertyType = setter.ParametersInfo.Parameters[0].Type;
+            if (_context.ImplicitConversion(argument.ReturnedType, propertyType) == false)
             {
                 throwException("type mismatch", node);
                 return null;
@@ -744,10 +744,10 @@ namespace MEFEditor.Parsing
                 foreach (CodeParameter2 argument in function.Parameters)
                 {
                     string name = argument.Name;
-                    string strType = argument.Type.AsFullName;
-                    IType type = _context.FindType(strType);
+                    string typeName = argument.Type.AsFullName;
+                    IType type = _context.FindType(typeName);
                     if (type == null)
-                        throwException("Type {0} wasn't found", strType);
+                        throwException("Type {0} wasn't found", typeName);
 
                     _arguments[argument.Name] = new CodeArgument(name, i, type);
                     i++;
