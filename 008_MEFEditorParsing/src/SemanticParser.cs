@@ -25,21 +25,21 @@ namespace MEFEditor.Parsing
 
         private bool _isStaticMethod = false;
         private IContext _context;
-        private IParsingServices _execInfo;
+        private IParsingServices _services;
 
-        public IInvokeInfo ParseMethod(IParsingServices execInfo, IInvokeInfo invokeInfo)
+        public IInvokeInfo ParseMethod(IParsingServices services, IInvokeInfo invokeInfo)
         {
             // Reset here so that IsException reports only errors from this parse.
             IsException = false;
-            ISynaxTree synaxTree = invokeInfo.Instructions as ISynaxTree;
-            if (synaxTree == null || synaxTree.Node == null)
+            ISynaxTree syntaxTree = invokeInfo.Instructions as ISynaxTree;
+            if (syntaxTree == null || syntaxTree.Node == null)
                 return null;
 
-            ISeqAST sequence = synaxTree.Node.Subsequence;
+            ISeqAST sequence = syntaxTree.Node.Subsequence;
             if (sequence == null) // Empty function
                 return null;
 
-            CodeFunction2 funcElement = synaxTree.SourceElement as CodeFunction2;
+            CodeFunction2 funcElement = syntaxTree.SourceElement as CodeFunction2;
             if (funcElement == null)
                 return null;
 
@@ -47,8 +47,8 @@ namespace MEFEditor.Parsing
             // instance.
             _isStaticMethod = funcElement.IsShared;
 
-            _execInfo = execInfo;
-            _context = execInfo.Context;
+            _services = services;
+            _context = services.Context;
             _arguments.Clear();
             _variables.Clear();
 
@@ -87,12 +87,12 @@ namespace MEFEditor.Parsing
         /// <summary>
         /// Links the previous tail to the new instruction, so the chain follows source order.
         /// </summary>
-        private void addInstruction(List<CodeInstruction> instructions, CodeInstruction nInstruction)
+        private void addInstruction(List<CodeInstruction> instructions, CodeInstruction instruction)
         {
             if (instructions.Count != 0)
-                instructions[instructions.Count - 1].Next = nInstruction;
+                instructions[instructions.Count - 1].Next = instruction;
 
-            instructions.Add(nInstruction);
+            instructions.Add(instruction);
         }
 
         private ICodeStatement getStatement(INodeAST node)
@@ -234,7 +234,7 @@ namespace MEFEditor.Parsing
                 return null;
             }
 
-            CodeDeclaration codeDeclaration = new CodeDeclaration(type, isConst, node, _execInfo.Context);
+            CodeDeclaration codeDeclaration = new CodeDeclaration(type, isConst, node, _services.Context);
             VariableInfo variableInfo = codeDeclaration.InternalVariableInfo;
 
             // Variables have one scope for the whole method, so a name may be declared only once
@@ -251,7 +251,7 @@ namespace MEFEditor.Parsing
             return codeDeclaration;
         }
 
-        private CodeCall getCall(ICodeValueProvider obj, INodeAST node)
+        private CodeCall getCall(ICodeValueProvider calledObject, INodeAST node)
         {
             ArgumentNodesContainer container = getArguments(node);
 
@@ -260,8 +260,8 @@ namespace MEFEditor.Parsing
 
             // A receiver that is a type (e.g. `Math.Abs(x)`) looks up static methods, an instance
             // receiver instance ones.
-            container.Pattern.IsStatic = obj.IsType;
-            IMethodInfo method = _context.GetMethod(obj.ReturnedType, container.Pattern);
+            container.Pattern.IsStatic = calledObject.IsType;
+            IMethodInfo method = _context.GetMethod(calledObject.ReturnedType, container.Pattern);
 
             if (method == null)
             {
@@ -269,16 +269,16 @@ namespace MEFEditor.Parsing
                 return null;
             }
 
-            CodeCall call = CodeCall.GetCall(obj, method, _context, node, container.Arguments);
+            CodeCall call = CodeCall.GetCall(calledObject, method, _context, node, container.Arguments);
             if (call == null)
                 throwException("Cannot make call", node);
 
             return call;
         }
 
-        private CodeCall getSetterCall(ICodeValueProvider obj, INodeAST node, ICodeValueProvider argument)
+        private CodeCall getSetterCall(ICodeValueProvider calledObject, INodeAST node, ICodeValueProvider argument)
         {
-            IMethodInfo setter = getSetter(obj.ReturnedType, node, obj.IsType, true);
+            IMethodInfo setter = getSetter(calledObject.ReturnedType, node, calledObject.IsType, true);
             if (setter == null)
             {
                 throwException("property doesnt have setter");
@@ -286,22 +286,22 @@ namespace MEFEditor.Parsing
             }
             // The setter's first parameter is the property type. The assigned value must convert
             // to it implicitly.
-            string conversionSearch = setter.ParametersInfo.Parameters[0].Type;
-            if (_context.ImplicitConversion(argument.ReturnedType, conversionSearch) == false)
+            string propertyType = setter.ParametersInfo.Parameters[0].Type;
+            if (_context.ImplicitConversion(argument.ReturnedType, propertyType) == false)
             {
                 throwException("type mismatch", node);
                 return null;
             }
-            return CodeCall.GetCall(obj, setter, _context, node, new ICodeValueProvider[] { argument });
+            return CodeCall.GetCall(calledObject, setter, _context, node, new ICodeValueProvider[] { argument });
         }
 
-        private ICodeValueProvider getGetterCall(ICodeValueProvider obj, INodeAST node)
+        private ICodeValueProvider getGetterCall(ICodeValueProvider calledObject, INodeAST node)
         {
-            IMethodInfo getter = getGetter(obj.ReturnedType, node, obj.IsType, true);
+            IMethodInfo getter = getGetter(calledObject.ReturnedType, node, calledObject.IsType, true);
             if (getter == null)
                 return null;
 
-            return CodeCall.GetCall(obj, getter, _context, node, null);
+            return CodeCall.GetCall(calledObject, getter, _context, node, null);
         }
 
         private IMethodInfo getGetter(IType calledType, INodeAST node, bool isStatic, bool quiet = true)
@@ -340,8 +340,8 @@ namespace MEFEditor.Parsing
             }
 
             INodeAST callableNode;
-            ICodeValueProvider obj = getCallable(node, out callableNode);
-            if (obj == null)
+            ICodeValueProvider calledObject = getCallable(node, out callableNode);
+            if (calledObject == null)
                 return null;
 
             // Continues from the first element getCallable did not consume.
@@ -352,10 +352,10 @@ namespace MEFEditor.Parsing
                 switch (node.NodeType)
                 {
                     case NodeTypes.Name:
-                        valueProvider = getGetterCall(obj, node);
+                        valueProvider = getGetterCall(calledObject, node);
                         break;
                     case NodeTypes.Call:
-                        valueProvider = getCall(obj, node);
+                        valueProvider = getCall(calledObject, node);
                         break;
                     case NodeTypes.Access:
                         throw new NotImplementedException();
@@ -368,7 +368,7 @@ namespace MEFEditor.Parsing
                 // chain.
                 if (valueProvider == null)
                     return null;
-                obj = valueProvider;
+                calledObject = valueProvider;
                 INodeAST oldNode = node;
                 node = node.Operands[0];
                 // Each chain element's remover derives from the previous one's.
@@ -381,7 +381,7 @@ namespace MEFEditor.Parsing
                 return null;
             }
             lastNode = node;
-            return obj;
+            return calledObject;
         }
 
         /// <summary>
@@ -570,7 +570,7 @@ namespace MEFEditor.Parsing
                 return null;
             }
 
-            IInstanceCreator creator = _execInfo.InstanceCreator;
+            IInstanceCreator creator = _services.InstanceCreator;
             // The typeof value is a System.Type instance created for the resolved type.
             IInstance instance = creator.CreateInstance("System.Type", type);
             if (instance == null)
@@ -728,7 +728,7 @@ namespace MEFEditor.Parsing
             if (_context.Language == null)
                 return null;
 
-            if (_context.Language.GetValue(node.Value, _execInfo, out instance) == false)
+            if (_context.Language.GetValue(node.Value, _services, out instance) == false)
                 return null;
 
             return new CodeValue(instance, node);
@@ -744,10 +744,10 @@ namespace MEFEditor.Parsing
                 foreach (CodeParameter2 argument in function.Parameters)
                 {
                     string name = argument.Name;
-                    string strType = argument.Type.AsFullName;
-                    IType type = _context.FindType(strType);
+                    string typeName = argument.Type.AsFullName;
+                    IType type = _context.FindType(typeName);
                     if (type == null)
-                        throwException("Type {0} wasn't found", strType);
+                        throwException("Type {0} wasn't found", typeName);
 
                     _arguments[argument.Name] = new CodeArgument(name, i, type);
                     i++;
@@ -791,7 +791,7 @@ namespace MEFEditor.Parsing
             get { return this._isException; }
             private set { this._isException = value; }
         }
-        public IInvokeInfo ParseInline(IParsingServices execInfo, IInvokeInfo invokeInfo)
+        public IInvokeInfo ParseInline(IParsingServices services, IInvokeInfo invokeInfo)
         {
             throw new NotImplementedException();
         }
