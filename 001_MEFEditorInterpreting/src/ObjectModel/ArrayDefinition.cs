@@ -87,14 +87,14 @@ namespace MEFEditor.Interpreting.ObjectModel
 
         public override void DirectLoad(IExecInfo info, object data)
         {
-            var instaces = data as IEnumerable<IInstance>;
+            var instances = data as IEnumerable<IInstance>;
 
             // Data that is not a sequence of instances is reported through the interpreter's
             // exception.
-            if (instaces == null)
+            if (instances == null)
                 throw new InterpretingException("Cant direct load from: " + data.GetType().FullName);
 
-            enumerableLoad(info, instaces);
+            enumerableLoad(info, instances);
         }
 
         public override bool PreloadRoutines(ITypeLoadingConnector reporter, IAssembly runtime)
