@@ -15,7 +15,7 @@ namespace MEFEditor.Interpreting.ObjectModel
 
         public VoidDefinition()
         {
-            _rawName = "System.Void";
+            _rawName = Constants.Type_Void;
             _alias = "void";
         }
 
