@@ -13,7 +13,7 @@ namespace MEFEditor.Interpreting
     {
         public IInstance Construct(IArguments args)
         {
-            string path, path2;
+            string path, searchPattern;
             IInstance retValue = null;
 
             // The first argument must be a string path, or nothing is constructed.
@@ -26,9 +26,9 @@ namespace MEFEditor.Interpreting
                     retValue = new Instance(this, new DirectoryCatalog(path)); break;
                 }
                 case 2: {
-                    if (!args.TryGet<string>(1, out path2))
+                    if (!args.TryGet<string>(1, out searchPattern))
                         return null;
-                    retValue = new Instance(this, new DirectoryCatalog(path, path2));
+                    retValue = new Instance(this, new DirectoryCatalog(path, searchPattern));
                     break;
                 }
                 default:
