@@ -55,13 +55,13 @@ namespace MEFEditor.Interpreting
             return new Instance(_types[typeof(T)], value);
         }
 
-        private static void RegisterDef(Type T, IDefinition definition)
+        private static void RegisterDef(Type type, IDefinition definition)
         {
             // Add throws on a duplicate type or name, so registration order and names must stay
             // unique.
-            _types.Add(T, definition);
-            Type reflectCtx = definition.GetType();
-            object[] attributes = reflectCtx.GetCustomAttributes(typeof(DefinitionNameAttribute), false);
+            _types.Add(type, definition);
+            Type definitionType = definition.GetType();
+            object[] attributes = definitionType.GetCustomAttributes(typeof(DefinitionNameAttribute), false);
             var names = from atr in attributes.Cast<DefinitionNameAttribute>()
                         select atr.Name;
             foreach (string name in names)
