@@ -47,17 +47,17 @@ namespace MEFEditor.Interpreting
         /// </summary>
         public IInstance Construct(IArguments args)
         {
-            Instance retc = new Instance(this, new InstanceData());
+            Instance instance = new Instance(this, new InstanceData());
 
             // A constructor has the class name; when none matches, the bare instance is returned
             // unchanged.
             INodeAST constructor = getMethod(_element.Name, args);
             if (constructor != null)
             {
-                FuncCall call = new FuncCall(_source, retc, args, _element.Name);
+                FuncCall call = new FuncCall(_source, instance, args, _element.Name);
                 Interpreter.EvalInstance(call, constructor);
             }
-            return retc;
+            return instance;
         }
 
         public IReference CallProperty(IInstance thisObj, string propertyName)
