@@ -116,16 +116,16 @@ namespace MEFEditor.Interpreting
                         call.ThrowException("Cannot call on null");
                         return null;
                     }
-                    RemovingReference rr = new RemovingReference(node);
+                    RemovingReference callRemRef = new RemovingReference(node);
                     // The call is registered on its target and on its result, so removing either
                     // can remove the call text.
-                    if (context is IInstance) (context as IInstance).AddRemovingReference(rr);
-                    IArguments args = evalArguments(call, node, rr);
+                    if (context is IInstance) (context as IInstance).AddRemovingReference(callRemRef);
+                    IArguments args = evalArguments(call, node, callRemRef);
                     if (call.Stop)
                         return null;
                     IInstance retValue = context.EvalMethod(node.Value, args);
                     if (retValue != null)
-                        retValue.AddRemovingReference(rr);
+                        retValue.AddRemovingReference(callRemRef);
                     return retValue;
                 }
                 default: { throw new NotImplementedException(); }
