@@ -9,7 +9,7 @@ namespace MEFEditor.Interpreting
     /// </summary>
     class FuncCall : IFuncCall
     {
-        public FuncCall(Globals.ISource explorePoint,IInstance thisObj, IArguments args, string MethodName)
+        public FuncCall(Globals.ISource explorePoint,IInstance thisObj, IArguments args, string methodName)
         {
             throw new NotImplementedException();
             
