@@ -8,10 +8,10 @@ namespace MEFEditor.Editing
 {
     public partial class CodeSource : ISource
     {
+        private DTE2 _dte2;
         /// <summary>
         /// One ClassDef per class element, so repeated explorations reuse the same definition.
         /// </summary>
-        private DTE2 _dte2;
         private Dictionary<CodeClass2, IDefinition> _definitions = new Dictionary<CodeClass2, IDefinition>();
 
         public CodeSource(DTE2 dte2)
