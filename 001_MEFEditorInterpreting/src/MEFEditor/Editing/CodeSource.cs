@@ -89,7 +89,7 @@ namespace MEFEditor.Editing
         }
 
 
-        public bool IsException { get { throw new NotImplementedException(); ; } }
+        public bool IsException { get { throw new NotImplementedException(); } }
     }
 
 
