@@ -24,15 +24,15 @@ namespace MEFEditor.Drawing {
             // Grab point inside the dragged element; offsets subtract it so the copy stays under
             // the cursor.
             _center = center;
-            var child = new VisualBrush(adornElement);
-            child.Opacity = 0.5;
+            var brush = new VisualBrush(adornElement);
+            brush.Opacity = 0.5;
 
             var rect = new Rectangle();
             rect.RadiusX = 3;
             rect.RadiusY = 3;
             rect.Width = adornElement.DesiredSize.Width;
             rect.Height = adornElement.DesiredSize.Height;
-            rect.Fill = child;
+            rect.Fill = brush;
 
             _child = rect;
         }
@@ -68,14 +68,13 @@ namespace MEFEditor.Drawing {
             var pt = new Point(_leftOffset, _topOffset);
             // Changes the preview's top-left from drag-scope coordinates into the target canvas
             // coordinates.
-            var result = _owner.TransformToVisual(relativeTo).Transform(pt);
-            return result;
+            return _owner.TransformToVisual(relativeTo).Transform(pt);
         }
 
         private void UpdatePosition() {
-            AdornerLayer adl = this.Parent as AdornerLayer;
-            if (adl != null) {
-                adl.Update(this.AdornedElement);
+            AdornerLayer adornerLayer = this.Parent as AdornerLayer;
+            if (adornerLayer != null) {
+                adornerLayer.Update(this.AdornedElement);
             }
         }
         #endregion
