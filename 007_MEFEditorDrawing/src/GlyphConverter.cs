@@ -21,10 +21,10 @@ namespace MEFEditor.Drawing {
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             // A parameter that is not a bool throws InvalidCastException.
-            bool x = (bool)parameter;
+            bool isX = (bool)parameter;
 
             var joinPoint = getJoinPoint(_glyph);
-            if (x) {
+            if (isX) {
                 return joinPoint.X;
             }
             else {
@@ -37,8 +37,7 @@ namespace MEFEditor.Drawing {
         }
 
         private Point getJoinPoint(ConnectGlyph glyph) {
-            var point = glyph.RelativeElement.TransformToAncestor(_content).Transform(glyph.ConnectPoint);
-            return point;
+            return glyph.RelativeElement.TransformToAncestor(_content).Transform(glyph.ConnectPoint);
         }
     }
 }
