@@ -147,8 +147,7 @@ namespace MEFEditor.Drawing {
             res.Margin = new Thickness(0, 0, 0, 10);
 
             // The attach point is relative to the path, so the label and margin do not move it.
-            var glyph = new ConnectGlyph(path, new Point(4, 4), res, sourceThumb);
-            return glyph;
+            return new ConnectGlyph(path, new Point(4, 4), res, sourceThumb);
         }
 
         public static ConnectGlyph GetExport(InstanceThumb sourceThumb, IExport export) {
@@ -156,10 +155,10 @@ namespace MEFEditor.Drawing {
 
             // Export symbol: a stub line into a circle centered at (10,4). Lines attach at that
             // center.
-            var cirlce = new EllipseGeometry(new Point(10, 4), 4, 4);
+            var circle = new EllipseGeometry(new Point(10, 4), 4, 4);
             var line = new LineGeometry(new Point(0, 4), new Point(6, 4));
 
-            geom.Children.Add(cirlce);
+            geom.Children.Add(circle);
             geom.Children.Add(line);
 
             var path = new Path();
@@ -188,8 +187,7 @@ namespace MEFEditor.Drawing {
 
             res.Margin = new Thickness(0, 0, 0, 10);
 
-            var glyph = new ConnectGlyph(path, new Point(10, 4), res, sourceThumb);
-            return glyph;
+            return new ConnectGlyph(path, new Point(10, 4), res, sourceThumb);
         }
 
         public static FrameworkElement Content {
