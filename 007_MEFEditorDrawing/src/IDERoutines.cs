@@ -66,7 +66,7 @@ namespace MEFEditor.Drawing
 			// loading bar.
 			_loadingWait.Interval = 1000;
 			_loadingWait.Enabled = false;
-			_loadingWait.Tick += (a, b) => showLoadingBar();
+			_loadingWait.Tick += (sender, e) => showLoadingBar();
 
 			_needRedraw = true;
 
@@ -143,11 +143,11 @@ namespace MEFEditor.Drawing
 		{
 			var stack = new StackPanel();
 			var msg = DrawingRoutines.GetText(promptMsg);
-			var handler = new Button();
-			handler.Content = DrawingRoutines.GetText("OK");
+			var okButton = new Button();
+			okButton.Content = DrawingRoutines.GetText("OK");
 			// Clears the prompt before the confirm action, so the state change it triggers draws
 			// on an empty workspace.
-			handler.Click += (a, b) => {
+			okButton.Click += (sender, e) => {
 										   _workspace.Clear();
 										   onConfirm();
 									   };
@@ -156,10 +156,10 @@ namespace MEFEditor.Drawing
 			msg.FontWeight = FontWeights.DemiBold;
 
 			stack.Children.Add(msg);
-			stack.Children.Add(handler);
+			stack.Children.Add(okButton);
 
 			stack.Margin = new Thickness(50);
-			handler.MaxWidth = 30;
+			okButton.MaxWidth = 30;
 
 
 
@@ -290,13 +290,13 @@ namespace MEFEditor.Drawing
 
 				// Drawing errors are caught so the instance checks below still run before the
 				// error is shown.
-				var ex = redraw.DrawingExceptions("drawing workspace");
+				var drawingError = redraw.DrawingExceptions("drawing workspace");
 
 
 				checkDisplayedInstances(data);
 
-				if (ex != null)
-					_workspace.ShowError(ex);
+				if (drawingError != null)
+					_workspace.ShowError(drawingError);
 			}
 	
 			Log.Message("Drawing refreshed in {0}ms (executing: {1}ms, callCount: {2}, instanceCount: {3})", startTime.Elapsed.TotalMilliseconds.ToString(),
@@ -317,10 +317,10 @@ namespace MEFEditor.Drawing
 
 				if(!Drawings.IsDrawed(inst))
 				{
-					var dirty = new LogEntry(LogLevels.warning, "Instance hasn't been drawed in composition scheme",
+					var notDrawn = new LogEntry(LogLevels.warning, "Instance hasn't been drawed in composition scheme",
 						"There may be circular relation between logical child and parent. Those instances cannot be displayed.",
 						inst.Editations.CreationPosition);
-					Drawings.UserInterface.WriteLog(dirty);
+					Drawings.UserInterface.WriteLog(notDrawn);
 				}
 			}
 		}
@@ -489,21 +489,21 @@ namespace MEFEditor.Drawing
 			if (pointHandlers == null)
 				return;
 
-			foreach (var pointHnadler in pointHandlers)
+			foreach (var pointHandler in pointHandlers)
 			{
-				var name = distinguishName(used, pointHnadler.Name);
+				var name = distinguishName(used, pointHandler.Name);
 
-				if (pointHnadler.Name == _requestedCompPoint)
+				if (pointHandler.Name == _requestedCompPoint)
 				{
 					// The index is taken before the item is added, and the "none" item at index 0
 					// shifts every handler by one.
 					selectedIndex = selector.Items.Count;
-					setActCompPoint(pointHnadler);		// need recover selected handler
+					setActCompPoint(pointHandler);		// need recover selected handler
 				}
 
 				var item = new ComboBoxItem();
 				item.SetValue(System.Windows.Controls.TextSearch.TextProperty, name);
-				item.Tag = pointHnadler;
+				item.Tag = pointHandler;
 				item.Content = name;
 				selector.Items.Add(item);	
 			}
