@@ -33,20 +33,19 @@ namespace MEFEditor.Drawing {
 
             ContainingParent = parent;
 
-            var containingInstance = ContainingParent.ContainingInstance;
             setEditations();
         }
 
         private void setEditations() {
-            DragStarted += (obj, e) => {
+            DragStarted += (sender, e) => {
                 checkDrag(e);
             };
             // Dropping onto a thumb is always refused, so drops land on a canvas.
-            DragOver += (obj, e) => {
+            DragOver += (sender, e) => {
                 e.Handled = true;
                 e.Effects = DragDropEffects.None;
             };
-            Drop += (obj, e) => {
+            Drop += (sender, e) => {
                 e.Handled = true;
             };
             AllowDrop = true;
@@ -143,20 +142,20 @@ namespace MEFEditor.Drawing {
         private void prepareDrag(DragStartedEventArgs e) {
             _dragScope = ContainingParent;
             bool changed = false;
-            IEditTransformation t = StandardTransformations.Identity;
+            IEditTransformation transformation = StandardTransformations.Identity;
             
             var containingInstance = ContainingParent.ContainingInstance;
             if (containingInstance != null) {
-                var nextT = containingInstance.Editations.ExcludeChild(Instance, t);
-                if (nextT != null) {
+                var excluding = containingInstance.Editations.ExcludeChild(Instance, transformation);
+                if (excluding != null) {
                     _dragScope = _main;
-                    t = nextT;
+                    transformation = excluding;
                     changed = true;
                 }
                 else 
-                    t = null;
+                    transformation = null;
             }
-            _draggedData = new DraggedData(Instance, t);
+            _draggedData = new DraggedData(Instance, transformation);
             _draggedData.AfterEditParent = ContainingParent;
             _draggedData.Changed = changed;
 
