@@ -108,22 +108,22 @@ namespace MEFEditor.Drawing.Primitives
 		/// <param name="thumb">Thumb.</param>
 		private void setPosition(InstanceThumb thumb)
 		{
-			var pp = getPersistentPosition(thumb);
+			var position = getPersistentPosition(thumb);
 
 			// Only instances drawn in this canvas are clamped to its bounds.
 			if (_instances.Contains(thumb.Instance))       // ensure, that instances won't go out of border
-				pp.Offset = CheckBounds(thumb, pp.Offset);
+				position.Offset = CheckBounds(thumb, position.Offset);
 
 			// Every positioning raises the Z-index, so the thumb moved last is drawn on top.
-			pp.ZIndex = ++_lastZIndex;
+			position.ZIndex = ++_lastZIndex;
 
 			// The stored offset is in transformed space; the inverse render transform turns it
 			// into Canvas coordinates.
-			var point = thumb.RenderTransform.Inverse.Transform(pp.Offset);
+			var point = thumb.RenderTransform.Inverse.Transform(position.Offset);
 			Canvas.SetLeft(thumb, point.X);
 			Canvas.SetTop(thumb, point.Y);
 
-			Canvas.SetZIndex(thumb, pp.ZIndex);
+			Canvas.SetZIndex(thumb, position.ZIndex);
 		}
 
 		private DPosition getPersistentPosition(InstanceThumb thumb)
@@ -286,9 +286,9 @@ namespace MEFEditor.Drawing.Primitives
 
 		private void applyNextPosition(InstanceThumb thumb)
 		{
-			var pp = getPersistentPosition(thumb);
-			pp.Offset = _lastThumbPosition;
-			pp.IsValid = true;
+			var position = getPersistentPosition(thumb);
+			position.Offset = _lastThumbPosition;
+			position.IsValid = true;
 		}
 
 		private bool enoughSpace(InstanceThumb thumb)
@@ -364,15 +364,14 @@ namespace MEFEditor.Drawing.Primitives
 				{
 					// One join per pair of start and end glyphs; each pair after the first gets a
 					// cloned line, so no drawing is added twice.
-					var j = new Join(endGlyph, startGlyph, line, this);
-					var glyph = endGlyph.SourceThumb;
+					var join = new Join(endGlyph, startGlyph, line, this);
 
 					// .. Add joining line  after instance drawing
 					this.Children.Add(line.Drawing);
 					// Max Z-index keeps lines above thumbs, whose Z-index only rises.
 					Canvas.SetZIndex(line.Drawing, int.MaxValue);                        // keep joins on the top
 
-					_joins.Add(j);
+					_joins.Add(join);
 
 					line = line.Clone();
 				}
