@@ -19,11 +19,11 @@ namespace MEFEditor.Drawing.Primitives
 	/// </summary>
 	internal class DraggedData
 	{
+		public readonly IInstance Instance;
 		/// <summary>
 		/// The transformation carried with the dragged instance; a drop target refuses the drag
 		/// when it is null.
 		/// </summary>
-		public readonly IInstance Instance;
 		public readonly IEditTransformation Transformation;
 		/// <summary>
 		/// Set only on a real drop onto a canvas that has a containing instance, after that
