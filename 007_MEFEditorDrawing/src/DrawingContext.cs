@@ -27,9 +27,9 @@ namespace MEFEditor.Drawing
             _errL = errorList;
         }
 
-        public void WriteError(string ErrorMessage)
+        public void WriteError(string errorMessage)
         {
-            _errL.Text = ErrorMessage + Environment.NewLine + _errL.Text;
+            _errL.Text = errorMessage + Environment.NewLine + _errL.Text;
         }
 
         public void Redraw(ISource source)
@@ -52,7 +52,6 @@ namespace MEFEditor.Drawing
             // FlushConnections sees real coordinates.
             _outp.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
             _outp.Arrange(new Rect(1, 110, _outp.Width, _outp.Height));
-            var m = _outp.Margin;
             DrawingsFactory.FlushConnections(_outp);
             _clear();
         }
