@@ -134,8 +134,7 @@ namespace MEFEditor.Drawing
                 e.Effects = DragDropEffects.Move;
             else if (e.Data.GetDataPresent("instance"))
             {
-                var what = e.Data.GetData("instance");
-                var instance = what as IInstance;
+                var instance = e.Data.GetData("instance") as IInstance;
                 if (instance == null)
                     e.Effects = DragDropEffects.Move;
                 else
@@ -156,8 +155,7 @@ namespace MEFEditor.Drawing
                 e.Effects = DragDropEffects.Move;
             else if (e.Data.GetDataPresent("instance"))
             {
-                var what = e.Data.GetData("instance");
-                var instance = what as IInstance;
+                var instance = e.Data.GetData("instance") as IInstance;
                 if (instance == null)
                     e.Effects = DragDropEffects.Move;
                 else
@@ -211,11 +209,11 @@ namespace MEFEditor.Drawing
 
         private static MenuItem getItem(IEditation editation)
         {
-            var mItem = new MenuItem();
-            mItem.Header = editation.Description;
-            mItem.Click += (sender, e) => runEditation(editation);
+            var item = new MenuItem();
+            item.Header = editation.Description;
+            item.Click += (sender, e) => runEditation(editation);
 
-            return mItem;
+            return item;
         }
 
         /// <summary>
@@ -223,24 +221,24 @@ namespace MEFEditor.Drawing
         /// </summary>
         private static MenuItem getRemovingItem(IInstance instance)
         {
-            var mItem = new MenuItem();
-            mItem.Header = "Remove";
-            mItem.Click += (sender, e) => { RemovingHandler.RemoveInstance(instance); CodeWriter.Commit(); };
+            var item = new MenuItem();
+            item.Header = "Remove";
+            item.Click += (sender, e) => { RemovingHandler.RemoveInstance(instance); CodeWriter.Commit(); };
 
-            return mItem;
+            return item;
         }
 
         private static void runEditation(IEditation editation)
         {
             if (editation is IWriteable)
             {
-                var writeation = editation as IWriteable;
+                var writeable = editation as IWriteable;
                 // A null from ValueProvider means the user is asked for the value, with the old
                 // value filled in.
-                var value = writeation.ValueProvider();
+                var value = writeable.ValueProvider();
                 if (value == null)
                     value = Interaction.InputBox("Zadejte hodnotu pro write", "write editation", editation.OldValue);
-                writeation.Write(value);
+                writeable.Write(value);
             }
             // One editation can have several roles, and each applies in turn before a single
             // commit.
