@@ -68,15 +68,15 @@ namespace MEFEditor.Drawing
         /// <summary>
         /// Goes up the chain of parents and finds common parent for entered objects
         /// </summary>
-        private FrameworkElement findCommonParent(FrameworkElement obj1, FrameworkElement obj2)
+        private FrameworkElement findCommonParent(FrameworkElement first, FrameworkElement second)
         {
             // The search runs in both directions because commonParent only finds a parent when the
             // second element's direct parent is an ancestor of the first.
-            var comPar = commonParent(obj1, obj2);
-            if (comPar == null)
-                return commonParent(obj2, obj1);
+            var parent = commonParent(first, second);
+            if (parent == null)
+                return commonParent(second, first);
             else
-                return comPar;
+                return parent;
         }
 
         /// <summary>
