@@ -26,8 +26,8 @@ namespace MEFEditor.Drawing
             foreach (var component in container.Components)
                 stack.Children.Add(DrawingsFactory.GetDrawing(component, connections, container));
 
-            foreach (var subcontainers in container.Containers)
-                stack.Children.Add(DrawingsFactory.GetDrawing(subcontainers, connections, container));
+            foreach (var subcontainer in container.Containers)
+                stack.Children.Add(DrawingsFactory.GetDrawing(subcontainer, connections, container));
 
             // Joins whose import or export was never registered are skipped quietly by DrawJoin.
             foreach (var join in container.Joins)
