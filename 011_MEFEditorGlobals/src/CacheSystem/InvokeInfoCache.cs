@@ -13,13 +13,11 @@ namespace MEFEditor.Globals.CacheSystem
     /// <summary>
     /// returns null if converion is outdated
     /// </summary>
-    public static IInvokeInfo ConvertInvokeInfo(IInvokeInfo sourceInstructions)
+    public static IInvokeInfo ConvertInvokeInfo(IInvokeInfo sourceInvokeInfo)
     {
-      var sourceInvokeInfo = sourceInstructions;
-
       IInvokeInfo ret;
       // A source never registered gives null, the same as an outdated one.
-      if (!_conversions.TryGetValue(sourceInstructions, out ret))
+      if (!_conversions.TryGetValue(sourceInvokeInfo, out ret))
         return null;
 
       var dependencies = sourceInvokeInfo.Dependencies;
