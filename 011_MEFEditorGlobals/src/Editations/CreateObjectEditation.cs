@@ -36,7 +36,7 @@ namespace MEFEditor.Globals.Editations
     {
       // Uses reference comparison, so only the exact identity instance is accepted. Chaining after
       // any other transformation throws.
-      if ((object)origTransformation != (object)StandardTransformations.Identity)
+      if (origTransformation != StandardTransformations.Identity)
         throw new System.NotSupportedException("this editation doesnt support non-identical input transformations");
 
       return StandardTransformations.AddObject(_writePos,
