@@ -43,8 +43,7 @@ namespace MEFEditor.Globals.ComponentModel
             var handlers = new List<CompositionPointHandler>();
             foreach (ICompositionPoint point in type.ComponentInfo.CompositionPoints)
             {
-                CompositionPointHandler h = new CompositionPointHandler(this, point);
-                handlers.Add(h);
+                handlers.Add(new CompositionPointHandler(this, point));
             }
             this.Handlers = handlers.ToArray();
         }
