@@ -50,8 +50,8 @@ namespace MEFEditor.Globals.ComponentModel
         public IExecutionData Execute()
         {
             InternalType type = _component.Type;
-            IMethod entryM = type.GetMethod(_point.EntryMethod);
-            if (entryM == null)
+            IMethod entryMethod = type.GetMethod(_point.EntryMethod);
+            if (entryMethod == null)
                 throw new NullReferenceException("Component.Type returned null on compositionPoint.MethodInfo");
             CrossCallData ccData = new CrossCallData();
             var args = new CallInfo(createArguments(ccData));
@@ -59,7 +59,7 @@ namespace MEFEditor.Globals.ComponentModel
             // The instance comes from ccData's creator, so it shares that call context with the
             // execution that follows.
             Instance instance = ccData.InstanceCreator.CreateInstance(type) as Instance;
-            ObjectModelManager.StartExecuting(instance, entryM, args, ccData);
+            ObjectModelManager.StartExecuting(instance, entryMethod, args, ccData);
             // This runs after execution, so ccData.Dependencies holds everything gathered during
             // the run. A change to any of them calls invalidate.
             DependencyManager.Add(this, this.invalidate, ccData.Dependencies);
