@@ -39,10 +39,10 @@ namespace MEFEditor.Globals.Tools
 
         internal void Remove(object key)
         {
-            int obj = this.indexOf(key);
-            if (obj == -1) 
+            int idx = this.indexOf(key);
+            if (idx == -1) 
                 return;                 
-            _data.RemoveAt(obj);
+            _data.RemoveAt(idx);
         }
 
         internal bool TryGetValue(object key, out Type item)
