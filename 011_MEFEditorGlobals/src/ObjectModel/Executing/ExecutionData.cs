@@ -10,7 +10,7 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 	{
 		#region vars
 
-		IInstance[] _exploredInstances = null;
+		IInstance[] _withoutParentInstances = null;
 
 		private Dictionary<IInstance, HashSet<IInstance>> _ancestors = new Dictionary<IInstance, HashSet<IInstance>>();
 		private HashSet<IInstance> _explored = new HashSet<IInstance>();
@@ -55,21 +55,21 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 		{
 			get
 			{
-				if (_exploredInstances == null)
+				if (_withoutParentInstances == null)
 				{
 					List<IInstance> toReturn = new List<IInstance>();
-					foreach (var expl in _explored)
+					foreach (var instance in _explored)
 					{
-						if (_ancestors.ContainsKey(expl) && _ancestors[expl].Count > 0)
+						if (_ancestors.ContainsKey(instance) && _ancestors[instance].Count > 0)
 						{
 						}
 						else
-							toReturn.Add(expl);
+							toReturn.Add(instance);
 					}
 					_ancestors = null;
-					_exploredInstances = toReturn.ToArray();
+					_withoutParentInstances = toReturn.ToArray();
 				}
-				return _exploredInstances;
+				return _withoutParentInstances;
 			}
 		}
 
