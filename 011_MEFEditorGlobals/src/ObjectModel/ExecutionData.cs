@@ -32,7 +32,7 @@ namespace MEFEditor.Globals.ObjectModel
                     foreach(var i in _explored)
                     {
                         // An instance whose parents were all removed counts as a root again.
-                        if(!_ancestors.ContainsKey(i) || _ancestors[i].Count <= default(int))
+                        if(!_ancestors.ContainsKey(i) || _ancestors[i].Count <= 0)
                         {
                             exported.Add(i);
                         }
