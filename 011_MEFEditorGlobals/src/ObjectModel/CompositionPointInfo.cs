@@ -157,7 +157,7 @@ namespace MEFEditor.Globals.ObjectModel
             return instance;
         }
 
-        public IInstance ConstructInstance(IType type, IMethodInfo constructoInfo, ICallInfo callInfo)
+        public IInstance ConstructInstance(IType type, IMethodInfo constructorInfo, ICallInfo callInfo)
         {
             // After an exception no further construction happens and null is returned. Argument
             // validation is skipped in that case too.
@@ -165,7 +165,7 @@ namespace MEFEditor.Globals.ObjectModel
             {
                 return null;
             }
-            if (!constructoInfo.IsConstructor)
+            if (!constructorInfo.IsConstructor)
             {
                 throw new NotSupportedException("given methodInfo is not Constructor");
             }
@@ -177,7 +177,7 @@ namespace MEFEditor.Globals.ObjectModel
 
             Instance instance = createInstance(internalType);
 
-            instance.CallMethod(constructoInfo, callInfo);
+            instance.CallMethod(constructorInfo, callInfo);
 
             return instance;
         }

@@ -128,15 +128,15 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			return newinstance;
 		}
 
-		public IInstance ConstructInstance(IType type, IMethodInfo constructoInfo, ICallInfo callInfo)
+		public IInstance ConstructInstance(IType type, IMethodInfo constructorInfo, ICallInfo callInfo)
 		{
-			if (!constructoInfo.IsConstructor)
+			if (!constructorInfo.IsConstructor)
 				throw new NotSupportedException("given methodInfo is not Constructor");
 			InternalType it = type as InternalType;
 			if (it == null)
 				throw new NotSupportedException("given type is not supported InternalType");
 			var newInstance = createInstance(it);
-			newInstance.CallMethod(constructoInfo, callInfo);
+			newInstance.CallMethod(constructorInfo, callInfo);
 			return newInstance;
 		}
 
