@@ -117,15 +117,15 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			InternalType it = findType(typeName);
 			if (it == null)
 				return null;
-			var newinstance = createInstance(it);
-			var ei = new ExecInfo(_ccData, newinstance, null);
-			ei.SetContext(_ccData.Context);
+			var newInstance = createInstance(it);
+			var execInfo = new ExecInfo(_ccData, newInstance, null);
+			execInfo.SetContext(_ccData.Context);
 			if (!it.CanLoadFrom(data))
 				return null;
-			it.DirectLoad(ei, data);
-			if (ei.IsException)
+			it.DirectLoad(execInfo, data);
+			if (execInfo.IsException)
 				return null;
-			return newinstance;
+			return newInstance;
 		}
 
 		public IInstance ConstructInstance(IType type, IMethodInfo constructorInfo, ICallInfo callInfo)
