@@ -352,12 +352,12 @@ namespace MEFEditor.Globals.TypeSystem.Internals
                             // Override matching uses name, return type and parameter count only,
                             // not parameter types. Any virtual of this type can be overridden,
                             // including one that already overrides a deeper base.
-                            var info2 = getVirtualToOverride(method);
-                            if (info2 == null)
+                            var virtualInfo = getVirtualToOverride(method);
+                            if (virtualInfo == null)
                                 return getError("No matching method to override was found");
 
                             // Put the method into a new type
-                            putMethodIntoType(method, info2, createdType);
+                            putMethodIntoType(method, virtualInfo, createdType);
                             // No error, go further
                             continue;
                         }
