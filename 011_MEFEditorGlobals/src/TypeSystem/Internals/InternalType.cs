@@ -155,14 +155,14 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             // entry of this type. The order matters: methods must exist before organizeMethods
             // snapshots them, and composition points must exist before createComponentInfo reads
             // them.
-            var baseMethods = definition.MethodDefinitions;
+            var notAssignedMethods = definition.MethodDefinitions;
             // Inherit from base types
             if (definition.BaseTypes != null)
                 foreach (var baseType in definition.BaseTypes)
-                    baseMethods = inheritFrom(baseType, baseMethods);
+                    notAssignedMethods = inheritFrom(baseType, notAssignedMethods);
             // Create entries for methods that were not assigned by base types
-            if (baseMethods != null)
-                foreach (var method in baseMethods)
+            if (notAssignedMethods != null)
+                foreach (var method in notAssignedMethods)
                     createMethodEntry(method);
             // Add getter and setters for instance members
             addMembers();
