@@ -183,15 +183,15 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             foreach (var member in Members)
             {
                 // Start to create the method
-                string returnValue = member.Type;
+                string memberType = member.Type;
                 // Create a getter
-                var getter = new NativeMethodDefinition("get_" + member.Name, new NativeInvokeInfo((inf) => nativeGetter(member, inf), returnValue), false);
+                var getter = new NativeMethodDefinition("get_" + member.Name, new NativeInvokeInfo((inf) => nativeGetter(member, inf), memberType), false);
                 // add a getter
                 var getterMethod = new InternalMethod(this, getter, new InternalMethodInfo(getter, _info), _info);
                 AddMethod(getterMethod);
 
                 // Create a setter
-                var setter = new NativeMethodDefinition("set_" + member.Name, new NativeInvokeInfo((inf) => nativeSetter(member, inf), returnValue, returnValue), false);
+                var setter = new NativeMethodDefinition("set_" + member.Name, new NativeInvokeInfo((inf) => nativeSetter(member, inf), memberType, memberType), false);
                 // Add the setter
                 var setterMethod = new InternalMethod(this, setter, new InternalMethodInfo(setter, _info), _info);
                 AddMethod(setterMethod);
