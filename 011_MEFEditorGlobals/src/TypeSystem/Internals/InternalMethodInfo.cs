@@ -73,8 +73,7 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             var sigComp = Signature.CompareTo(other.Signature);
             if (sigComp != 0)
                 return sigComp;
-            var numParamsComp = ParametersInfo.Parameters.Count().CompareTo(other.ParametersInfo.Parameters.Count());
-            return numParamsComp;
+            return ParametersInfo.Parameters.Count().CompareTo(other.ParametersInfo.Parameters.Count());
         }
         public override string ToString()
         {

@@ -42,8 +42,7 @@ namespace MEFEditor.Globals.TypeSystem.Primitives
             var generic = GenericInfo.Create(rname);
             if (generic == null || generic.Arguments.Length != args.Arguments.Length)
                 return null;
-            var typeInfo = new TypeSystemInfo(fullName, args, generic);
-            return typeInfo;
+            return new TypeSystemInfo(fullName, args, generic);
         }
 
         private TypeSystemInfo(string fullName, GenericInfo genericArgs, GenericInfo genericParams)
