@@ -149,9 +149,9 @@ namespace MEFEditor.Globals.Editations
         public IInterpretedLine GetLastModification(IEditTransformation transform)
         {
             IInterpretedLine max = _lastEdit;
-            foreach (var i in _children.Keys)
+            foreach (var child in _children.Keys)
             {
-                IInterpretedLine chMax = i.Editations.GetLastModification(transform);
+                IInterpretedLine chMax = child.Editations.GetLastModification(transform);
                 max = StandardEditations.GetMax(chMax, max, transform);
             }
             return max;

@@ -57,16 +57,16 @@ namespace MEFEditor.Globals.Editations
             IEditTransformation transform = origTransformation;
             List<AfterRemove> afters = new List<AfterRemove>();
             List<IRemoveProvider> removed = new List<IRemoveProvider>();
-            foreach (var i in _remProviders)
+            foreach (var provider in _remProviders)
             {
-                IRemovingProtocol proto = StandardEditations.Remove(i, transform);
+                IRemovingProtocol proto = StandardEditations.Remove(provider, transform);
                 afters.AddRange(getAfterRemove(proto));
                 removed.AddRange(proto.RemovedProviders);
                 transform = proto.RemoveTransformation;
             }
             //prosli vsechny
-            foreach (var i in afters)
-                transform = i(transform, removed);
+            foreach (var afterRemove in afters)
+                transform = afterRemove(transform, removed);
             return transform;
         }
 
@@ -78,12 +78,12 @@ namespace MEFEditor.Globals.Editations
         private IEnumerable<AfterRemove> getAfterRemove(IRemovingProtocol protocol)
         {
             List<AfterRemove> rem = new List<AfterRemove>();
-            foreach (var i in protocol.RemovedProviders)
+            foreach (var provider in protocol.RemovedProviders)
             {
-                if (i.AfterRemove == null)
+                if (provider.AfterRemove == null)
                     continue;
 
-                rem.Add(i.AfterRemove);
+                rem.Add(provider.AfterRemove);
             }
             return rem;
         }
