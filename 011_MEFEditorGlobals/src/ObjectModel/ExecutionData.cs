@@ -28,18 +28,18 @@ namespace MEFEditor.Globals.ObjectModel
                 // read throws.
                 if(_exploredInstances == null)
                 {
-                    var exported = new List<IInstance>();
-                    foreach(var i in _explored)
+                    var roots = new List<IInstance>();
+                    foreach(var instance in _explored)
                     {
                         // An instance whose parents were all removed counts as a root again.
-                        if(!_ancestors.ContainsKey(i) || _ancestors[i].Count <= 0)
+                        if(!_ancestors.ContainsKey(instance) || _ancestors[instance].Count <= 0)
                         {
-                            exported.Add(i);
+                            roots.Add(instance);
                         }
                     }
                     _ancestors = null;
                     _explored = null;
-                    _exploredInstances = exported.ToArray();
+                    _exploredInstances = roots.ToArray();
                 }
                 return _exploredInstances;
             }
