@@ -117,26 +117,26 @@ namespace MEFEditor.Globals.ObjectModel.Executing
 			InternalType it = findType(typeName);
 			if (it == null)
 				return null;
-			var newinstance = createInstance(it);
-			var ei = new ExecInfo(_ccData, newinstance, null);
-			ei.SetContext(_ccData.Context);
+			var newInstance = createInstance(it);
+			var execInfo = new ExecInfo(_ccData, newInstance, null);
+			execInfo.SetContext(_ccData.Context);
 			if (!it.CanLoadFrom(data))
 				return null;
-			it.DirectLoad(ei, data);
-			if (ei.IsException)
+			it.DirectLoad(execInfo, data);
+			if (execInfo.IsException)
 				return null;
-			return newinstance;
+			return newInstance;
 		}
 
-		public IInstance ConstructInstance(IType type, IMethodInfo constructoInfo, ICallInfo callInfo)
+		public IInstance ConstructInstance(IType type, IMethodInfo constructorInfo, ICallInfo callInfo)
 		{
-			if (!constructoInfo.IsConstructor)
+			if (!constructorInfo.IsConstructor)
 				throw new NotSupportedException("given methodInfo is not Constructor");
 			InternalType it = type as InternalType;
 			if (it == null)
 				throw new NotSupportedException("given type is not supported InternalType");
 			var newInstance = createInstance(it);
-			newInstance.CallMethod(constructoInfo, callInfo);
+			newInstance.CallMethod(constructorInfo, callInfo);
 			return newInstance;
 		}
 

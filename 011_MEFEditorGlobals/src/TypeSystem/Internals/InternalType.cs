@@ -155,14 +155,14 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             // entry of this type. The order matters: methods must exist before organizeMethods
             // snapshots them, and composition points must exist before createComponentInfo reads
             // them.
-            var baseMethods = definition.MethodDefinitions;
+            var notAssignedMethods = definition.MethodDefinitions;
             // Inherit from base types
             if (definition.BaseTypes != null)
                 foreach (var baseType in definition.BaseTypes)
-                    baseMethods = inheritFrom(baseType, baseMethods);
+                    notAssignedMethods = inheritFrom(baseType, notAssignedMethods);
             // Create entries for methods that were not assigned by base types
-            if (baseMethods != null)
-                foreach (var method in baseMethods)
+            if (notAssignedMethods != null)
+                foreach (var method in notAssignedMethods)
                     createMethodEntry(method);
             // Add getter and setters for instance members
             addMembers();
@@ -183,15 +183,15 @@ namespace MEFEditor.Globals.TypeSystem.Internals
             foreach (var member in Members)
             {
                 // Start to create the method
-                string returnValue = member.Type;
+                string memberType = member.Type;
                 // Create a getter
-                var getter = new NativeMethodDefinition("get_" + member.Name, new NativeInvokeInfo((inf) => nativeGetter(member, inf), returnValue), false);
+                var getter = new NativeMethodDefinition("get_" + member.Name, new NativeInvokeInfo((inf) => nativeGetter(member, inf), memberType), false);
                 // add a getter
                 var getterMethod = new InternalMethod(this, getter, new InternalMethodInfo(getter, _info), _info);
                 AddMethod(getterMethod);
 
                 // Create a setter
-                var setter = new NativeMethodDefinition("set_" + member.Name, new NativeInvokeInfo((inf) => nativeSetter(member, inf), returnValue, returnValue), false);
+                var setter = new NativeMethodDefinition("set_" + member.Name, new NativeInvokeInfo((inf) => nativeSetter(member, inf), memberType, memberType), false);
                 // Add the setter
                 var setterMethod = new InternalMethod(this, setter, new InternalMethodInfo(setter, _info), _info);
                 AddMethod(setterMethod);
@@ -352,12 +352,12 @@ namespace MEFEditor.Globals.TypeSystem.Internals
                             // Override matching uses name, return type and parameter count only,
                             // not parameter types. Any virtual of this type can be overridden,
                             // including one that already overrides a deeper base.
-                            var info2 = getVirtualToOverride(method);
-                            if (info2 == null)
+                            var virtualInfo = getVirtualToOverride(method);
+                            if (virtualInfo == null)
                                 return getError("No matching method to override was found");
 
                             // Put the method into a new type
-                            putMethodIntoType(method, info2, createdType);
+                            putMethodIntoType(method, virtualInfo, createdType);
                             // No error, go further
                             continue;
                         }
