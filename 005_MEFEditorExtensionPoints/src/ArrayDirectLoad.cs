@@ -12,7 +12,7 @@ namespace MEFEditor.ExtensionPoints {
   /// null.
   /// </summary>
   public class ArrayDirectLoad : IArrayDefinition {
-    private int[] fDimensionLengths;
+    private int[] _dimensionLengths;
     public static ArrayDirectLoad FromEnumerable(IEnumerable<IInstance> instances) {
       ArrayDirectLoad arr=new ArrayDirectLoad();
       int i=0;
@@ -23,9 +23,9 @@ namespace MEFEditor.ExtensionPoints {
       return arr;
     }
     public int[] DimensionLengths {
-      get => fDimensionLengths;
+      get => _dimensionLengths;
 
-      set => fDimensionLengths=value;
+      set => _dimensionLengths=value;
     }
     //System.Array is abstract class - we use our implementation of Array::Array(t,x)
     Dictionary<string, IInstance> _data=new Dictionary<string, IInstance>();//indexes are key, instances which are part of the array are values
@@ -44,7 +44,7 @@ namespace MEFEditor.ExtensionPoints {
     /// For example, coordinates 1,2 give the key "1,2".
     /// </summary>
     public static string GetIndexID(int[] coordinates) {
-      return string.Join(",", coordinates); ;
+      return string.Join(",", coordinates);
     }
 
     /// <summary>
