@@ -12,17 +12,16 @@ namespace MEFEditor.ExtensionPoints
         ArgsCreator _creator;
         IType _createdType;
 
-        public CreateObjectTransformation(IPosition start, IType cretedType, ArgsCreator creator, IContext context)
+        public CreateObjectTransformation(IPosition start, IType createdType, ArgsCreator creator, IContext context)
         {
             if (start == null)
                 throw new ArgumentNullException("start");
-            // The reported parameter name differs from the constructor's own parameter spelling.
-            if (cretedType == null)
+            if (createdType == null)
                 throw new ArgumentNullException("createdType");
             _start = start;
             _context = context;
             _creator = creator;
-            _createdType = cretedType;
+            _createdType = createdType;
         }
 
         public IPosition Map(IPosition position)
