@@ -141,7 +141,7 @@ namespace MEFEditor.ExtensionPoints
 
         private static EditPoint getEditPoint(CodeElement element)
         {
-            return (EditPoint)element.GetStartPoint(vsCMPart.vsCMPartBody).CreateEditPoint();
+            return element.GetStartPoint(vsCMPart.vsCMPartBody).CreateEditPoint();
         }
 
         private static void _bufferText(object element)
@@ -152,11 +152,10 @@ namespace MEFEditor.ExtensionPoints
 
         private static string getBody(EnvDTE.CodeFunction function)
         {
-            EnvDTE.EditPoint start = (EnvDTE.EditPoint)function.GetStartPoint(vsCMPart.vsCMPartBody).CreateEditPoint();
+            EnvDTE.EditPoint start = function.GetStartPoint(vsCMPart.vsCMPartBody).CreateEditPoint();
             // Carriage returns are stripped, so buffer offsets count each line break as one
             // character.
-            string body = start.GetText(function.EndPoint).Replace("\r", "");
-            return body;
+            return start.GetText(function.EndPoint).Replace("\r", "");
         }
     }
 }
