@@ -24,8 +24,8 @@ namespace MEFEditor.ExtensionPoints
             // The DTE is taken from the first element written to and reused for all later commits.
             if (_dte == null)
             {
-                var cEl = position.Source as CodeElement;
-                _dte = cEl.DTE;
+                var element = position.Source as CodeElement;
+                _dte = element.DTE;
             }
             _bufferText(position.Source);
             _writeBuff(position.Source as CodeElement, position, length, data);
@@ -37,18 +37,18 @@ namespace MEFEditor.ExtensionPoints
                 throw new ArgumentNullException("position", "Cannot write on null reference");
             if (position.Source as CodeElement == null)
                 throw new NotSupportedException("position.Source has to be valid CodeElement");
-            StringBuilder temp;
+            StringBuilder buffered;
             string retVal;
             // Unbuffered elements are read straight from the editor, so reads see any pending
             // writes only after the element has been buffered.
-            if (!_buffer.TryGetValue(position.Source, out temp))
+            if (!_buffer.TryGetValue(position.Source, out buffered))
             {
-                var buff = GetTextFromElement(position.Source);
-                retVal = buff.Substring(position.Offset, length);
+                var text = GetTextFromElement(position.Source);
+                retVal = text.Substring(position.Offset, length);
             }
             else
             {
-                retVal = temp.ToString(position.Offset, length);
+                retVal = buffered.ToString(position.Offset, length);
             }
             return retVal;
         }
@@ -58,16 +58,16 @@ namespace MEFEditor.ExtensionPoints
         /// </summary>
         public static string GetTextFromElement(object element)
         {
-            string temp = null;
+            string text = null;
 
             if(element is CodeFunction2)
-                temp = getBody(element as CodeFunction2);
+                text = getBody(element as CodeFunction2);
             if(element is CodeVariable)
-                temp = (element as CodeVariable).InitExpression as string;
+                text = (element as CodeVariable).InitExpression as string;
             if (element is CodeAttributeArgument)
-                temp = (element as CodeAttributeArgument).Value;
+                text = (element as CodeAttributeArgument).Value;
 
-            return temp;
+            return text;
         }
 
         public static void Abort()
@@ -92,9 +92,9 @@ namespace MEFEditor.ExtensionPoints
             string msg = null;
             try
             {
-                foreach (CodeElement temp in _buffer.Keys)
+                foreach (CodeElement element in _buffer.Keys)
                 {
-                    if ((msg = _flipBuff(temp)) != null)
+                    if ((msg = _flipBuff(element)) != null)
                     {
                         break;
                     }
@@ -132,11 +132,11 @@ namespace MEFEditor.ExtensionPoints
         /// </summary>
         private static void _writeBuff(CodeElement element, IPosition pos, int length, string toWrite)
         {
-            var data = _buffer[element];
-            var ind = pos.Offset;
-            var w = toWrite ?? "";
-            data.Remove(ind, length);
-            data.Insert(ind, w);
+            var buffer = _buffer[element];
+            var offset = pos.Offset;
+            var text = toWrite ?? "";
+            buffer.Remove(offset, length);
+            buffer.Insert(offset, text);
         }
 
         private static EditPoint getEditPoint(CodeElement element)
