@@ -127,20 +127,19 @@ namespace MEFEditor.ExtensionPoints
         /// </summary>
         public static IMethodInfo GetDeclarationMatch(IMethodInfo declaration, IMethodInfo[] methods)
         {
-            var decl = declaration as IMethodInfo;
             foreach (var info in methods)
             {
-                if (info.Signature != decl.Signature)
+                if (info.Signature != declaration.Signature)
                     continue;
-                if (info.ReturnType != decl.ReturnType)
+                if (info.ReturnType != declaration.ReturnType)
                     continue;
-                if (info.IsVirtual != decl.IsVirtual)
+                if (info.IsVirtual != declaration.IsVirtual)
                     continue;
-                if (info.IsStatic != decl.IsStatic)
+                if (info.IsStatic != declaration.IsStatic)
                     continue;
-                if (info.IsConstructor != decl.IsConstructor)
+                if (info.IsConstructor != declaration.IsConstructor)
                     continue;
-                if (!ParametersMatch(info.ParametersInfo.Parameters, decl.ParametersInfo.Parameters))
+                if (!ParametersMatch(info.ParametersInfo.Parameters, declaration.ParametersInfo.Parameters))
                     continue;
                 return info;
             }
