@@ -20,11 +20,11 @@ namespace MEFEditor.ExtensionPoints
         public string[] AvailableNamespaces { get { return null; } }
         public Access Access { get; set; }
 
-        public NativeMethodDefinition(string rawName, NativeInvokeInfo invokeInfo, bool IsVirtual = false)
+        public NativeMethodDefinition(string rawName, NativeInvokeInfo invokeInfo, bool isVirtual = false)
         {
             RawName = rawName;
             ReturnType = invokeInfo.ReturnType;
-            this.IsVirtual = IsVirtual;
+            this.IsVirtual = isVirtual;
             Parameters = invokeInfo.Parameters;
             IsOverride = invokeInfo.IsOverride;
             IsStatic = invokeInfo.IsStatic;
