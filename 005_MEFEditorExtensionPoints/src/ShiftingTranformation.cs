@@ -45,21 +45,21 @@ namespace MEFEditor.ExtensionPoints
 
             _behindLineOffs = 0;
             _mappings = new List<ShiftedLine>();
-            ShiftedLine mapSt;
+            ShiftedLine shiftedLine;
             foreach (var inLine in toShift)
             {
-                mapSt = new ShiftedLine(inLine, _origTransf);
-                _mappings.Add(mapSt);
-                _behindLineOffs += mapSt.LineLength;
+                shiftedLine = new ShiftedLine(inLine, _origTransf);
+                _mappings.Add(shiftedLine);
+                _behindLineOffs += shiftedLine.LineLength;
             }
 
             // The first shifted start is behindLine's end minus the total moved length. Example:
             // moved lines of 10 and 5 with behindLine ending at 100 get new starts 85 and 95.
             var nextMapStart = behindLine.GetEnd(_origTransf).Shift(-_behindLineOffs);
-            foreach (var mapSt_ in _mappings)
+            foreach (var mapping in _mappings)
             {
-                mapSt_.ShiftedLineStart = nextMapStart;
-                nextMapStart = nextMapStart.Shift(mapSt_.LineLength);
+                mapping.ShiftedLineStart = nextMapStart;
+                nextMapStart = nextMapStart.Shift(mapping.LineLength);
             }
         }
 
@@ -132,14 +132,14 @@ namespace MEFEditor.ExtensionPoints
             }
 
             // writing from front to back by overwriting
-            var age = 0;
+            var shift = 0;
             foreach (var mapping in _mappings)
             {
-                // Every earlier removal has moved this line back by the removed lengths, which age
+                // Every earlier removal has moved this line back by the removed lengths, which shift
                 // accumulates as a negative number.
-                var start = mapping.LineStart.Shift(age);
+                var start = mapping.LineStart.Shift(shift);
                 mapping.Language.Write(null, start, mapping.LineLength);
-                age -= mapping.LineLength;
+                shift -= mapping.LineLength;
             }
 
             // inserting lines at their shifted positions
