@@ -260,12 +260,12 @@ namespace MEFEditor.ExtensionPoints {
     public static CommonScopeResult GetCommonScope(IInstance inst1, IInstance inst2, IEditTransformation origTransformation) {
       IInterpretingInfo info=inst1.InterpretingInfo;
 
-      IInterpretedMethod[] methodTypes=GetCommonMethods(inst1, inst2, info);
+      IInterpretedMethod[] commonMethods=GetCommonMethods(inst1, inst2, info);
       // New code has to come after the latest modification of either instance; a null last
       // modification counts as no restriction.
       IInterpretedLine restrictiveLine=GetMax(inst1.Editations.GetLastModification(origTransformation), inst2.Editations.GetLastModification(origTransformation), origTransformation);
 
-      IInterpretedMethod[] filteredMethods=FilterOutLesser(methodTypes, restrictiveLine);
+      IInterpretedMethod[] filteredMethods=FilterOutLesser(commonMethods, restrictiveLine);
       IInterpretedMethod[] sorted=SortToStackDepth(filteredMethods);
 
       foreach(var method in sorted) {
@@ -346,19 +346,18 @@ namespace MEFEditor.ExtensionPoints {
       if(origTransformation==null)
         return null;
 
-      IInterpretedMethod[] methodTypes=info.GetMethods(scopeInstance);
+      IInterpretedMethod[] methods=info.GetMethods(scopeInstance);
 
       var method=line.ContainingMethod;
-      if(!methodTypes.Contains(method))
+      if(!methods.Contains(method))
         return null;
 
       IEnumerable<IInstanceScope> scopesEnumerable=method.GetScopes(scopeInstance);
       // Scopes are reversed so the last declared, innermost scope is tried first.
       scopesEnumerable=scopesEnumerable.Reverse();
       foreach(var scope in scopesEnumerable) {
-        IInstanceScope curScope=scope;
-        if(Contains(curScope, line, origTransformation)) {
-          return new LineInScopeResult(curScope, origTransformation);
+        if(Contains(scope, line, origTransformation)) {
+          return new LineInScopeResult(scope, origTransformation);
         }
       }
 
@@ -366,8 +365,7 @@ namespace MEFEditor.ExtensionPoints {
       // line is moved into that scope.
       foreach(var scope in scopesEnumerable) {
 
-        IInstanceScope curScope=scope;
-        var end=curScope.GetEnd(origTransformation);
+        var end=scope.GetEnd(origTransformation);
         IInterpretedLine preceedingLine;
         IInterpretedLine followingLine;
 
@@ -383,7 +381,7 @@ namespace MEFEditor.ExtensionPoints {
         var scopeTransformation=StandardTransformations.GetShifting(preceedingLine, followingLine, origTransformation);
 
         if(scopeTransformation!=null)
-          return new LineInScopeResult(curScope, scopeTransformation);
+          return new LineInScopeResult(scope, scopeTransformation);
       }
       return null;
     }
