@@ -60,7 +60,7 @@ namespace MEFEditor.ExtensionPoints {
 
       //compareSet consists of line1 and subsequent lines which are in different scope.
       var lineEnumerator=line1;
-      var end=line2.GetStart(origTransform);
+      var line2Start=line2.GetStart(origTransform);
       // A null enumerator means line2 was never reached, so no shift exists.
       while((lineEnumerator=nextLine(lineEnumerator, origTransform))!=null) { //while lineEnumerator doesnt exceed line2
         if(StandardEditations.IsLEQ(line2, lineEnumerator, origTransform)) //line2 is higher or at same level then line ann so no other lines will be added to set
