@@ -14,9 +14,9 @@ namespace MEFEditor.ExtensionPoints
         /// </summary>
         public List<TValue> Get(TKey key)
         {
-            List<TValue> par;
-            _data.TryGetValue(key, out par);
-            return par;
+            List<TValue> values;
+            _data.TryGetValue(key, out values);
+            return values;
         }
 
         /// <summary>
@@ -24,17 +24,17 @@ namespace MEFEditor.ExtensionPoints
         /// </summary>
         public void Add(TKey key, params TValue[] items)
         {
-            List<TValue> par;
-            if (_data.TryGetValue(key, out par))
+            List<TValue> values;
+            if (_data.TryGetValue(key, out values))
             {
                 // AddRange throws if items is null and the key already exists.
-                par.AddRange(items);
+                values.AddRange(items);
                 return;
             }
-            par = new List<TValue>();
+            values = new List<TValue>();
             if (items != null)
-                par.AddRange(items);
-            _data[key] = par;
+                values.AddRange(items);
+            _data[key] = values;
         }
 
         public void Remove(TKey key)
