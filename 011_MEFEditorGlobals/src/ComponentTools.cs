@@ -95,9 +95,9 @@ namespace MEFEditor.Globals
 		}
 		private static bool checkVariable(CodeVariable2 variable)
 		{
-			foreach (CodeAttribute2 attribtue in variable.Attributes)
+			foreach (CodeAttribute2 attribute in variable.Attributes)
 			{
-				var name = attribtue.FullName;
+				var name = attribute.FullName;
 				if (ComponentAttributes.Contains(name))
 					return true;
 			}
@@ -107,13 +107,13 @@ namespace MEFEditor.Globals
 		{
 			List<IExpDefinition> exports = new List<IExpDefinition>();
 			List<IImpDefinition> imports = new List<IImpDefinition>();
-			foreach (CodeAttribute2 attribtue in variable.Attributes)
+			foreach (CodeAttribute2 attribute in variable.Attributes)
 			{
-				var name = attribtue.FullName;
+				var name = attribute.FullName;
 				if (ExportAttributes.Contains(name))
-					exports.Add(new ExpDefinition(attribtue,variable));
+					exports.Add(new ExpDefinition(attribute,variable));
 				else if (ImportAttributes.Contains(name))
-					imports.Add(new ImpDefinition(attribtue, variable));
+					imports.Add(new ImpDefinition(attribute, variable));
 			}
 			exps = exports.ToArray();
 			imps = imports.ToArray();
@@ -122,13 +122,13 @@ namespace MEFEditor.Globals
 		{
 			List<IExpDefinition> exports = new List<IExpDefinition>();
 			List<IImpDefinition> imports = new List<IImpDefinition>();
-			foreach (CodeAttribute2 attribtue in property.Attributes)
+			foreach (CodeAttribute2 attribute in property.Attributes)
 			{
-				var name = attribtue.FullName;
+				var name = attribute.FullName;
 				if (ExportAttributes.Contains(name))
-					exports.Add(new ExpDefinition(attribtue, property));
+					exports.Add(new ExpDefinition(attribute, property));
 				else if (ImportAttributes.Contains(name))
-					imports.Add(new ImpDefinition(attribtue, property));
+					imports.Add(new ImpDefinition(attribute, property));
 			}
 			exps = exports.ToArray();
 			imps = imports.ToArray();
@@ -141,13 +141,13 @@ namespace MEFEditor.Globals
 		{
 			List<IExpDefinition> exports = new List<IExpDefinition>();
 			List<IImpDefinition> imports = new List<IImpDefinition>();
-			foreach (CustomAttribute attribtue in field.CustomAttributes)
+			foreach (CustomAttribute attribute in field.CustomAttributes)
 			{
-				var name = attribtue.AttributeType.FullName;
+				var name = attribute.AttributeType.FullName;
 				if (ExportAttributes.Contains(name))
-					exports.Add(new ExpDefinition(attribtue, field.FieldType, field.Name));
+					exports.Add(new ExpDefinition(attribute, field.FieldType, field.Name));
 				else if (name == typeof(ImportAttribute).FullName)
-					imports.Add(new ImpDefinition(attribtue, field.FieldType, field.Name));
+					imports.Add(new ImpDefinition(attribute, field.FieldType, field.Name));
 			}
 			exps = exports.ToArray();
 			imps = imports.ToArray();
@@ -224,15 +224,15 @@ namespace MEFEditor.Globals
 		/// <returns></returns>
 		internal static IExpDefinition[] GeSelfExports(CodeClass2 cls)
 		{
-			var catalog = new List<IExpDefinition>();
-			foreach (CodeAttribute2 attribtue in cls.Attributes)
+			var selfExports = new List<IExpDefinition>();
+			foreach (CodeAttribute2 attribute in cls.Attributes)
 			{
 				// Import attributes on the class also pass this check and become export
 				// definitions.
-				if (ComponentAttributes.Contains(attribtue.FullName))
-					catalog.Add(new ExpDefinition(attribtue, cls));
+				if (ComponentAttributes.Contains(attribute.FullName))
+					selfExports.Add(new ExpDefinition(attribute, cls));
 			}
-			return catalog.ToArray();
+			return selfExports.ToArray();
 		}
 	}
 }
