@@ -222,7 +222,7 @@ namespace MEFEditor.Globals
 		/// </summary>
 		/// <param name="cls"></param>
 		/// <returns></returns>
-		internal static IExpDefinition[] GeSelfExports(CodeClass2 cls)
+		internal static IExpDefinition[] GetSelfExports(CodeClass2 cls)
 		{
 			var selfExports = new List<IExpDefinition>();
 			foreach (CodeAttribute2 attribute in cls.Attributes)

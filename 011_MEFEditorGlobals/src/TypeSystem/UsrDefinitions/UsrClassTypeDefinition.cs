@@ -31,7 +31,7 @@ namespace MEFEditor.Globals.TypeSystem.UsrDefinitions
             if (componentCheck)
             {
                 _isComponent = true;
-                SelfExports = ComponentTools.GeSelfExports(codeClass);
+                SelfExports = ComponentTools.GetSelfExports(codeClass);
             }
             RawName = rawName;
             IsStatic = codeClass.IsShared;
