@@ -114,13 +114,12 @@ namespace MEFEditor.Globals
 		public IMethodInfo GetMethod(IType baseType, IMethodSearchingPattern pattern)
 		{
 			InternalType iType = baseType as InternalType;
-			IMethodInfo caller = iType.GetMethod(pattern);
-			return caller;
+			return iType.GetMethod(pattern);
 		}
 
 		public IType CurrentType
 		{
-			get { return (IType)_currentType; }
+			get { return _currentType; }
 		}
 
 		public IType ContextType
@@ -184,9 +183,9 @@ namespace MEFEditor.Globals
 			// Namespaces are tried nearest first (the current type, its outer names, then the
 			// method's namespaces) and the first hit wins; the prefix reassignment below has no
 			// effect on later iterations.
-			foreach (var suffix in _namespaces)
+			foreach (var ns in _namespaces)
 			{
-				var prefix = suffix;
+				var prefix = ns;
 				if (getType(prefix + "." + fullName, out type))
 					return type;
 				prefix = getOuterName(prefix);
