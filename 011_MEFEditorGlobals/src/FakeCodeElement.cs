@@ -72,7 +72,7 @@ namespace MEFEditor.Globals
                     }
                     // The end point is read only to probe whether the element is still reachable.
                     // The value itself is unused.
-                    TextPoint p = OriginElement.GetEndPoint(vsCMPart.vsCMPartWholeWithAttributes);
+                    OriginElement.GetEndPoint(vsCMPart.vsCMPartWholeWithAttributes);
                     return false;
                 }
                 catch (System.Runtime.InteropServices.COMException)
