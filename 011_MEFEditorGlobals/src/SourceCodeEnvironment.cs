@@ -20,10 +20,9 @@ namespace MEFEditor.Globals
             get
             {
                 EnvDTE.Project proj = _dte2.Solution.Projects.Item(1);
-                var ind = proj.ConfigurationManager.ActiveConfiguration.Properties.Item("OutputPath").Value.ToString();
-                var slnPath = System.IO.Path.GetDirectoryName(proj.FullName);
+                var outputPath = proj.ConfigurationManager.ActiveConfiguration.Properties.Item("OutputPath").Value.ToString();
 
-                return slnPath;
+                return System.IO.Path.GetDirectoryName(proj.FullName);
             }
         }
 
@@ -32,11 +31,11 @@ namespace MEFEditor.Globals
             get
             {
                 EnvDTE.Project proj = _dte2.Solution.Projects.Item(1);
-                var ind = proj.ConfigurationManager.ActiveConfiguration.Properties.Item("OutputPath").Value.ToString();
-                var path = System.IO.Path.GetDirectoryName(proj.FullName);
+                var outputPath = proj.ConfigurationManager.ActiveConfiguration.Properties.Item("OutputPath").Value.ToString();
+                var projectDirectory = System.IO.Path.GetDirectoryName(proj.FullName);
                 // Output path is relative to the project directory, e.g. directory C:\p with
                 // "bin\Debug\" gives C:\p\bin\Debug\.
-                return System.IO.Path.Combine(path, ind); 
+                return System.IO.Path.Combine(projectDirectory, outputPath); 
             }
         }
     }
