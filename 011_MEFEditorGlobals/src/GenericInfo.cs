@@ -51,7 +51,7 @@ namespace MEFEditor.Globals
             // "List<int>". Several lists are flattened in order, so "A<B>.C<D>" gives "A<>.C<>"
             // with the arguments B and D.
             signature = null;
-            bool dropArg = true;
+            bool outsideArguments = true;
             StringBuilder sb = new StringBuilder();
             List<string> args = new List<string>();
 
@@ -62,11 +62,11 @@ namespace MEFEditor.Globals
             {
                 char c = name[ i ];
 
-                if(dropArg)
+                if(outsideArguments)
                 {
                     sb.Append(c);
                     if (c == '<')
-                        dropArg = false;
+                        outsideArguments = false;
                     continue;
                 }
 
@@ -80,7 +80,7 @@ namespace MEFEditor.Globals
 
                 if (open < 0)
                 {
-                    dropArg = true;
+                    outsideArguments = true;
                     sb.Append('>');
                     args.Add(genericArgument.ToString());
                     genericArgument.Length = 0;
