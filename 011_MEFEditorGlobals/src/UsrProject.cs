@@ -36,13 +36,13 @@ namespace MEFEditor.Globals {
             }
 
             foreach(ProjectItem item in project.ProjectItems) {
-                FileCodeModel m = item.FileCodeModel;
+                FileCodeModel codeModel = item.FileCodeModel;
                 // ReSharper disable once ConditionIsAlwaysTrueOrFalse
-                if(m == null) {
+                if(codeModel == null) {
                     // ReSharper disable once HeuristicUnreachableCode
                     continue;
                 }
-                foreach(CodeElement element in m.CodeElements) {
+                foreach(CodeElement element in codeModel.CodeElements) {
                     CodeModelManager.OnAdd(element);
                 }
             }
@@ -55,11 +55,10 @@ namespace MEFEditor.Globals {
                 return;
             }
 
-            References r = vsProject.References;
             List<IInternalAssembly> newReferences = new List<IInternalAssembly>();
             // References that fail to load are logged and left out, so References can be shorter
             // than the project's list.
-            foreach(Reference reference in r) {
+            foreach(Reference reference in vsProject.References) {
                 IInternalAssembly assembly = AssemblyLoader.LoadAssembly(reference);
                 if(assembly == null) {
                     Log.Warning("Cannot load reference {0} in {1}", reference.Name, Name);
