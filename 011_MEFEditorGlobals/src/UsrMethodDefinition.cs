@@ -57,12 +57,12 @@ namespace MEFEditor.Globals
             InvokeInfo = new UsrInvokeInfo(function.Language, function as CodeElement);
             // Only the first dependency of the invoke info is kept, so it must have at least one.
             InvokeDependency = InvokeInfo.Dependencies[0];
-            var list = new List<IParameter>();
+            var parameters = new List<IParameter>();
             foreach (CodeParameter2 param in function.Parameters)
             {
-                list.Add(new InternalParameter(param));
+                parameters.Add(new InternalParameter(param));
             }
-            Parameters = list.ToArray();
+            Parameters = parameters.ToArray();
             // True only for constructors that declare no parameters.
             if (IsConstructor && Parameters.Length == 0)
                 IsParamLessCtor = true;
