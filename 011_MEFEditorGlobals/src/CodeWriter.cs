@@ -125,24 +125,24 @@ namespace MEFEditor.Globals
         /// </returns>
         public static string Commit()
         {
-            string s = null;
+            string error = null;
             CodeElement element;
             try
             {
-                foreach (var x in _elements)
+                foreach (var entry in _elements)
                 {
-                    element = x.Key;
+                    element = entry.Key;
                     // The offset tracking is reset for each element, because records are positioned
                     // within a single element's text.
                     _topPoint = _plusOffset = 0;
-                    foreach (var rec in x.Value)
+                    foreach (var rec in entry.Value)
                     {
                         _writeBuff(element, rec.Position, rec.Data);
                     }
 
                     // On an error the loop stops, and the remaining elements are dropped by the Clear
                     // below, not kept for a later try.
-                    if ((s = _flipBuff(element)) != null)
+                    if ((error = _flipBuff(element)) != null)
                     {
                         break;
                     }
@@ -151,7 +151,7 @@ namespace MEFEditor.Globals
             catch (Exception ex)
             {
                 // A failed write or replace is returned as the error message.
-                s = ex.Message;
+                error = ex.Message;
             }
             finally
             {
@@ -166,7 +166,7 @@ namespace MEFEditor.Globals
             if (OnFlippedEvent != null)
                 OnFlippedEvent();
 
-            return s;
+            return error;
         }
 
         /// <summary>
