@@ -139,12 +139,12 @@ namespace MEFEditor.Globals
         /// </summary>
         IWriteable getStrip(IInstance instance)
         {
-            var task = _instance.RemovingReferences[0].RemovingStrip.AfterStrip;
+            var acceptingStrip = _instance.RemovingReferences[0].RemovingStrip.AfterStrip;
             var inspected = instance.RemovingReferences[0].RemovingStrip;
 
             var inspectedStrip = inspected.AfterStrip;
 
-            if (inspectedStrip.Position.SourceElement != task.Position.SourceElement)
+            if (inspectedStrip.Position.SourceElement != acceptingStrip.Position.SourceElement)
                 return null;
 
 
@@ -152,9 +152,9 @@ namespace MEFEditor.Globals
 
             // Writes after whichever instance is declared later, so both variables are in scope,
             // e.g. at offsets 40 and 90 the text goes after the one at 90.
-            if (inspectedStrip.Position.StartOffset < task.Position.StartOffset)
+            if (inspectedStrip.Position.StartOffset < acceptingStrip.Position.StartOffset)
             {
-                strip = task;
+                strip = acceptingStrip;
             }
               else
             {
@@ -166,15 +166,15 @@ namespace MEFEditor.Globals
                 Call,
                 "Accept");
 
-            var upperName = instance.GetScopeNameFor(newEdit);
-            var downerName = _instance.GetScopeNameFor(newEdit);
+            var acceptedName = instance.GetScopeNameFor(newEdit);
+            var acceptingName = _instance.GetScopeNameFor(newEdit);
 
-            if (upperName == null || downerName == null)
+            if (acceptedName == null || acceptingName == null)
                 return null;
 
-            // Produces text of the form "<downer><member>(<upper>);", where the member string is
+            // Produces text of the form "<accepting><member>(<accepted>);", where the member string is
             // expected to carry its own access, such as ".Add".
-            newEdit.Value = downerName + _member + "(" + upperName + ");\n";
+            newEdit.Value = acceptingName + _member + "(" + acceptedName + ");\n";
             return newEdit;
         }
         
@@ -210,7 +210,7 @@ namespace MEFEditor.Globals
     public class NewObjEditation : Editation, IWriteable
     {
         private IWritingStrip _strip;
-        private string _cls;
+        private string _className;
 
         public NewObjEditation(IWritingStrip strip, IFuncCall call, string description, string className)
         {
@@ -218,7 +218,7 @@ namespace MEFEditor.Globals
             Position = strip.Position;
             Description = description;
             _strip = strip;
-            _cls = className;
+            _className = className;
 
             if (className == null)
                 throw new NullReferenceException("class name cannot be null");
@@ -232,27 +232,27 @@ namespace MEFEditor.Globals
         // value provider
         public string ValueProvider()
         {
-            var name = ValueProviders.NameProvider(_cls, Call);
+            var name = ValueProviders.NameProvider(_className, Call);
 
-            var parameters = CreationEdits.Parameters(_cls);
+            var parameters = CreationEdits.Parameters(_className);
             // Only classes with exactly one registered parameter list are supported. A class that
             // was never registered gives null here, so Length throws.
             if (parameters.Length != 1)
                 throw new NotImplementedException();
 
-            var parentSB = new StringBuilder("(");
+            var argumentList = new StringBuilder("(");
             foreach (var p in parameters[0])
             {
                 string arg = "";
-                parameter curr = p;
+                parameter kind = p;
                 // The optional and params flags are cleared, so the switch matches only on the
                 // value kind.
-                if (curr.HasFlag(parameter.p_optional))
-                    curr &= ~parameter.p_optional;
-                if (curr.HasFlag(parameter.p_param))
-                    curr &= ~parameter.p_param;
+                if (kind.HasFlag(parameter.p_optional))
+                    kind &= ~parameter.p_optional;
+                if (kind.HasFlag(parameter.p_param))
+                    kind &= ~parameter.p_param;
 
-                switch (curr)
+                switch (kind)
                 {
                     case parameter.v_path:
                         arg = ValueProviders.PathProvider("");
@@ -265,22 +265,22 @@ namespace MEFEditor.Globals
                         break;
 
                     default:
-                        throw new NotSupportedException("Not supported parameter:" + curr);
+                        throw new NotSupportedException("Not supported parameter:" + kind);
                 }
 
                 // A length of 1 means only "(" has been written so far, so this is the first
                 // argument and gets no leading comma.
-                if (parentSB.Length == 1)
-                    parentSB.Append(arg);
+                if (argumentList.Length == 1)
+                    argumentList.Append(arg);
                 else
                 {
-                    parentSB.Append(",");
-                    parentSB.Append(arg);
+                    argumentList.Append(",");
+                    argumentList.Append(arg);
                 }
             }
 
-            parentSB.Append(")");
-            return _cls + " " + name + " = new " + _cls + parentSB.ToString() + ";" + Environment.NewLine;
+            argumentList.Append(")");
+            return _className + " " + name + " = new " + _className + argumentList.ToString() + ";" + Environment.NewLine;
         }
     }
 
