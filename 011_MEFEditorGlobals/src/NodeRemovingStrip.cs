@@ -78,16 +78,15 @@ namespace MEFEditor.Globals
         /// </summary>
         IPosition getPosition(IToken from, IToken to)
         {
-            var firstElement = from.Position;
-            var lastElement = to.Position;
+            var fromPosition = from.Position;
+            var toPosition = to.Position;
 
             // A span must lie within a single code element, because offsets are only meaningful
             // inside one element.
-            if (firstElement.SourceElement != lastElement.SourceElement)
+            if (fromPosition.SourceElement != toPosition.SourceElement)
                 throw new NotSupportedException("Not suported position acros source elements");
 
-            var position = new Position(firstElement.SourceElement, firstElement.StartOffset, lastElement.StartOffset - firstElement.StartOffset); 
-            return position;
+            return new Position(fromPosition.SourceElement, fromPosition.StartOffset, toPosition.StartOffset - fromPosition.StartOffset); 
         }
 
         /// <summary>
