@@ -31,11 +31,11 @@ namespace MEFEditor.Globals
         /// Walks up to the nearest optional ancestor, or to the root, because a required part
         /// cannot be removed without its parent.
         /// </summary>
-        static RemovingReference findTopParent(RemovingReference rf)
+        static RemovingReference findTopParent(RemovingReference reference)
         {
-            while(!rf.IsOptional &&  rf.Parent != null)
-                rf = rf.Parent;
-            return rf;
+            while(!reference.IsOptional &&  reference.Parent != null)
+                reference = reference.Parent;
+            return reference;
         }
 
         static void removeReference(RemovingReference reference, List<Action> actions)
@@ -48,9 +48,9 @@ namespace MEFEditor.Globals
             // Clears the side-effect flag on the reference that was asked for, before the
             // enclosing top parent is removed.
             reference.HasSideEffect = false;
-            var rf = findTopParent(reference);
-            rf.BeforeRemove(rf.StartStrip(), actions);
-            rf.HardRemove();
+            var topParent = findTopParent(reference);
+            topParent.BeforeRemove(topParent.StartStrip(), actions);
+            topParent.HardRemove();
         }
     }
 }
