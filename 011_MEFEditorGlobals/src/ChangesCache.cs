@@ -118,27 +118,27 @@ namespace MEFEditor.Globals
 
         public void FireHandlers(HandlersManager handler)
         {
-            foreach(var p in _cache.Keys)
+            foreach(var parent in _cache.Keys)
             {                
-                foreach(var e in _cache[p])
+                foreach(var element in _cache[parent])
                 {                    
-                    handler.Fire(p, e);
+                    handler.Fire(parent, element);
                 }
             }
         }
 
         public void FireRemoveHandlers(HandlersManager remove, HandlersManager add, HandlersManager change)
         {            
-            foreach(var p in _cache.Keys)
+            foreach(var parent in _cache.Keys)
             {
-                foreach(var e in _cache[p])
+                foreach(var element in _cache[parent])
                 {
-                    remove.Fire(p, e);
+                    remove.Fire(parent, element);
                     // Each removed element is also dropped from the add and change handlers, so no
                     // stale handler fires for it.
-                    remove.Remove(e);
-                    add.Remove(e);
-                    change.Remove(e);
+                    remove.Remove(element);
+                    add.Remove(element);
+                    change.Remove(element);
                 }
             }
         }
