@@ -67,12 +67,12 @@ namespace MEFEditor.Globals
             {
                 // we don't know element directly so we'll remove proporties that doesn't exist
                 var dirties = _repairer.GetDirtyElements();
-                foreach(var d in dirties)
+                foreach(var dirty in dirties)
                 {
                     // Other changes queued for a dirty element are dropped so it is not also
                     // processed after its removal.
-                    _queue.RemoveDirty(d);
-                    _queue.Add(d.OriginElement, ChangeType.remove);
+                    _queue.RemoveDirty(dirty);
+                    _queue.Add(dirty.OriginElement, ChangeType.remove);
                 }
                 _checkDirties = false;
             }
@@ -157,12 +157,12 @@ namespace MEFEditor.Globals
             {
                 return;
             }
-            var sel = _dte2.ActiveDocument.Selection as TextSelection;
-            if(sel == null)
+            var selection = _dte2.ActiveDocument.Selection as TextSelection;
+            if(selection == null)
             {
                 return;
             }
-            var point = sel.ActivePoint;
+            var point = selection.ActivePoint;
             CodeElement element = null;
             // try search parent property
             element = point[vsCMElement.vsCMElementFunction];
