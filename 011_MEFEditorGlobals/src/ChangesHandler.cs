@@ -36,14 +36,14 @@ namespace MEFEditor.Globals
             _dte2 = dte;            
             // Queued changes and watched elements are cleared before events are subscribed, so
             // nothing from an earlier DTE is applied.
-            clearRegistredHandlers();
+            clearChanges();
             setEvents();            
         }
 
         /// <summary>
         /// Clear changes caches
         /// </summary>
-        private static void clearRegistredHandlers()
+        private static void clearChanges()
         {            
             _queue.Clear();
             _repairer.Clear();
