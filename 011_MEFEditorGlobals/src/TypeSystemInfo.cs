@@ -42,21 +42,20 @@ namespace MEFEditor.Globals
             {
                 return null;
             }
-            var res = new TypeSystemInfo(fullName, fullInfo, rawInfo);            
-            return res;
+            return new TypeSystemInfo(fullName, fullInfo, rawInfo);
         }
 
         private TypeSystemInfo(string fullName, GenericInfo genericArgs, GenericInfo genericParams)
         {
             FullName = fullName;
             Signature = genericArgs.Signature;
-            var first = genericArgs.Arguments;
-            var second = genericParams.Arguments;
+            var arguments = genericArgs.Arguments;
+            var parameters = genericParams.Arguments;
             // Parameters and arguments are paired by position; for example, a raw name with
             // parameter T bound to System.String gives T mapped to System.String.
-            for(int i = 0 ; i < first.Length ; ++i)
+            for(int i = 0 ; i < arguments.Length ; ++i)
             {
-                _generics.Add(second[i], first[i]);
+                _generics.Add(parameters[i], arguments[i]);
             }
         }
 
