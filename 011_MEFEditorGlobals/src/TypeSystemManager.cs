@@ -70,17 +70,17 @@ namespace MEFEditor.Globals
         /// <param name="handler"></param>
         public void AddDependency(string name, Action handler)
         {
-            var g = GenericInfo.Create(name);
-            if(g == null)
+            var genericInfo = GenericInfo.Create(name);
+            if(genericInfo == null)
             {
                 throw new FormatException("name " + name + " is not in generic format");
             }
             // Several handlers may wait on one name; all run once and are then dropped together.
-            if(!_dependencies.ContainsKey(g.Signature))
+            if(!_dependencies.ContainsKey(genericInfo.Signature))
             {
-                _dependencies[g.Signature] = new List<Action>();
+                _dependencies[genericInfo.Signature] = new List<Action>();
             }
-            _dependencies[g.Signature].Add(handler);
+            _dependencies[genericInfo.Signature].Add(handler);
         }
 
         internal void AddType(InternalType type)
@@ -116,12 +116,12 @@ namespace MEFEditor.Globals
             _types.Add(fullName, type);
             // Every full name is grouped under its signature so that all bound variants of one
             // generic type can be removed together.
-            var signature = GenericInfo.Create(fullName);
-            if(!_fullNames.ContainsKey(signature.Signature))
+            var genericInfo = GenericInfo.Create(fullName);
+            if(!_fullNames.ContainsKey(genericInfo.Signature))
             {
-                _fullNames[signature.Signature] = new HashSet<string>();
+                _fullNames[genericInfo.Signature] = new HashSet<string>();
             }
-            _fullNames[signature.Signature].Add(fullName);
+            _fullNames[genericInfo.Signature].Add(fullName);
         }
 
         internal void RemoveRawName(string rawName)
@@ -267,32 +267,32 @@ namespace MEFEditor.Globals
                 Log.Warning("Building Generic info from {0} hasn't suceeded", fullname);
                 return null;
             }
-            InternalType res = null;
+            InternalType type = null;
             // Definitions take priority over tickets; a used ticket stays registered but is not
             // reached again while its definition exists.
             if(_definitions.ContainsKey(info.Signature))
             {
-                res = createFromDefinition(_definitions[info.Signature], info);
+                type = createFromDefinition(_definitions[info.Signature], info);
             }
             else if(_tickets.ContainsKey(info.Signature))
             {
-                res = createFromTicket(_tickets[info.Signature], info);
+                type = createFromTicket(_tickets[info.Signature], info);
             }
-            if(res == null)
+            if(type == null)
             {
                 return null;
             }
             // AddType stores the new type under its full name and alias so later lookups skip the
             // lazy path.
-            AddType(res);
-            return res;
+            AddType(type);
+            return type;
         }
 
         private InternalType createFromDefinition(ITypeDefinition definition, TypeSystemInfo info)
         {
-            var res = new InternalType(_assembly, definition, info);       
+            var type = new InternalType(_assembly, definition, info);       
             definition.PreloadRoutines(null, _assembly);     
-            return res;
+            return type;
         }
 
         private InternalType createFromTicket(TypeTicket ticket, TypeSystemInfo info)
@@ -335,7 +335,7 @@ namespace MEFEditor.Globals
             }
             string signature = genericInfo.Signature;
             int index = _fullNames.IndexOfKey(signature);
-            if(index < default(int))
+            if(index < 0)
             {
                 throw new KeyNotFoundException(signature + " hasn't been found");
             }
@@ -380,11 +380,11 @@ namespace MEFEditor.Globals
             {
                 return;
             }            
-            var list = _dependencies[signature];
+            var handlers = _dependencies[signature];
             _dependencies.Remove(signature);
-            foreach(var a in list)
+            foreach(var handler in handlers)
             {
-                a.Invoke();
+                handler.Invoke();
             }
         }
 
