@@ -195,9 +195,8 @@ namespace MEFEditor.Globals
                     createdType.AddMethod(item);
                 }
             }
-            InheritanceInfo info = new InheritanceInfo(orphansMethods.ToArray());
             
-            return info;
+            return new InheritanceInfo(orphansMethods.ToArray());
         }
 
         private InheritanceInfo getError(string message)
@@ -216,8 +215,7 @@ namespace MEFEditor.Globals
             {
                 if (matches(item.MethodInfo, method))
                 {
-                    InternalMethodInfo result = item.MethodInfo as InternalMethodInfo;
-                    return result;
+                    return item.MethodInfo as InternalMethodInfo;
                 }
             }
             return null;
@@ -234,11 +232,11 @@ namespace MEFEditor.Globals
             {
                 return false;
             }
-            int c = info.ParametersInfo.Parameters.Length;
+            int count = info.ParametersInfo.Parameters.Length;
             IParameter[] parameters = method.Parameters;
             // A null parameter array counts as zero parameters, the same rule
             // InternalParametersInfo uses.
-            return (parameters == null && c == 0) || (parameters != null && c == parameters.Length);
+            return (parameters == null && count == 0) || (parameters != null && count == parameters.Length);
         }
 
         /// <summary>
