@@ -28,7 +28,7 @@ namespace MEFEditor.Globals
         public int CompareTo(IMethodInfo other)
         {
             int result = Signature.CompareTo(other.Signature);
-            if(result != default(int))
+            if(result != 0)
             {
                 return result;
             }
