@@ -20,30 +20,30 @@ namespace MEFEditor.Globals
             RawName = rawName;
             IsStatic = codeClass.IsShared;
             var methods = new List<UsrMethodDefinition>();
-            foreach(var m in codeClass.Members)
+            foreach(var member in codeClass.Members)
             {
-                if(m is CodeFunction2)
+                if(member is CodeFunction2)
                 {
-                    methods.Add(new UsrMethodDefinition(m as CodeFunction2));
+                    methods.Add(new UsrMethodDefinition(member as CodeFunction2));
                 }
             }
             // Only one base class is allowed; a second throws, and any interface base throws as
             // well.
-            foreach(var b in codeClass.Bases)
+            foreach(var baseElement in codeClass.Bases)
             {
-                if(b is CodeClass2)
+                if(baseElement is CodeClass2)
                 {
                     if(BaseType != null)
                     {
                         throw new NotSupportedException("multiple inheritance is not supported");
                     }
-                    var c = b as CodeClass2;
-                    BaseType = c.FullName;
+                    var baseClass = baseElement as CodeClass2;
+                    BaseType = baseClass.FullName;
                     // When the base type's signature is removed or becomes available, the handler
                     // reloads this definition.
                     project.TypeSystemManager.AddDependency(BaseType, fireReload);
                 }
-                if(b is CodeInterface2)
+                if(baseElement is CodeInterface2)
                 {
                     throw new NotImplementedException("zpracovani interface");
                 }
