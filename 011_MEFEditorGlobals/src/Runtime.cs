@@ -37,9 +37,9 @@ namespace MEFEditor.Globals
         /// </summary>
         public bool CheckNonGenericTypes()
         {
-            foreach(var t in _toCheck)
+            foreach(var rawName in _toCheck)
             {
-                if(TypeSystemManager.FindTypeInternal(t) == null)
+                if(TypeSystemManager.FindTypeInternal(rawName) == null)
                 {
                     return false;
                 }
