@@ -36,14 +36,14 @@ namespace MEFEditor.Globals
             _dte2 = dte;            
             // Queued changes and watched elements are cleared before events are subscribed, so
             // nothing from an earlier DTE is applied.
-            clearRegistredHandlers();
+            clearChanges();
             setEvents();            
         }
 
         /// <summary>
         /// Clear changes caches
         /// </summary>
-        private static void clearRegistredHandlers()
+        private static void clearChanges()
         {            
             _queue.Clear();
             _repairer.Clear();
@@ -67,12 +67,12 @@ namespace MEFEditor.Globals
             {
                 // we don't know element directly so we'll remove proporties that doesn't exist
                 var dirties = _repairer.GetDirtyElements();
-                foreach(var d in dirties)
+                foreach(var dirty in dirties)
                 {
                     // Other changes queued for a dirty element are dropped so it is not also
                     // processed after its removal.
-                    _queue.RemoveDirty(d);
-                    _queue.Add(d.OriginElement, ChangeType.remove);
+                    _queue.RemoveDirty(dirty);
+                    _queue.Add(dirty.OriginElement, ChangeType.remove);
                 }
                 _checkDirties = false;
             }
@@ -157,12 +157,12 @@ namespace MEFEditor.Globals
             {
                 return;
             }
-            var sel = _dte2.ActiveDocument.Selection as TextSelection;
-            if(sel == null)
+            var selection = _dte2.ActiveDocument.Selection as TextSelection;
+            if(selection == null)
             {
                 return;
             }
-            var point = sel.ActivePoint;
+            var point = selection.ActivePoint;
             CodeElement element = null;
             // try search parent property
             element = point[vsCMElement.vsCMElementFunction];

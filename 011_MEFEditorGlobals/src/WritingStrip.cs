@@ -1,61 +1,23 @@
-using EnvDTE;
-using EnvDTE80;
-using System;
-
 namespace MEFEditor.Globals
 {
-    // base
-
-    public class FunctionBeginStrip : IWritingStrip
+    public class WritingStrip:IWritingStrip
     {
-        public FunctionBeginStrip(CodeFunction2 function)
+        private IPosition _position;
+        public IPosition Position
         {
-            // Offset 1 inside the function element, with zero length, so writing inserts text at
-            // the start of the function.
-            this.Position = new Position(function as EnvDTE.CodeElement, 1, 0);
+            get { return _position; }
+            private set { _position = value; }
         }
 
-        void IWritingStrip.Write(string data)
+        public WritingStrip(IPosition position)
         {
-            CodeWriter.Write(Position, data);
-        }
-
-        public IPosition Position { get; private set; }
-    }
-
-    public class ArgumentWritingStrip : IWritingStrip
-    {
-        INodeAST _node;
-        public ArgumentWritingStrip(INodeAST node)
-        {
-            _node = node;
+            Position = position;
         }
 
         public void Write(string data)
         {
-            switch (_node.NodeType)
-            {
-                case NodeTypes.call:
-                    throw new NotImplementedException();
-                case NodeTypes.hierarchy:
-                    // Only a hierarchy node with no operands is supported; text is inserted at its
-                    // start.
-                    if (_node.Operands.Length != 0)
-                        throw new NotImplementedException();
-                    CodeWriter.Write(_node.StartingToken.Position, data);
-                    break;
-
-                default:
-                    throw new NotImplementedException();
-            }
-        }
-
-        public IPosition Position
-        {
-            get
-            {
-                return _node.StartingToken.Position;
-            }
+            // Writes are only staged in CodeWriter and reach the editor on Commit.
+            CodeWriter.Write(Position, data);
         }
     }
 }
